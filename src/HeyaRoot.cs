@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
-using UserInput;
-using DataUtil;
+using static UserInput;
 using LocalExt;
 
 /// <summary>

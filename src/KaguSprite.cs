@@ -1,6 +1,5 @@
 using UnityEngine;
-using UserInput;
-using DataUtil;
+using static UserInput;
 using LocalExt;
 
 /// <summary>

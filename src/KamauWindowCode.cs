@@ -1,6 +1,6 @@
 using UnityEngine;
 using LocalExt;
-using UserInput;
+using static UserInput;
 
 /// <summary>
 /// Dialog asking whether to keep or release a creature, with its picture, places it can go and

@@ -1,8 +1,6 @@
 using LocalExt;
 using UnityEngine;
 using System.Collections.Generic;
-using xml;
-using xml.mogulator;
 
 /// <summary>
 /// Scrolling list screen: fades in the end button, background and frame on awake, and sets IsEnd

@@ -1,6 +1,6 @@
 using LocalExt;
 using UnityEngine;
-using UserInput;
+using static UserInput;
 public class MailButtonComponent : LocalMono
 {
 	SimplePolygon mailButton;

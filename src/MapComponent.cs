@@ -1,7 +1,5 @@
 using LocalExt;
 using UnityEngine;
-using xml;
-using xml.mogulator;
 
 
 public class MapComponent : LocalMono

@@ -1,6 +1,6 @@
 using LocalExt;
 using UnityEngine;
-using UserInput;
+using static UserInput;
 public class MesWin05Component : LocalMono2
 {
 	// ok | YesNo

@@ -1,6 +1,6 @@
 using LocalExt;
 using UnityEngine;
-using UserInput;
+using static UserInput;
 
 // 通信イベント待ち画面用処理
 [ExecuteInEditMode]

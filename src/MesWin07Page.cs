@@ -1,9 +1,7 @@
 using System.Xml.Serialization;
 using LocalExt;
 using UnityEngine;
-using UserInput;
-using xml.md5;
-using xml.mogulator;
+using static UserInput;
 
 /// <summary>
 /// Layout for one notice page: up to 3 text blocks, 2 images and 2 banners.

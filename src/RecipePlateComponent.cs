@@ -1,7 +1,6 @@
 using UnityEngine;
-using RespData;
+using LocalExt;
 
-using Trial;
 
 /// <summary>
 /// One recipe plate: background that also serves as its touch area, icon, name and new marker. Its

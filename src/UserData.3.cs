@@ -8,14 +8,6 @@ using UnityEngine;
 /// </summary>
 public partial class UserData : AppSerializable
 {
-    public enum EnumDbgTansakuTime
-    {
-        Default = -1,
-        _1Sec = 0,
-        _30Sec = 1,
-        _6Min = 2,
-    }
-
     // 余った食材を売る
     public void SellItem(ItemData itemData, int num,
                          ItemDataList idl)

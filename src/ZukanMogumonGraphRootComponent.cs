@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using LocalExt;
 using UnityEngine;
-using UserInput;
+using static UserInput;
 using Debug = UnityEngine.Debug;
 
 public class ZukanMogumonGraphRootComponent : LocalMono2

@@ -60,14 +60,14 @@ public class ZukanMogumonRootComponent : LocalMono2 {
 	protected override void onInit() {
 		base.onInit();
 		systemScene = GameObject.Find("SystemScene").GetComponent<SystemScene>();
-		modoruButton = GetComponentFromChildren<ZukanMogumonSwitchButtonComponent>("ZukanMogumonModoru");
+		modoruButton = this.GetComponentFromChildren<ZukanMogumonSwitchButtonComponent>("ZukanMogumonModoru");
 		// Back button: stores the scroll offset first, so reopening the list restores the position
 		// read in loadData.
 		modoruButton.ButtonSubmitCallback = () => {
 			AppHelper.GetUserData().ScanMoguScrollParam(ListRoot.ZukanSliderProp.ListSliderOffset);
 			state = LocalState.SlidingOut;
 		};
-		var shinkaButton = GetComponentFromChildren<ZukanMogumonSwitchButtonComponent>("ZukanMogumonShinka");
+		var shinkaButton = this.GetComponentFromChildren<ZukanMogumonSwitchButtonComponent>("ZukanMogumonShinka");
 		shinkaButton.ButtonSubmitCallback = () => {
 			AppHelper.GetUserData().ScanMoguScrollParam(ListRoot.ZukanSliderProp.ListSliderOffset);
 			ZukanMogumonGraphRootComponent.IsSlideFromRight = true;

@@ -8,7 +8,7 @@ public class ZukanOmoideListCellComponent : LocalMono2 {
 	
 	protected override void onInit() {
 		base.onInit();
-		newIcon = GetComponentFromChildren<SimplePolygon3>("ZukanOmoideListCellNewIcon");
+		newIcon = this.GetComponentFromChildren<SimplePolygon3>("ZukanOmoideListCellNewIcon");
 	}
 	
 	public void SetCellData(int i, ZukanOmoideRootComponent.ZukanOmoideCellDataEntry ent) {

@@ -131,42 +131,42 @@ public class ZukanRyouriListDetailComponent : LocalMono
 		// (12, 5, 6, 2) must match the loops in redraw.
 		keyfoods = new GameObject[12];
 		for (int i = 0; i < 12; i++)
-			keyfoods [i] = GetGameObjectFromChildren (string.Format ("ZukanRyouriListDetailKeyFood{0:D2}", i + 1));
+			keyfoods [i] = this.GetGameObjectFromChildren (string.Format ("ZukanRyouriListDetailKeyFood{0:D2}", i + 1));
         rareStars = new GameObject[5];
         for (int i = 0; i < 5; i++)
-            rareStars[i] = GetGameObjectFromChildren(string.Format("ZukanRyouriRareStar{0:D2}", i + 1));
+            rareStars[i] = this.GetGameObjectFromChildren(string.Format("ZukanRyouriRareStar{0:D2}", i + 1));
         manzokuStars = new GameObject[5];
         for (int i = 0; i < 5; i++)
-            manzokuStars[i] = GetGameObjectFromChildren(string.Format("ZukanRyouriManzokuStar{0:D2}", i + 1));
+            manzokuStars[i] = this.GetGameObjectFromChildren(string.Format("ZukanRyouriManzokuStar{0:D2}", i + 1));
         // Six digit slots, least significant first: slot 0 holds the ones digit.
         tekuChars = new ZukanFontComponent[6];
 		for (int i = 0; i < 6; i++)
-			tekuChars [i] = GetComponentFromChildren<ZukanFontComponent> (string.Format ("ZukanRyouriTeku{0:D2}", i + 1));
+			tekuChars [i] = this.GetComponentFromChildren<ZukanFontComponent> (string.Format ("ZukanRyouriTeku{0:D2}", i + 1));
         ofukuroChars = new ZukanFontComponent[2];
         for (int i = 0; i < 2; i++)
-            ofukuroChars[i] = GetComponentFromChildren<ZukanFontComponent>(string.Format("ZukanRyouriParamOfukuro{0:D2}", i + 1));
+            ofukuroChars[i] = this.GetComponentFromChildren<ZukanFontComponent>(string.Format("ZukanRyouriParamOfukuro{0:D2}", i + 1));
         hosonagaChars = new ZukanFontComponent[2];
         for (int i = 0; i < 2; i++)
-            hosonagaChars[i] = GetComponentFromChildren<ZukanFontComponent>(string.Format("ZukanRyouriParamHosonaga{0:D2}", i + 1));
+            hosonagaChars[i] = this.GetComponentFromChildren<ZukanFontComponent>(string.Format("ZukanRyouriParamHosonaga{0:D2}", i + 1));
         sweetChars = new ZukanFontComponent[2];
         for (int i = 0; i < 2; i++)
-            sweetChars[i] = GetComponentFromChildren<ZukanFontComponent>(string.Format("ZukanRyouriParamSweet{0:D2}", i + 1));
+            sweetChars[i] = this.GetComponentFromChildren<ZukanFontComponent>(string.Format("ZukanRyouriParamSweet{0:D2}", i + 1));
         staminaChars = new ZukanFontComponent[2];
         for (int i = 0; i < 2; i++)
-            staminaChars[i] = GetComponentFromChildren<ZukanFontComponent>(string.Format("ZukanRyouriParamStamina{0:D2}", i + 1));
+            staminaChars[i] = this.GetComponentFromChildren<ZukanFontComponent>(string.Format("ZukanRyouriParamStamina{0:D2}", i + 1));
         spicyChars = new ZukanFontComponent[2];
         for (int i = 0; i < 2; i++)
-            spicyChars[i] = GetComponentFromChildren<ZukanFontComponent>(string.Format("ZukanRyouriParamSpicy{0:D2}", i + 1));
+            spicyChars[i] = this.GetComponentFromChildren<ZukanFontComponent>(string.Format("ZukanRyouriParamSpicy{0:D2}", i + 1));
         richChars = new ZukanFontComponent[2];
         for (int i = 0; i < 2; i++)
-            richChars[i] = GetComponentFromChildren<ZukanFontComponent>(string.Format("ZukanRyouriParamRich{0:D2}", i + 1));
+            richChars[i] = this.GetComponentFromChildren<ZukanFontComponent>(string.Format("ZukanRyouriParamRich{0:D2}", i + 1));
 
-		foodName = GetComponentFromChildren<TextMesh> ("ZukanRyouriListDetailName");
-		foodText = GetComponentFromChildren<TextMesh> ("ZukanRyouriListDetailText");
-		ryouriKind = GetComponentFromChildren<ZukanRyouriListDetailKindComponent> ("ZukanRyouriListDetailKind");
-		foodIcon = GetComponentFromChildren<SimplePolygon2>("ZukanRyouriListDetailFood");
-		tekuCover = GetComponentFromChildren<SimplePolygon>("TekuCover");
-		rareCover = GetComponentFromChildren<SimplePolygon>("RareCover");
+		foodName = this.GetComponentFromChildren<TextMesh> ("ZukanRyouriListDetailName");
+		foodText = this.GetComponentFromChildren<TextMesh> ("ZukanRyouriListDetailText");
+		ryouriKind = this.GetComponentFromChildren<ZukanRyouriListDetailKindComponent> ("ZukanRyouriListDetailKind");
+		foodIcon = this.GetComponentFromChildren<SimplePolygon2>("ZukanRyouriListDetailFood");
+		tekuCover = this.GetComponentFromChildren<SimplePolygon>("TekuCover");
+		rareCover = this.GetComponentFromChildren<SimplePolygon>("RareCover");
 
 		// 言語による調整
         if (!LanguageChecker.IsJapanese)
@@ -180,7 +180,7 @@ public class ZukanRyouriListDetailComponent : LocalMono
             foodText.lineSpacing = 0.9f;
         }
 
-        modoruButton = GetComponentFromChildren<ZukanSwitchButtonComponent>("ZukanRyouriListDetailModoru");
+        modoruButton = this.GetComponentFromChildren<ZukanSwitchButtonComponent>("ZukanRyouriListDetailModoru");
         // The back button only requests the slide-out. OnExit fires from onUpdatePlaying once the
         // panel reaches x = 320.
         modoruButton.ButtonSubmitCallback = () =>

@@ -86,9 +86,9 @@ public class ZukanRyouriListRootComponent : LocalMono
 			objects.SetActive(true);
 			isMaterialLoaded = true;
 		});
-        category = GetComponentFromChildren<SimplePolygon2>("ZukanRyouriListCategory");
-        sortOrder = GetComponentFromChildren<ZukanButtonComponent>("ZukanRyouriListSortOrder");
-        sortOrderPoly = GetComponentFromChildren<SimplePolygon2>("ZukanRyouriListSortOrder");
+        category = this.GetComponentFromChildren<SimplePolygon2>("ZukanRyouriListCategory");
+        sortOrder = this.GetComponentFromChildren<ZukanButtonComponent>("ZukanRyouriListSortOrder");
+        sortOrderPoly = this.GetComponentFromChildren<SimplePolygon2>("ZukanRyouriListSortOrder");
         sortOrder.OnMouseDown = () =>
         {
             // Button sprites are 64 pixels apart per OrderBy (Desc = 1, Asc = 2). Pressed frames
@@ -110,7 +110,7 @@ public class ZukanRyouriListRootComponent : LocalMono
             sortOrderPoly.TextureSourceLeft = ((int)zt.comper.OrderBy - 1) * 64 + 232;
             sortOrderPoly.DirtyFlag = true;
         };
-        modoruButton = GetComponentFromChildren<ZukanSwitchButtonComponent>("ZukanRyouriListModoru");
+        modoruButton = this.GetComponentFromChildren<ZukanSwitchButtonComponent>("ZukanRyouriListModoru");
         modoruButton.ButtonSubmitCallback = (() =>
         {
             // Scroll offset and sort settings are saved before leaving, and loadUserData restores
@@ -118,7 +118,7 @@ public class ZukanRyouriListRootComponent : LocalMono
             AppHelper.GetUserData().ScanRyouriScrollParam(slider.ListSliderOffset, zt.comper.OrderKey, zt.comper.OrderBy);
             state = LocalState.SlidingOut;
         });
-        var sort = GetComponentFromChildren<ZukanSwitchButtonComponent>("ZukanRyouriListSort");
+        var sort = this.GetComponentFromChildren<ZukanSwitchButtonComponent>("ZukanRyouriListSort");
         sort.ButtonSubmitCallback = () =>
         {
             zt.comper.NextKey();
@@ -131,7 +131,7 @@ public class ZukanRyouriListRootComponent : LocalMono
         };
 		crawler = new ZukanActiveCrawler();
         systemScene = GameObject.Find("SystemScene").GetComponent<SystemScene>();
-		slider = GetComponentFromChildren<ZukanRyouriListSliderComponent>("ZukanRyouriListEntries");
+		slider = this.GetComponentFromChildren<ZukanRyouriListSliderComponent>("ZukanRyouriListEntries");
 		slider.OnListClicked = (obj) =>
 		{
 			AppHelper.GetUserData().ScanRyouriScrollParam(slider.ListSliderOffset, zt.comper.OrderKey, zt.comper.OrderBy);

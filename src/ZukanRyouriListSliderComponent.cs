@@ -176,7 +176,7 @@ public class ZukanRyouriListSliderComponent : LocalMono2
                     {
                         // Row colour alternates by dish index, not slot, so stripes stay fixed to
                         // dishes while slots are reused.
-                        cellTar.BGColor = dataIdx % 2 == 0 ? ZukanListCellComponent.ZeukanListCellBGColor.Color2 : ZukanListCellComponent.ZeukanListCellBGColor.Color1;
+                        cellTar.BGColor = dataIdx % 2 == 0 ? ZukanListCellComponent.ZeukanListCellBGColor.LightColor : ZukanListCellComponent.ZeukanListCellBGColor.DarkColor;
                         RyouriData ryoudata = listdata.data[dataIdx].data;
                         cellTar.FoodName = ryoudata.NameJa;
                         cellTar.IsNew = listdata.data[dataIdx].rzData.State == RyouriZukanData.RyouriZukanState.New;

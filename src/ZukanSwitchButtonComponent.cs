@@ -37,7 +37,7 @@ public class ZukanSwitchButtonComponent : LocalMono
         LocalMono.onBackKeyDown(()=>{
             // emulate pressing button
             state = ButtonState.LockedByKeyInput;
-            SystemScene.SoundManager.AudioControllerSE.PlayButtonClick();
+            SystemScene.aamc.PlayButtonClick();
             sp2.TextureSourceLeft = modifiedLeft;
             sp2.TextureSourceTop = modifiedTop;
             sp2.DirtyFlag = true;
@@ -58,7 +58,7 @@ public class ZukanSwitchButtonComponent : LocalMono
         if(state == ButtonState.LockedByKeyInput) return;
         // avoid repeated push
         if(state == ButtonState.Pushed) return;
-        SystemScene.SoundManager.AudioControllerSE.PlayButtonClick();
+        SystemScene.aamc.PlayButtonClick();
         state = ButtonState.Pushed;
         sp2.TextureSourceLeft = modifiedLeft;
         sp2.TextureSourceTop = modifiedTop;

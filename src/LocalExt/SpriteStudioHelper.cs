@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Xft;
 using Object = UnityEngine.Object;
 
 namespace LocalExt

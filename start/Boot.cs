@@ -1,0 +1,61 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// What the Unity player and the boot scene did for the game: points the engine stand-in at the
+/// assets and the save folder, and creates the scene's root objects that SystemScene looks up by
+/// name, each with the component the lookup asks for.
+/// </summary>
+public static class Boot
+{
+	public static string RepositoryRoot
+	{
+		get
+		{
+			foreach (string start in new string[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() }) {
+				for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent) {
+					if (Directory.Exists(Path.Combine(d.FullName, "Resources")) && Directory.Exists(Path.Combine(d.FullName, "src"))) {
+						return d.FullName;
+					}
+				}
+			}
+			return Directory.GetCurrentDirectory();
+		}
+	}
+
+	public static void Setup(string saveDir)
+	{
+		Player.Reset();
+		Resources.RootPath = Path.Combine(RepositoryRoot, "Resources");
+		Directory.CreateDirectory(saveDir);
+		Application.persistentDataPath = Path.GetFullPath(saveDir);
+	}
+
+	/// <summary>
+	/// SystemScene comes last: its Awake finds the others and starts the title.
+	/// </summary>
+	public static SystemScene CreateScene()
+	{
+		new GameObject("BeeConnectMekakushi").AddComponent<SimplePolygon>();
+		new GameObject("ForCoroutine").AddComponent<ForCoroutine>();
+		new GameObject("GlobalFader").AddComponent<FadingPlainPolygon>();
+		GameObject audio = new GameObject("AppAudioMaster");
+		addAudioSources(audio, "AudioAMB", AppAudioMasterComponent.ambNum);
+		addAudioSources(audio, "AudioJNG", AppAudioMasterComponent.jngNum);
+		addAudioSources(audio, "AudioSE", AppAudioMasterComponent.seNum);
+		addAudioSources(audio, "AudioBGM", AppAudioMasterComponent.bgmNum);
+		audio.AddComponent<AppAudioMasterComponent>();
+		new GameObject("SystemScene").AddComponent<SystemScene>();
+		return SystemScene.sys;
+	}
+
+	static void addAudioSources(GameObject parent, string prefix, int num)
+	{
+		for (int i = 0; i < num; i++) {
+			GameObject go = new GameObject(string.Format("{0}{1:D2}", prefix, i));
+			go.AddComponent<AudioSource>();
+			go.transform.parent = parent.transform;
+		}
+	}
+}
