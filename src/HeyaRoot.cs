@@ -223,7 +223,7 @@ public class HeyaRoot : LocalMono {
 			int p = i;
 			selectBoxPlateParent.GetPlate(i).Bg.AddOnMouseUpCallback("Plate", (arg1, arg2) => {
 				
-				string id = selectBoxParentGo.GetComponent<HeyaSelectBox>().GetCurrentKaguList()[p].Id;
+				string id = selectBoxParentGo.GetComponent<HeyaSelectBox>().GetCurrentKaguList()[selectBoxPlateParent.StartId + p].Id;
 				switch (KaguTypeState) {
 				case AppHelper.KaguType.Tansu:
 					kaguSprite.SetTansuTexture(id);

@@ -569,7 +569,7 @@ static public readonly int GetHakenItemKindMax = 4;					// 持ち運べる探索
 			DateTime makimodoriEndTime = now;
 			int hakenTime = systemScene.MapDataListProp.Data[HakensakiId - 1].reqMin * 60;
 			// Example: reqMin 30 with Short1 gives 1800 * 0.6666667, which is 1200 seconds.
-			hakenTime = (int)(hakenTime * userData.GetCurrentMogu().TansakuJikanRate());
+			hakenTime = (int)(hakenTime * TansakuJikanRate());
 			HakenEnd = makimodoriEndTime.AddSeconds(hakenTime);
 		}
 	}

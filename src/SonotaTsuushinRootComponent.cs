@@ -675,6 +675,7 @@ public class SonotaTsuushinRootComponent : LocalMono2
 									}
 									else
 									{
+										ud.HukugenFlag = false;	// 足りないデータでは復元しない
 										MesWin05Component.OpenOKDialog(this, () => {
 											state = LocalState.Playing;
 										}, new string[]{   string.Format("{0}\n({1})", dmdl.getData("gamen09_022").Msg, 10008) } );	// gamen09_022":"ダウンロードデータが必要な容量を満たしていません(iOS版）,"10008"

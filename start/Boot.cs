@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// What the Unity player and the boot scene did for the game: points the engine stand-in at the
 /// assets and the save folder, and creates the scene's root objects that SystemScene looks up by
-/// name, each with the component the lookup asks for.
+/// name, each with the component the lookup asks for, and the scene's camera.
 /// </summary>
 public static class Boot
 {
@@ -37,6 +37,9 @@ public static class Boot
 	/// </summary>
 	public static SystemScene CreateScene()
 	{
+		GameObject cam = new GameObject("Main Camera");
+		cam.AddComponent<Camera>();
+		cam.AddComponent<AdjustCamera>();
 		new GameObject("BeeConnectMekakushi").AddComponent<SimplePolygon>();
 		new GameObject("ForCoroutine").AddComponent<ForCoroutine>();
 		new GameObject("GlobalFader").AddComponent<FadingPlainPolygon>();

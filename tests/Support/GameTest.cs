@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 
 /// <summary>
@@ -11,12 +12,32 @@ public abstract class GameTest : IDisposable
 
 	protected GameTest()
 	{
-		Boot.Setup(SaveDir);
+		Setup();
 	}
 
+	/// <summary>
+	/// The start's setup; the assets are found from this file, as the build may be placed outside
+	/// the repository.
+	/// </summary>
+	protected void Setup()
+	{
+		Boot.Setup(SaveDir);
+		Resources.RootPath = Path.Combine(RepositoryRoot(), "Resources");
+	}
+
+	public static string RepositoryRoot([CallerFilePath] string here = "")
+	{
+		return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(here), "..", ".."));
+	}
+
+	/// <summary>
+	/// The start's boot. The screens' scene prefabs are not shipped, so an empty prefab stands in
+	/// for the title screen and the scene switch completes.
+	/// </summary>
 	protected SystemScene StartGame()
 	{
 		SystemScene sys = Boot.CreateScene();
+		sys.changeScene("common/Prefabs/InstantiateObjects");
 		Player.Frame();
 		return sys;
 	}

@@ -1,0 +1,58 @@
+// Stand-in for Unity's UnityEngine.Application (Unity 4.x API): paths, platform, language, frame
+// rate and quitting. Scenes are not loaded here; URLs are not opened (both are logged).
+using System;
+using System.Globalization;
+using System.IO;
+
+namespace UnityEngine
+{
+	public static class Application
+	{
+		static string persistent;
+		static SystemLanguage? language;
+
+		public static bool isPlaying { get { return true; } }
+		public static RuntimePlatform platform { get { return RuntimePlatform.OSXEditor; } }
+		public static int targetFrameRate { get; set; } = -1;
+
+		// Default <current directory>/save; created on first use.
+		public static string persistentDataPath {
+			get {
+				if (persistent == null) persistent = Path.Combine(Directory.GetCurrentDirectory(), "save");
+				Directory.CreateDirectory(persistent);
+				return persistent;
+			}
+			set { persistent = value == null ? null : Path.GetFullPath(value); }
+		}
+
+		public static string temporaryCachePath {
+			get {
+				string path = Path.Combine(persistentDataPath, "Cache");
+				Directory.CreateDirectory(path);
+				return path;
+			}
+		}
+
+		// The folder that holds Resources/, as Unity's Assets folder does.
+		public static string dataPath { get { return Path.GetDirectoryName(Path.GetFullPath(Resources.RootPath)); } }
+
+		public static SystemLanguage systemLanguage {
+			get {
+				if (language == null)
+					language = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName == "ja" ? SystemLanguage.Japanese : SystemLanguage.English;
+				return language.Value;
+			}
+			set { language = value; }
+		}
+
+		public static void Quit()
+		{
+			Debug.Log("Application.Quit");
+			Player.quitRequested = true;
+		}
+
+		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
+
+		public static void LoadLevel(string name) { Debug.Log("Application.LoadLevel(\"" + name + "\"): scenes are not loaded here"); }
+	}
+}

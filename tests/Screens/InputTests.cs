@@ -1,0 +1,254 @@
+using LocalExt;
+using UnityEngine;
+using Xunit;
+
+namespace Screens
+{
+	/// <summary>
+	/// Touch input: the pointer reaches the polygons under it, and through them the callbacks the
+	/// screens register. Driven through the menu bar (CommonButtonsCode), which registers press,
+	/// hold and release on its five button polygons and dispatches each frame.
+	/// </summary>
+	public class InputTests : GameTest
+	{
+		// The bar's buttons are 40 x 40, 50 apart along y 100, from x 50 (Asobikata) to 250
+		// (Zukan); Omise is the third, centred on (150, 100). Positions are world units; the
+		// pointer is put at the screen point the game's camera shows them at.
+		static readonly string[] ButtonNames = { "Asobikata", "Map", "Omise", "Shiiku", "Zukan" };
+		const float OmiseX = 150f;
+		const float BarY = 100f;
+
+		CommonButtonsCode bar;
+		SimplePolygon omise;
+		int pressedCount;
+		ECommonButton pressed;
+
+		/// <summary>
+		/// Boots the game and builds the bar as its prefab would, with its current screen (Initial)
+		/// left at Map. The bar dispatches input itself (InvokeMouseEvent).
+		/// </summary>
+		void createBar()
+		{
+			StartGame();
+			GameObject root = new GameObject("CommonButtons");
+			for (int i = 0; i < ButtonNames.Length; i++) {
+				poly(root, ButtonNames[i], 50 + 50 * i, BarY, 40, 40, true);
+			}
+			poly(root, "Bg", 150, BarY, 300, 60, false);
+			bar = root.AddComponent<CommonButtonsCode>();
+			bar.InvokeMouseEvent = true;
+			bar.AddCommonButtonCallback((ECommonButton b) => {
+				pressed = b;
+				pressedCount++;
+			});
+			omise = bar.GetComponentFromChildren<SimplePolygon>("Omise");
+			// Lets the game's opening fade end: the bar ignores touches while it runs.
+			for (int i = 0; i < 600 && SystemScene.fpp.Fading; i++) {
+				Player.Frame();
+			}
+			Player.Frame();
+		}
+
+		[Fact]
+		public void PressHoldAndReleaseOnAButtonReachItsCallbacks()
+		{
+			createBar();
+
+			press(OmiseX, BarY);
+			// Hold shows the pressed row only when the press callback armed it.
+			hold(OmiseX + 10, BarY + 10);
+			Assert.Equal(40, omise.TextureSourceTop);
+			Assert.Equal(0, pressedCount);
+
+			release(OmiseX + 10, BarY + 10);
+			Assert.Equal(1, pressedCount);
+			Assert.Equal(ECommonButton.Omise, pressed);
+			Assert.Equal(0, omise.TextureSourceTop);
+		}
+
+		/// <summary>
+		/// A press that is not on a touchable, shown, active polygon reaches nothing; a finger that
+		/// slides off before release is no longer on the button either.
+		/// </summary>
+		[Theory]
+		[InlineData("outside")]
+		[InlineData("between buttons")]
+		[InlineData("hidden")]
+		[InlineData("collider off")]
+		[InlineData("inactive parent")]
+		[InlineData("slid off")]
+		public void ATouchThatIsNotOnATouchableButtonReachesNothing(string touch)
+		{
+			createBar();
+			float x = OmiseX;
+			switch (touch) {
+			case "outside":
+				x = 400;
+				break;
+			case "between buttons":
+				// Omise spans 130..170 and Shiiku 180..220.
+				x = 175;
+				break;
+			case "hidden":
+				omise.visible = false;
+				break;
+			case "collider off":
+				omise.IsMeshCollider = false;
+				break;
+			case "inactive parent":
+				GameObject holder = new GameObject("Holder");
+				holder.transform.parent = bar.transform;
+				omise.transform.parent = holder.transform;
+				holder.SetActive(false);
+				break;
+			}
+
+			press(x, BarY);
+			hold(x, BarY);
+			if (touch == "slid off") {
+				x = 400;
+				hold(x, BarY);
+			}
+			release(x, BarY);
+
+			Assert.Equal(0, pressedCount);
+			Assert.Equal(0, omise.TextureSourceTop);
+		}
+
+		/// <summary>
+		/// The touch area is the source rectangle scaled by the object's world scale, as the map's
+		/// destination areas are sized by localScale.
+		/// </summary>
+		[Fact]
+		public void TheTouchAreaGrowsWithTheScale()
+		{
+			createBar();
+			// 25 from the centre: outside the 40 x 40 button, inside it at twice the size.
+			tap(OmiseX + 25, BarY);
+			Assert.Equal(0, pressedCount);
+
+			omise.transform.localScale = new Vector3(2, 2, 1);
+			tap(OmiseX + 25, BarY);
+			Assert.Equal(1, pressedCount);
+		}
+
+		/// <summary>
+		/// The pointer is turned into world space by the game's camera (AdjustCamera: orthographic,
+		/// 480 units high), here on a 640 x 960 screen, so world = (screen - centre) / 2. With no
+		/// camera the screen point is the world point.
+		/// </summary>
+		[Fact]
+		public void ThePointerGoesThroughTheCamera()
+		{
+			Screen.SetResolution(640, 960, false);
+			createBar();
+
+			// The screen point of world (150, 100).
+			tapScreen(320 + 2 * OmiseX, 480 + 2 * BarY);
+			Assert.Equal(1, pressedCount);
+			Assert.Equal(OmiseX, UserInput.MousePositionRay.origin.x);
+			Assert.Equal(BarY, UserInput.MousePositionRay.origin.y);
+
+			// The world numbers as a screen point are on no button while the camera maps them...
+			tapScreen(OmiseX, BarY);
+			Assert.Equal(1, pressedCount);
+
+			// ...and on Omise once there is no camera.
+			Camera.mainCamera.enabled = false;
+			tapScreen(OmiseX, BarY);
+			Assert.Equal(2, pressedCount);
+		}
+
+		/// <summary>
+		/// The screens find their parts by name anywhere below them.
+		/// </summary>
+		[Fact]
+		public void ChildrenAreFoundByNameAtAnyDepth()
+		{
+			GameObject root = new GameObject("Root");
+			GameObject a = child(root, "A");
+			GameObject deep = child(child(a, "B"), "Button");
+			deep.AddComponent<SimplePolygon>();
+			GameObject later = child(root, "Button");
+			GameObject inactive = child(root, "Hidden");
+			inactive.SetActive(false);
+			Transform rootTr = root.transform;
+
+			// Depth first: the Button under A comes before A's later sibling of the same name.
+			Assert.Same(deep, rootTr.GetGameObjectFromChildren("Button"));
+			Assert.Same(deep.GetComponent<SimplePolygon>(), rootTr.GetComponentFromChildren<SimplePolygon>("Button"));
+			Assert.Equal(new GameObject[] { deep, later }, rootTr.GetGameObjectsFromChildren("Button"));
+			Assert.Same(inactive, rootTr.GetGameObjectFromChildren("Hidden"));
+			// The object itself is not one of its children; a missing name or component gives null.
+			Assert.Null(rootTr.GetGameObjectFromChildren("Root"));
+			Assert.Null(rootTr.GetGameObjectFromChildren("Nothing"));
+			Assert.Null(rootTr.GetComponentFromChildren<SimplePolygon>("A"));
+		}
+
+		static void press(float x, float y)
+		{
+			Input.SimulateMouse(screenAt(x, y), true);
+			Player.Frame();
+		}
+
+		static void hold(float x, float y)
+		{
+			Input.SimulateMouse(screenAt(x, y), true);
+			Player.Frame();
+		}
+
+		static void release(float x, float y)
+		{
+			Input.SimulateMouse(screenAt(x, y), false);
+			Player.Frame();
+		}
+
+		static void tap(float x, float y)
+		{
+			press(x, y);
+			release(x, y);
+		}
+
+		static void tapScreen(float x, float y)
+		{
+			Input.SimulateMouse(new Vector3(x, y, 0), true);
+			Player.Frame();
+			Input.SimulateMouse(new Vector3(x, y, 0), false);
+			Player.Frame();
+		}
+
+		/// <summary>
+		/// The screen point at which the camera shows a world point (the camera is orthographic
+		/// and looks straight along z).
+		/// </summary>
+		static Vector3 screenAt(float x, float y)
+		{
+			Camera cam = Camera.mainCamera;
+			if (cam == null) {
+				return new Vector3(x, y, 0);
+			}
+			float half = Screen.height / 2f;
+			Vector3 c = cam.transform.position;
+			return new Vector3(Screen.width / 2f + (x - c.x) / cam.orthographicSize * half, half + (y - c.y) / cam.orthographicSize * half, 0);
+		}
+
+		static GameObject child(GameObject parent, string name)
+		{
+			GameObject go = new GameObject(name);
+			go.transform.parent = parent.transform;
+			return go;
+		}
+
+		static SimplePolygon poly(GameObject parent, string name, float x, float y, int w, int h, bool touch)
+		{
+			GameObject go = child(parent, name);
+			go.transform.localPosition = new Vector3(x, y, 0);
+			SimplePolygon p = go.AddComponent<SimplePolygon>();
+			p.TextureSourceWidth = w;
+			p.TextureSourceHeight = h;
+			p.IsMeshCollider = touch;
+			p.DirtyFlag = true;
+			return p;
+		}
+	}
+}

@@ -1,0 +1,535 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+namespace Screens
+{
+	/// <summary>
+	/// The scrolling lists, driven by the pointer as a player drives them. The furniture strip of the
+	/// room (HeyaSelectBox, opened by the room's HeyaMoyougae button) runs sideways; a row list laid
+	/// out like the recipe list checks the vertical lists. The screens' prefabs are not in the
+	/// project: the tests write the few the code loads into a copy of the Resources folder.
+	/// </summary>
+	public class ScrollListTests : GameTest
+	{
+		// HeyaSelectBox: five plates 88 apart, the first at x -115, the last item stops at x 115.
+		const float StripY = -55f;
+		const float FirstX = -115f;
+		const float LastX = 115f;
+		const float Step = 88f;
+
+		SystemScene sys;
+		HeyaSelectBox strip;
+
+		//----- the room and its furniture strip
+
+		/// <summary>
+		/// Boots, builds the room with kabeNum wall and tansuNum chest items and opens the strip with
+		/// the room's button.
+		/// </summary>
+		void openStrip(int kabeNum, int tansuNum)
+		{
+			string root = copyResources();
+			writeAsset(root, "common/Prefabs/HeyaSelectBoxParent.prefab",
+				"{\"class\":\"GameObject\",\"components\":[{\"class\":\"HeyaSelectBox\"}],\"children\":[" +
+				"{\"class\":\"GameObject\",\"name\":\"HeyaKirikae\",\"localPosition\":{\"x\":120,\"y\":40,\"z\":0}," +
+				"\"components\":[{\"class\":\"SimplePolygon\",\"IsMeshCollider\":true,\"TextureSourceWidth\":60,\"TextureSourceHeight\":30}]}," +
+				"{\"class\":\"GameObject\",\"name\":\"ListCollision\",\"localPosition\":{\"x\":0,\"y\":" + StripY + ",\"z\":0}," +
+				"\"components\":[{\"class\":\"SimplePolygon\",\"IsMeshCollider\":true,\"TextureSourceWidth\":320,\"TextureSourceHeight\":88}]}]}");
+			writeAsset(root, "common/Prefabs/HeyaSelectBoxPlate.prefab",
+				"{\"class\":\"GameObject\",\"components\":[{\"class\":\"HeyaSelectBoxPlateComponent\"}],\"children\":[" +
+				"{\"class\":\"GameObject\",\"name\":\"BG\",\"components\":[{\"class\":\"SimplePolygon\"}]}," +
+				"{\"class\":\"GameObject\",\"name\":\"Icon\",\"components\":[{\"class\":\"SimplePolygon\"}]}]}");
+			for (int i = 0; i < 5; i++) {
+				writeAsset(root, "common/Accessory/Materials/SelBoxMat" + i + ".mat", "{\"class\":\"Material\"}");
+			}
+
+			sys = StartGame();
+			KaguDataList kagu = ScriptableObject.CreateInstance<KaguDataList>();
+			sys.KaguDataListProp = kagu;
+			kagu = sys.KaguDataListProp;
+			kagu.Data.Clear();
+			for (int i = 0; i < kabeNum; i++) {
+				kagu.Data.Add(new KaguData { No = i, Id = string.Format("kagu_01_{0:0000}", i) });
+			}
+			for (int i = 0; i < tansuNum; i++) {
+				kagu.Data.Add(new KaguData { No = 100 + i, Id = string.Format("kagu_02_{0:0000}", i) });
+			}
+
+			scrollBar("BarMover").AddComponent<ScrollBarMoverComponent>();
+			scrollBar("BarBG").AddComponent<ScrollBarBgComponent>();
+
+			GameObject room = new GameObject("HeyaRoot(Clone)");
+			GameObject sprite = child(room, "KaguSprite", 0, 0);
+			poly(sprite, "Tansu", 0, 0, 0, 0, false);
+			poly(sprite, "Kabe", 0, 0, 0, 0, false);
+			sprite.AddComponent<KaguSprite>();
+			poly(room, "HeyaBack", -200, 400, 60, 40, true);
+			poly(room, "HeyaMoyougae", 200, 400, 60, 40, true);
+			poly(room, "HeyaBg", 0, 0, 0, 0, false);
+			room.AddComponent<HeyaRoot>();
+
+			// The room zooms in, then its button opens the strip, which loads its plates.
+			Frames(8);
+			tap(200, 400);
+			Frames(3);
+			strip = room.GetComponentInChildren<HeyaSelectBox>();
+			Assert.NotNull(strip);
+		}
+
+		/// <summary>
+		/// How far the strip has scrolled from its start, read from where its plates are.
+		/// </summary>
+		float scrolled()
+		{
+			return strip.StartId * Step + (FirstX - strip.GetPlate(0).transform.localPosition.x);
+		}
+
+		/// <summary>
+		/// The strip's own button: walls to chests and back.
+		/// </summary>
+		void switchKind()
+		{
+			tap(120, 40);
+		}
+
+		void drag(float fromX, float toX, int steps)
+		{
+			press(fromX, StripY);
+			for (int i = 1; i <= steps; i++) {
+				hold(fromX + (toX - fromX) * i / steps, StripY);
+			}
+		}
+
+		[Fact]
+		public void TheStripScrollsWithTheFingerAndStopsAtBothEnds()
+		{
+			openStrip(12, 3);
+
+			// Nothing lies before the first item: dragging that way leaves the strip where it is.
+			drag(-100, 100, 5);
+			release(100, StripY);
+			Frames(30);
+			Assert.Equal(0, strip.StartId);
+			Assert.Equal(FirstX, strip.GetPlate(0).transform.localPosition.x, 3);
+
+			// Half a plate and two more: item 2 is first, 24 left of the first place.
+			drag(100, -100, 10);
+			Assert.Equal(2, strip.StartId);
+			Assert.Equal(FirstX - 24, strip.GetPlate(0).transform.localPosition.x, 3);
+			for (int i = 1; i < 5; i++) {
+				Assert.Equal(strip.GetPlate(0).transform.localPosition.x + i * Step, strip.GetPlate(i).transform.localPosition.x, 3);
+			}
+
+			// Far past the end: the last of the 12 items stops at its place, shown by the last plate.
+			for (int n = 0; n < 6; n++) {
+				drag(150, -150, 10);
+				release(-150, StripY);
+				Frames(40);
+			}
+			Assert.Equal(12 - 5, strip.StartId);
+			Assert.Equal(LastX, strip.GetPlate(4).transform.localPosition.x, 3);
+			Assert.Equal(11 * Step - (LastX - FirstX), scrolled(), 3);
+		}
+
+		[Fact]
+		public void AFlingGoesOnAfterTheReleaseSlowsDownAndStops()
+		{
+			openStrip(40, 0);
+
+			drag(100, -20, 4);
+			float atRelease = scrolled();
+			release(-20, StripY);
+			Frames(2);
+			float soon = scrolled();
+			Frames(200);
+			float settled = scrolled();
+			Frames(10);
+
+			Assert.True(soon > atRelease);
+			Assert.True(settled > soon);
+			Assert.Equal(settled, scrolled(), 3);
+			// 30 a frame, 0.9 of it the next: about ten times the last move, never more.
+			Assert.InRange(settled - atRelease, 250f, 301f);
+		}
+
+		[Fact]
+		public void AFlingStopsAtTheEndOfTheList()
+		{
+			openStrip(8, 0);
+
+			drag(140, -140, 4);
+			release(-140, StripY);
+			Frames(200);
+
+			Assert.Equal(8 - 5, strip.StartId);
+			Assert.Equal(LastX, strip.GetPlate(4).transform.localPosition.x, 3);
+		}
+
+		[Fact]
+		public void AFingerHeldStillBeforeLiftingDoesNotFling()
+		{
+			openStrip(40, 0);
+
+			drag(100, -20, 4);
+			hold(-20, StripY);
+			hold(-20, StripY);
+			hold(-20, StripY);
+			float atRelease = scrolled();
+			release(-20, StripY);
+			Frames(30);
+
+			Assert.Equal(atRelease, scrolled(), 3);
+		}
+
+		[Theory]
+		[InlineData(0f, true)]
+		[InlineData(4f, true)]
+		[InlineData(-20f, false)]
+		[InlineData(30f, false)]
+		public void ATouchIsAClickOnlyIfTheFingerStaysPut(float move, bool isClick)
+		{
+			openStrip(12, 0);
+
+			press(0, StripY);
+			hold(move / 2, StripY);
+			hold(move, StripY);
+			release(move, StripY);
+
+			// It is read after the release, when the plates take their pick.
+			Assert.Equal(isClick, strip.IsClick);
+			Frames(2);
+			Assert.Equal(isClick, strip.IsClick);
+		}
+
+		[Fact]
+		public void ADragThatLeavesTheStripGoesOnWhenTheFingerLiftsElsewhere()
+		{
+			openStrip(40, 0);
+
+			drag(100, -20, 4);
+			// Off the strip (the touch no longer reaches it) and lifted there.
+			hold(-20, 300);
+			float atLift = scrolled();
+			release(-20, 300);
+			Frames(200);
+
+			Assert.True(scrolled() > atLift + 100);
+		}
+
+		[Fact]
+		public void APressThatBeganOffTheStripDoesNotMoveIt()
+		{
+			openStrip(40, 0);
+
+			press(100, 300);
+			hold(100, StripY);
+			for (int i = 1; i <= 5; i++) {
+				hold(100 - 30 * i, StripY);
+			}
+			release(-50, StripY);
+			Frames(30);
+
+			Assert.Equal(0f, scrolled(), 3);
+		}
+
+		[Fact]
+		public void TheScrollBarShowsOnlyForALongListAndItsMoverRunsEndToEnd()
+		{
+			openStrip(12, 3);
+			SimplePolygon mover = GameObject.Find("BarMover").transform.Find("BarMiddle").GetComponent<SimplePolygon>();
+			SimplePolygon bg = GameObject.Find("BarBG").transform.Find("BarMiddle").GetComponent<SimplePolygon>();
+			Transform bar = GameObject.Find("BarMover").transform;
+
+			Assert.True(strip.IsDispScrollBar);
+			Assert.True(mover.visible);
+			Assert.True(bg.visible);
+			// 320 of 12 x 88 is shown: the mover is that share of the 303 long bar (less its
+			// caps), and its centre travels the rest, from the left end to the right end.
+			float length = 303f * (320f / (12 * Step)) - 6f;
+			float travel = 303f - length;
+			Assert.Equal(-travel / 2, bar.localPosition.x, 2);
+
+			drag(100, -100, 10);
+			float rate = scrolled() / (11 * Step - (LastX - FirstX));
+			Assert.Equal(-travel / 2 + travel * rate, bar.localPosition.x, 2);
+
+			for (int n = 0; n < 6; n++) {
+				drag(150, -150, 10);
+				release(-150, StripY);
+				Frames(40);
+			}
+			Assert.Equal(travel / 2, bar.localPosition.x, 2);
+
+			// The 3 chests fit in the window: no bar, and the strip does not move.
+			switchKind();
+			Assert.False(strip.IsDispScrollBar);
+			Assert.False(mover.visible);
+			Assert.False(bg.visible);
+			drag(100, -100, 10);
+			release(-100, StripY);
+			Frames(30);
+			Assert.Equal(0, strip.StartId);
+			Assert.Equal(FirstX, strip.GetPlate(0).transform.localPosition.x, 3);
+		}
+
+		[Fact]
+		public void SwitchingToAShorterListKeepsThePlatesWithinIt()
+		{
+			openStrip(30, 7);
+
+			for (int n = 0; n < 10; n++) {
+				drag(150, -150, 10);
+				release(-150, StripY);
+				Frames(40);
+			}
+			Assert.Equal(30 - 5, strip.StartId);
+
+			// The strip keeps its first item across the switch, as far as the new list allows:
+			// the last chest ends at its place and no plate reads past the list.
+			switchKind();
+			Assert.Equal(7 - 5, strip.StartId);
+			Assert.Equal(LastX, strip.GetPlate(4).transform.localPosition.x, 3);
+		}
+
+		//----- a vertical list, laid out as the recipe list (7 plates, 6 shown, 40 apart)
+
+		/// <summary>
+		/// The rows of a vertical list; it fills plate i with item startId + i as the lists of the
+		/// game do.
+		/// </summary>
+		class RowList : ScrollList
+		{
+			public int[] Shown;
+
+			protected override void onAwake()
+			{
+				platesNumMax		= 7;
+				platesDispNum		= 6;
+				plateHeight			= 40;
+				plateTopY			= 130;
+				plateBottomY		= -48;
+				frameWindowHeight	= 218;
+				isYoko				= false;
+				startPos			= plateTopY;
+				base.onAwake();
+				platesNum = platesNumMax;
+				plates = new GameObject[platesNum];
+				Shown = new int[platesNum];
+				for (int i = 0; i < platesNum; i++) {
+					plates[i] = new GameObject("Row" + i);
+				}
+			}
+
+			public void Fill(int items)
+			{
+				itemNum = items;
+				startId = 0;
+				startPos = plateTopY;
+				init();
+			}
+
+			/// <summary>
+			/// What the fridge does when it opens on a category: the saved start is put back first.
+			/// </summary>
+			public void Restore(int savedStartId, float savedStartPos)
+			{
+				startId = savedStartId;
+				startPos = savedStartPos;
+				init();
+			}
+
+			public float Y(int plate)
+			{
+				return plates[plate].transform.localPosition.y;
+			}
+
+			protected override void onUpdate()
+			{
+				MouseProcess("Rows");
+				base.onUpdate();
+			}
+
+			protected override bool adjustCell(int i_startId, float i_startPos, float move)
+			{
+				for (int i = 0; i < platesNum; i++) {
+					plates[i].transform.parent = transform;
+					Vector3 v = plates[i].transform.localPosition;
+					v.y = i_startPos;
+					plates[i].transform.localPosition = v;
+					plates[i].transform.Translate(0, -i * plateHeight, 0);
+					Shown[i] = (i < itemNum) ? i + i_startId : -1;
+				}
+				return true;
+			}
+		}
+
+		RowList rows(int items)
+		{
+			StartGame();
+			GameObject go = new GameObject("Rows");
+			SimplePolygon col = poly(go, "ListCollision", 0, 40, 320, 218, true);
+			RowList list = go.AddComponent<RowList>();
+			col.AddMouseCallback((key, str) => {
+				if (str.CompareTo("Rows") != 0) return;
+				list.ScrollMove(key);
+			});
+			list.Fill(items);
+			Frames(1);
+			return list;
+		}
+
+		[Fact]
+		public void AVerticalListFollowsTheFingerUpAndRefillsItsRowsAsTheyPass()
+		{
+			RowList list = rows(20);
+			Assert.Equal(new[] { 0, 1, 2, 3, 4, 5, 6 }, list.Shown);
+
+			// Finger up 100: the rows go up 100, two and a half rows.
+			press(0, 0);
+			for (int i = 1; i <= 5; i++) {
+				hold(0, 20 * i);
+			}
+			Assert.Equal(2, list.StartId);
+			Assert.Equal(new[] { 2, 3, 4, 5, 6, 7, 8 }, list.Shown);
+			Assert.Equal(150f, list.Y(0), 3);
+			Assert.Equal(150f - 6 * 40, list.Y(6), 3);
+
+			// Back down past the top: no row goes below its first place.
+			for (int i = 4; i >= -5; i--) {
+				hold(0, 20 * i);
+			}
+			release(0, -100);
+			Frames(30);
+			Assert.Equal(0, list.StartId);
+			Assert.Equal(130f, list.Y(0), 3);
+			Assert.Equal(new[] { 0, 1, 2, 3, 4, 5, 6 }, list.Shown);
+		}
+
+		[Fact]
+		public void AVerticalListStopsWithItsLastItemAtTheBottomPlace()
+		{
+			RowList list = rows(20);
+
+			for (int n = 0; n < 5; n++) {
+				press(0, -60);
+				for (int i = 1; i <= 10; i++) {
+					hold(0, -60 + 20 * i);
+				}
+				release(0, 140);
+				Frames(60);
+			}
+
+			Assert.Equal(20 - 7, list.StartId);
+			Assert.Equal(19, list.Shown[6]);
+			Assert.Equal(-48f, list.Y(6), 3);
+		}
+
+		[Theory]
+		[InlineData(5, 130f, 0, 130f)]		// shorter than the window: pinned at the top
+		[InlineData(6, 150f, 0, 152f)]		// 6 rows scroll 22 at most
+		[InlineData(20, 150f, 13, 192f)]	// a start saved for a longer list: the end of this one
+		public void ARestoredStartIsKeptWithinTheList(int items, float savedPos, int startId, float firstY)
+		{
+			RowList list = rows(items);
+			list.Restore(items == 20 ? 19 : 3, savedPos);
+
+			Assert.Equal(startId, list.StartId);
+			Assert.Equal(firstY, list.Y(0), 3);
+			for (int i = 0; i < 7; i++) {
+				Assert.True(list.Shown[i] < items);
+			}
+		}
+
+		//----- input and scene helpers
+
+		static void press(float x, float y)
+		{
+			Input.SimulateMouse(screenAt(x, y), true);
+			Player.Frame();
+		}
+
+		static void hold(float x, float y)
+		{
+			Input.SimulateMouse(screenAt(x, y), true);
+			Player.Frame();
+		}
+
+		static void release(float x, float y)
+		{
+			Input.SimulateMouse(screenAt(x, y), false);
+			Player.Frame();
+		}
+
+		/// <summary>
+		/// The screen point the game's camera shows at world point x, y (the touch positions of the
+		/// game are in world units).
+		/// </summary>
+		static Vector3 screenAt(float x, float y)
+		{
+			Camera cam = Camera.mainCamera;
+			if (cam == null) {
+				return new Vector3(x, y, 0);
+			}
+			float half = Screen.height / 2f;
+			Vector3 c = cam.transform.position;
+			return new Vector3(Screen.width / 2f + (x - c.x) / cam.orthographicSize * half, half + (y - c.y) / cam.orthographicSize * half, 0);
+		}
+
+		static void tap(float x, float y)
+		{
+			press(x, y);
+			release(x, y);
+		}
+
+		static GameObject child(GameObject parent, string name, float x, float y)
+		{
+			GameObject go = new GameObject(name);
+			go.transform.parent = parent.transform;
+			go.transform.localPosition = new Vector3(x, y, 0);
+			return go;
+		}
+
+		static SimplePolygon poly(GameObject parent, string name, float x, float y, int w, int h, bool touch)
+		{
+			SimplePolygon p = child(parent, name, x, y).AddComponent<SimplePolygon>();
+			p.TextureSourceWidth = w;
+			p.TextureSourceHeight = h;
+			p.IsMeshCollider = touch;
+			p.DirtyFlag = true;
+			return p;
+		}
+
+		static GameObject scrollBar(string name)
+		{
+			GameObject go = new GameObject(name);
+			poly(go, "BarTop", 0, 0, 6, 3, false);
+			poly(go, "BarMiddle", 0, 0, 6, 1, false);
+			poly(go, "BarBottom", 0, 0, 6, 3, false);
+			return go;
+		}
+
+		/// <summary>
+		/// The game's Resources folder copied beside the save, so the test can add prefabs.
+		/// </summary>
+		string copyResources()
+		{
+			string from = Resources.RootPath;
+			string to = Path.Combine(SaveDir, "Resources");
+			foreach (string f in Directory.GetFiles(from, "*", SearchOption.AllDirectories)) {
+				string dest = Path.Combine(to, Path.GetRelativePath(from, f));
+				Directory.CreateDirectory(Path.GetDirectoryName(dest));
+				File.Copy(f, dest);
+			}
+			Resources.RootPath = to;
+			return to;
+		}
+
+		static void writeAsset(string root, string path, string json)
+		{
+			string file = Path.Combine(root, path);
+			Directory.CreateDirectory(Path.GetDirectoryName(file));
+			File.WriteAllText(file, json);
+		}
+	}
+}

@@ -1,0 +1,169 @@
+using System;
+using System.IO;
+using System.Text.Json.Nodes;
+using UnityEngine;
+using Xunit;
+
+namespace Server
+{
+	/// <summary>
+	/// Downloaded game data (ExternalDataLoader): the title's data check at every start and the
+	/// settings screen's update button.
+	/// </summary>
+	public class DataDownloadTests : ServerTest
+	{
+		static readonly DateTime January = new DateTime(2024, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+		static readonly DateTime February = new DateTime(2024, 2, 1, 0, 0, 0, DateTimeKind.Utc);
+
+		readonly string itemPath = AppHelper.GetLocaleDirName() + "ItemData.unity3d";
+		readonly string mapPath = AppHelper.GetLocaleDirName() + "MapData.unity3d";
+
+		/// <summary>
+		/// The game's item table as a bundle, with the name of one item changed.
+		/// </summary>
+		static string itemTable(string carrotName)
+		{
+			string path = Path.Combine(Boot.RepositoryRoot, "Resources", AppHelper.GetLocaleDirName() + "ItemData.asset");
+			JsonNode table = JsonNode.Parse(File.ReadAllText(path));
+			foreach (JsonNode row in table["Data"].AsArray()) {
+				if ((string)row["ItemId"] == "fd_stuff_003") {
+					row["ItemNameJa"] = carrotName;
+				}
+			}
+			return table.ToJsonString();
+		}
+
+		static string mapTable()
+		{
+			return File.ReadAllText(Path.Combine(Boot.RepositoryRoot, "Resources", AppHelper.GetLocaleDirName() + "MapData.asset"));
+		}
+
+		string carrot
+		{
+			get { return Sys.ItemDataListProp.getData("fd_stuff_003").ItemNameJa; }
+		}
+
+		[Fact]
+		public void TheTitleFetchesOnlyTheNewerFileAndTheTablesLoadFromIt()
+		{
+			PutServerFile(itemPath, itemTable("carrot 1"), January);
+			PutServerFile(mapPath, mapTable(), January);
+			StartToTitle();
+			OpenCommunicationScreen();
+			PressUpdate();
+			PutServerFile(itemPath, itemTable("carrot 2"), February);
+			DateTime mark = new DateTime(2001, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+			File.SetLastWriteTimeUtc(HeldFile(mapPath), mark);
+
+			Restart();
+
+			Assert.False(Loader.NoUpdate);
+			Assert.Contains("carrot 2", File.ReadAllText(HeldFile(itemPath)));
+			Assert.Equal(mark, File.GetLastWriteTimeUtc(HeldFile(mapPath)));
+			Assert.True(ExternalDataLoader.GetIsUseExtData(itemPath));
+			Assert.True(ExternalDataLoader.GetIsUseExtData(mapPath));
+			Assert.Equal("b20240201000000", TitleVersionLabel);
+			Assert.Equal("carrot 2", carrot);
+		}
+
+		[Fact]
+		public void TheSettingsUpdateFetchesWhatTheTitleLeavesForIt()
+		{
+			PutServerFile(itemPath, itemTable("carrot 1"), January);
+
+			// A first start holds nothing, so the title fetches nothing and marks the update.
+			StartToTitle();
+			Assert.False(ExternalDataLoader.GetIsUseExtData(itemPath));
+			Assert.True(Data.IsKoushin);
+			Assert.NotEqual("carrot 1", carrot);
+
+			OpenCommunicationScreen();
+			PressUpdate();
+
+			Assert.True(ExternalDataLoader.GetIsUseExtData(itemPath));
+			Assert.False(Data.IsKoushin);
+			Assert.True(Data.IsUseDLC);
+			Assert.Equal("carrot 1", carrot);
+
+			// Pressed again with nothing newer on the server.
+			Press("SonotaTsuushinKoushin");
+			Assert.Equal(Msg("gamen09_207") + Environment.NewLine + "(20240101000000)", Ok());
+		}
+
+		[Fact]
+		public void WithTheServerDownTheTitleGoesOnWithTheGamesOwnData()
+		{
+			ExternalDataLoader.ServerPath = new string[] { DeadServerUrl() };
+
+			StartToTitle();
+
+			Assert.True(Loader.IsError);
+			Assert.Equal(10002, Data.ExtDataErrorCode);
+			Assert.NotNull(Sys.ItemDataListProp);
+		}
+
+		[Theory]
+		[InlineData("1.3.2", false)]
+		[InlineData("1.2.9", false)]
+		[InlineData("1.3.10", true)]
+		[InlineData("1.4", true)]
+		public void AnAppOlderThanTheServerAsksIsTooOld(string minimum, bool old)
+		{
+			Server.MinAppVersion = minimum;
+			DateTime start = DateTime.Now;
+
+			StartOnScreens();
+			FramesUntil(() => Loader.loadStartDate >= start && (Loader.IsLoaded || Loader.IsError));
+
+			Assert.Equal(old, Loader.IsAppOldError);
+		}
+
+		[Fact]
+		public void AnAppTooOldEndsAtTheTitle()
+		{
+			Server.MinAppVersion = "2.0";
+
+			StartOnScreens();
+
+			Assert.Equal(Msg("gamen09_203"), Ok());
+			Assert.True(Player.IsQuitRequested);
+		}
+
+		[Fact]
+		public void HeldDataThatWasLostIsFetchedAgainAtTheTitle()
+		{
+			PutServerFile(itemPath, itemTable("carrot 1"), January);
+			StartToTitle();
+			OpenCommunicationScreen();
+			PressUpdate();
+			File.Delete(HeldFile(itemPath));
+
+			Restart();
+
+			Assert.True(Loader.IsLostDataExist);
+			Assert.True(File.Exists(HeldFile(itemPath)));
+			Assert.False(Data.IsExtDataLostError);
+			Assert.Equal("carrot 1", carrot);
+		}
+
+		[Fact]
+		public void LostDataWithTheServerDownEndsTheGameAtTheTitleEachStart()
+		{
+			PutServerFile(itemPath, itemTable("carrot 1"), January);
+			StartToTitle();
+			OpenCommunicationScreen();
+			PressUpdate();
+			File.Delete(HeldFile(itemPath));
+			Server.Dispose();
+
+			Restart(toTitle: false);
+
+			Assert.Equal(Msg("gamen09_000") + "(10002)", Ok());
+			Assert.Equal(Msg("gamen09_203"), Ok());
+			Assert.True(Player.IsQuitRequested);
+
+			Restart(toTitle: false);
+			Assert.Equal(Msg("gamen09_000") + "(10002)", Ok());
+		}
+	}
+}

@@ -1,0 +1,277 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using LocalExt;
+using UnityEngine;
+using Xunit;
+
+namespace Server
+{
+	/// <summary>
+	/// The game against the stand-in server, started in-process on a free loopback port with an
+	/// empty data folder; the game's server setting (ExternalDataLoader.ServerPath) points at it.
+	/// The jobs run through the title scene and the settings screens, whose prefabs (screen art,
+	/// not in the project) come from tests/Server/Data/Resources laid over the game's Resources.
+	/// Buttons are pressed by calling what a tap on them calls (ButtonSubmitCallback).
+	/// </summary>
+	public abstract class ServerTest : GameTest
+	{
+		protected readonly string ServerDir = Path.Combine(Path.GetTempPath(), "gameserver-" + Guid.NewGuid().ToString("N"));
+		protected readonly GameServer Server;
+		protected SystemScene Sys;
+		readonly string[] settingBefore = ExternalDataLoader.ServerPath;
+		string screensRoot;
+
+		protected ServerTest()
+		{
+			Directory.CreateDirectory(ServerDir);
+			Server = new GameServer(ServerDir, 0);
+			Server.Start();
+			ExternalDataLoader.ServerPath = new string[] { Server.Url };
+		}
+
+		/// <summary>
+		/// The address of a stand-in server that has stopped: nothing answers there.
+		/// </summary>
+		protected string DeadServerUrl()
+		{
+			GameServer gone = new GameServer(ServerDir, 0);
+			gone.Start();
+			gone.Dispose();
+			return gone.Url;
+		}
+
+		protected ExternalDataLoader Loader
+		{
+			get { return SystemScene.ExtDataLoader; }
+		}
+
+		#region start
+		/// <summary>
+		/// Boots the game on the test screens and runs the title until it waits for a tap.
+		/// </summary>
+		protected void StartToTitle()
+		{
+			StartOnScreens();
+			WaitForTitle();
+		}
+
+		/// <summary>
+		/// Boots the game on the test screens; the title starts.
+		/// </summary>
+		protected void StartOnScreens()
+		{
+			if (screensRoot == null) {
+				screensRoot = Path.Combine(SaveDir, "Resources");
+				copyTree(Path.Combine(Boot.RepositoryRoot, "Resources"), screensRoot);
+				copyTree(Path.Combine(Boot.RepositoryRoot, "tests", "Server", "Data", "Resources"), screensRoot);
+			}
+			Resources.RootPath = screensRoot;
+			Sys = Boot.CreateScene();
+			// The fader's frame count is set in the boot scene.
+			if (SystemScene.fpp.FadingFrames == 0) {
+				SystemScene.fpp.FadingFrames = 10;
+			}
+			new GameObject("NativeMsgReceiver").AddComponent<NativeMessageReceiver>();
+			Player.Frame();
+		}
+
+		/// <summary>
+		/// Ends the run and starts the game again, on the same save folder or on another device's.
+		/// </summary>
+		protected void Restart(string saveDir = null, bool toTitle = true)
+		{
+			Boot.Setup(saveDir ?? SaveDir);
+			StartOnScreens();
+			if (toTitle) {
+				WaitForTitle();
+			}
+		}
+
+		protected void WaitForTitle()
+		{
+			FramesUntil(() => {
+				GameObject touch = GameObject.Find("TouchToStart");
+				return touch != null && touch.GetComponent<SimplePolygon>().visible;
+			});
+		}
+
+		/// <summary>
+		/// What the title shows as the data version.
+		/// </summary>
+		protected string TitleVersionLabel
+		{
+			get { return GameObject.Find("ExtDataVersion").GetComponent<TextMesh>().text; }
+		}
+
+		static void copyTree(string from, string to)
+		{
+			foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories)) {
+				string dest = Path.Combine(to, Path.GetRelativePath(from, file));
+				Directory.CreateDirectory(Path.GetDirectoryName(dest));
+				File.Copy(file, dest, true);
+			}
+		}
+		#endregion
+
+		#region settings screens
+		/// <summary>
+		/// Opens the settings menu and from it the communication screen, and waits for its slide.
+		/// </summary>
+		protected void OpenCommunicationScreen()
+		{
+			GameObject menu = UnityEngine.Object.Instantiate(Resources.Load("common/Prefabs/Sonota/SonotaMenuRoot")) as GameObject;
+			menu.transform.parent = SystemScene.InstantiateObjects.transform;
+			Press("SonotaMenuTsuushin");
+			FramesUntil(() => {
+				SonotaTsuushinRootComponent screen = UnityEngine.Object.FindObjectOfType<SonotaTsuushinRootComponent>();
+				return screen != null && screen.transform.localPosition.x <= 0f;
+			});
+		}
+
+		protected static void Press(string button)
+		{
+			ZukanMogumonSwitchButtonComponent found = null;
+			FramesUntil(() => {
+				foreach (ZukanMogumonSwitchButtonComponent b in UnityEngine.Object.FindObjectsOfType<ZukanMogumonSwitchButtonComponent>()) {
+					if (b.gameObject.name == button) {
+						found = b;
+					}
+				}
+				return found != null;
+			});
+			found.ButtonSubmitCallback();
+		}
+
+		protected string Msg(string id)
+		{
+			return Sys.DialogMsgDataListProp.getData(id).Msg;
+		}
+
+		/// <summary>
+		/// Waits for the dialog, presses one of its buttons and waits until it has closed; gives
+		/// the message it showed.
+		/// </summary>
+		protected static string Answer<T>(string messageChild, string button) where T : Component
+		{
+			T dialog = null;
+			FramesUntil(() => (dialog = UnityEngine.Object.FindObjectOfType<T>()) != null);
+			string message = dialog.GetComponentFromChildren<TextMesh>(messageChild).text;
+			dialog.GetComponentFromChildren<ZukanMogumonSwitchButtonComponent>(button).ButtonSubmitCallback();
+			FramesUntil(() => dialog == null);
+			return message;
+		}
+
+		protected static string Ok()
+		{
+			return Answer<MesWin05Component>("MesWin05Message", "MesWin05OKButton");
+		}
+
+		protected static string Yes()
+		{
+			return Answer<MesWin05Component>("MesWin05Message", "MesWin05YesButton");
+		}
+
+		/// <summary>
+		/// The backup button with its three confirmations; gives the message of the dialog that
+		/// offers to mail the id and password, after closing it.
+		/// </summary>
+		protected string BackUp()
+		{
+			Press("SonotaTsuushinSaveUserData");
+			Assert.Equal(Msg("gamen09_003"), Ok());
+			Assert.Equal(Msg("gamen09_007"), Yes());
+			Assert.Equal(Msg("gamen09_302"), Yes());
+			return Answer<MesWin09Component>("MesWin09Message", "MesWin09TojiruButton");
+		}
+
+		/// <summary>
+		/// The restore button: the data check, the confirmation, the id and password typed into
+		/// the dialog; gives the message of the dialog that follows, after closing it.
+		/// </summary>
+		protected string Restore(string userId, string password)
+		{
+			Press("SonotaTsuushinLoadUserData");
+			Assert.Equal(Msg("gamen09_018"), Yes());
+
+			TanmatuIkouWindowComponent window = null;
+			FramesUntil(() => (window = UnityEngine.Object.FindObjectOfType<TanmatuIkouWindowComponent>()) != null);
+			type(window, "TanmatuIkouIdField", userId);
+			type(window, "TanmatuIkouPassField", password);
+			window.GetComponentFromChildren<ZukanMogumonSwitchButtonComponent>("TanmatuIkouYesButton").ButtonSubmitCallback();
+			FramesUntil(() => window == null);
+			return Ok();
+		}
+
+		static void type(TanmatuIkouWindowComponent window, string field, string text)
+		{
+			window.GetComponentFromChildren<ZukanMogumonSwitchButtonComponent>(field).ButtonSubmitCallback();
+			TouchScreenKeyboard.SimulateInput(text);
+			Frames(2);
+		}
+		#endregion
+
+		#region data
+		/// <summary>
+		/// The communication screen's update button, until the tables are loaded again.
+		/// </summary>
+		protected void PressUpdate()
+		{
+			Press("SonotaTsuushinKoushin");
+			FramesUntil(() => Loader.IsLoaded || Loader.IsError);
+			FramesUntil(() => Sys.gameDataLoader.IsLoaded());
+			Frames(2);
+		}
+
+		/// <summary>
+		/// LoadExternaiData, then UpdateLoading every frame until loaded or failed, as the title does.
+		/// </summary>
+		protected void LoadExtData(bool full)
+		{
+			Loader.LoadExternaiData(Sys, full);
+			FramesUntil(() => {
+				Loader.UpdateLoading(Sys);
+				return Loader.IsLoaded || Loader.IsError;
+			});
+		}
+
+		/// <summary>
+		/// Puts a data file on the server with the given time as its version.
+		/// </summary>
+		protected void PutServerFile(string path, string content, DateTime version)
+		{
+			string file = Path.Combine(ServerDir, path);
+			Directory.CreateDirectory(Path.GetDirectoryName(file));
+			File.WriteAllText(file, content);
+			File.SetLastWriteTimeUtc(file, version);
+		}
+
+		protected static string HeldFile(string path)
+		{
+			return Path.Combine(ExternalDataLoader.GetExtDataRootPath(), path);
+		}
+		#endregion
+
+		/// <summary>
+		/// Frames until the condition holds (the server answers on other threads).
+		/// </summary>
+		protected static void FramesUntil(Func<bool> done, double seconds = 15)
+		{
+			Stopwatch clock = Stopwatch.StartNew();
+			while (!done()) {
+				Assert.True(clock.Elapsed.TotalSeconds < seconds, "timed out");
+				Player.Frame();
+				Thread.Sleep(1);
+			}
+		}
+
+		public override void Dispose()
+		{
+			base.Dispose();
+			ExternalDataLoader.ServerPath = settingBefore;
+			Server.Dispose();
+			try { Directory.Delete(ServerDir, true); } catch (IOException) { }
+		}
+	}
+}
