@@ -254,7 +254,7 @@ public class ExternalDataLoader
 	/// <summary>
 	/// バージョンの比較。. で区切った数字を順に比べる（数字でなければ文字列として比べる）。
 	/// </summary>
-	public static int CompareVersion(string a, string b)
+	private static int compareVersion(string a, string b)
 	{
 		string[] pa = a.Split('.');
 		string[] pb = b.Split('.');
@@ -400,7 +400,7 @@ public class ExternalDataLoader
 		serverList = list;
 
 		// アプリのバージョン確認
-		if (CompareVersion(AppHelper.AppVersion, headers[AppVersionKey]) < 0)
+		if (compareVersion(AppHelper.AppVersion, headers[AppVersionKey]) < 0)
 		{
 			Debug.Log("ExternalDataLoader : app " + AppHelper.AppVersion + " < " + headers[AppVersionKey]);
 			IsAppOldError = true;
@@ -418,7 +418,7 @@ public class ExternalDataLoader
 			}
 			else if (held != null)
 			{
-				if (CompareVersion(held.version, body.version) < 0)
+				if (compareVersion(held.version, body.version) < 0)
 				{
 					downloadList.Add(body);
 				}
@@ -549,7 +549,7 @@ public class ExternalDataLoader
 		string version = string.Empty;
 		foreach (ExternalDataInfoBody body in list)
 		{
-			if (CompareVersion(version, body.version) < 0)
+			if (compareVersion(version, body.version) < 0)
 			{
 				version = body.version;
 			}

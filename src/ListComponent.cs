@@ -159,6 +159,11 @@ public class List : LocalMono
 	void onEndButtonUp()
 	{
 		var uData = AppHelper.GetUserData();
+		// Closing the results ends the trip: the carried items are cleared and the mogu waits at home.
+		uData.ClearGetHakenItemNum();
+		uData.ClearGetStuffItemNum();
+		uData.ClearGetZokuseiItemNum();
+		uData.GetCurrentMogu().HakenState = Mogu.EnumHakenState.Taiki;
 		// Only the end button's fade sets isEnd, so IsEnd turns true after that fade completes.
 		m_endButton.StartAlphaFading (this, AnimationNumber.CreateFadingOutCount (), () => { isEnd = true;} );
 		listBg.StartAlphaFading(this, AnimationNumber.CreateFadingOutCount());

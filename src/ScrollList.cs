@@ -101,7 +101,9 @@ public abstract class ScrollList : LocalMono
 	{
 		base.onUpdate();
 		// 指がリストの外で離れた時もドラッグを終える
-
+		if(isDrag && !Input.GetMouseButton(0)) {
+			Release();
+		}
 		if(isDrag || speed == 0.0f) {
 			return;
 		}

@@ -42,7 +42,13 @@ public static class Boot
 		cam.AddComponent<AdjustCamera>();
 		new GameObject("BeeConnectMekakushi").AddComponent<SimplePolygon>();
 		new GameObject("ForCoroutine").AddComponent<ForCoroutine>();
-		new GameObject("GlobalFader").AddComponent<FadingPlainPolygon>();
+		// The fader's inspector values: black, the project's fade length; set before its Awake.
+		GameObject fader = new GameObject("GlobalFader");
+		fader.SetActive(false);
+		FadingPlainPolygon fpp = fader.AddComponent<FadingPlainPolygon>();
+		fpp.BaseColor = Color.black;
+		fpp.FadingFrames = AnimationNumber.FadingFrame;
+		fader.SetActive(true);
 		GameObject audio = new GameObject("AppAudioMaster");
 		addAudioSources(audio, "AudioAMB", AppAudioMasterComponent.ambNum);
 		addAudioSources(audio, "AudioJNG", AppAudioMasterComponent.jngNum);

@@ -441,6 +441,72 @@ namespace Screens
 			}
 		}
 
+		//----- the results list of a trip (PlateParent under the List screen)
+
+		[Fact]
+		public void TheResultsListShowsWhatTheMoguBroughtBackAndClosingItEndsTheTrip()
+		{
+			string root = copyResources();
+			writeAsset(root, "common/Prefabs/UrumonoPlate.prefab",
+				"{\"class\":\"GameObject\",\"components\":[{\"class\":\"UrumonoPlateComponent\"}],\"children\":[" +
+				"{\"class\":\"GameObject\",\"name\":\"PlateBG\",\"components\":[{\"class\":\"SimplePolygon\"}]}," +
+				"{\"class\":\"GameObject\",\"name\":\"PlateIcon\",\"components\":[{\"class\":\"SimplePolygon\"}]}," +
+				"{\"class\":\"GameObject\",\"name\":\"PlateName\",\"components\":[{\"class\":\"TextMesh\"}]}," +
+				"{\"class\":\"GameObject\",\"name\":\"PlateItemNum\",\"components\":[{\"class\":\"TextMesh\"}]}]}");
+			writeAsset(root, "common/Images/food/Materials/stufficon.mat", "{\"class\":\"Material\"}");
+			sys = StartGame();
+			LoadTables(sys);
+			// The title loads the message table.
+			sys.DialogMsgDataListProp = Resources.Load(AppHelper.GetLocaleDirName() + "DialogMsgData") as DialogMsgDataList;
+			// Back from map 1 with 2, 1, 0 and 3 of its four items and the second attribute stone.
+			Mogu m = Data.GetCurrentMogu();
+			m.HakensakiId = 1;
+			m.GetHakenItemNum = new[] { 2, 1, 0, 3 };
+			m.GetZokuseiItem = 1;
+
+			GameObject frame = new GameObject("ListFrameParent");
+			poly(frame, "ListFrame", 0, 0, 0, 0, false);
+			poly(frame, "StageName", 0, 0, 0, 0, false);
+			frame.AddComponent<ListFrameComponent>();
+			GameObject list = new GameObject("List");
+			foreach (string name in new[] { "ListBg", "StageName" }) {
+				poly(list, name, 0, 0, 0, 0, false);
+			}
+			poly(list, "EndButton", 0, -200, 100, 40, true);
+			poly(list, "ListCollision", 0, 40, 320, 218, true);
+			GameObject parent = child(list, "PlateParent", 0, 0);
+			parent.AddComponent<PlateParent>();
+			List screen = list.AddComponent<List>();
+			Frames(2);
+
+			Assert.True(parent.GetComponent<PlateParent>().IsLoaded());
+			string[] rows = new string[7];
+			int shown = 0;
+			for (int i = 0; i < parent.transform.childCount; i++) {
+				Transform plate = parent.transform.GetChild(i);
+				if (!plate.gameObject.activeSelf) continue;
+				shown++;
+				// Rows are 40 apart from y 130 down.
+				int row = Mathf.RoundToInt((130f - plate.localPosition.y) / 40f);
+				rows[row] = plate.Find("PlateName").GetComponent<TextMesh>().text + " " + plate.Find("PlateItemNum").GetComponent<TextMesh>().text;
+			}
+			ItemDataList items = sys.ItemDataListProp;
+			string count = sys.DialogMsgDataListProp.getData("gamen03_002").Msg;
+			Assert.Equal(4, shown);
+			Assert.Equal(items.getData("fd_stuff_003").ItemNameJa + " " + count.Replace("{num}", "2"), rows[0]);
+			Assert.Equal(items.getData("fd_stuff_005").ItemNameJa + " " + count.Replace("{num}", "1"), rows[1]);
+			Assert.Equal(items.getData("fd_stuff_001").ItemNameJa + " " + count.Replace("{num}", "3"), rows[2]);
+			Assert.Equal(items.getData("at_stuff_002").ItemNameJa + " " + count.Replace("{num}", "1"), rows[3]);
+			// Five rows at most fit in the window: the list has nothing to scroll.
+			Assert.False(parent.GetComponent<PlateParent>().IsDispScrollBar);
+
+			// Closing the results ends the trip.
+			tap(0, -200);
+			Assert.Equal(Mogu.EnumHakenState.Taiki, m.HakenState);
+			Assert.Equal(new[] { 0, 0, 0, 0 }, m.GetHakenItemNum);
+			Assert.True(m.GetZokuseiItem < 0);
+		}
+
 		//----- input and scene helpers
 
 		static void press(float x, float y)

@@ -23,7 +23,7 @@ namespace Server
 		/// </summary>
 		static string itemTable(string carrotName)
 		{
-			string path = Path.Combine(Boot.RepositoryRoot, "Resources", AppHelper.GetLocaleDirName() + "ItemData.asset");
+			string path = Path.Combine(RepositoryRoot(), "Resources", AppHelper.GetLocaleDirName() + "ItemData.asset");
 			JsonNode table = JsonNode.Parse(File.ReadAllText(path));
 			foreach (JsonNode row in table["Data"].AsArray()) {
 				if ((string)row["ItemId"] == "fd_stuff_003") {
@@ -35,7 +35,7 @@ namespace Server
 
 		static string mapTable()
 		{
-			return File.ReadAllText(Path.Combine(Boot.RepositoryRoot, "Resources", AppHelper.GetLocaleDirName() + "MapData.asset"));
+			return File.ReadAllText(Path.Combine(RepositoryRoot(), "Resources", AppHelper.GetLocaleDirName() + "MapData.asset"));
 		}
 
 		string carrot

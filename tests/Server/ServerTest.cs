@@ -64,8 +64,8 @@ namespace Server
 		{
 			if (screensRoot == null) {
 				screensRoot = Path.Combine(SaveDir, "Resources");
-				copyTree(Path.Combine(Boot.RepositoryRoot, "Resources"), screensRoot);
-				copyTree(Path.Combine(Boot.RepositoryRoot, "tests", "Server", "Data", "Resources"), screensRoot);
+				copyTree(Path.Combine(RepositoryRoot(), "Resources"), screensRoot);
+				copyTree(Path.Combine(RepositoryRoot(), "tests", "Server", "Data", "Resources"), screensRoot);
 			}
 			Resources.RootPath = screensRoot;
 			Sys = Boot.CreateScene();
