@@ -33,10 +33,12 @@ public static class Boot
 	}
 
 	/// <summary>
-	/// SystemScene comes last: its Awake finds the others and starts the title.
+	/// SystemScene's component comes last: its Awake finds the others and starts the title. Its
+	/// object comes first, so it updates first, as in the scene.
 	/// </summary>
 	public static SystemScene CreateScene()
 	{
+		GameObject system = new GameObject("SystemScene");
 		GameObject cam = new GameObject("Main Camera");
 		cam.AddComponent<Camera>();
 		cam.AddComponent<AdjustCamera>();
@@ -55,7 +57,8 @@ public static class Boot
 		addAudioSources(audio, "AudioSE", AppAudioMasterComponent.seNum);
 		addAudioSources(audio, "AudioBGM", AppAudioMasterComponent.bgmNum);
 		audio.AddComponent<AppAudioMasterComponent>();
-		new GameObject("SystemScene").AddComponent<SystemScene>();
+		new GameObject("NativeMsgReceiver").AddComponent<NativeMessageReceiver>();
+		system.AddComponent<SystemScene>();
 		return SystemScene.sys;
 	}
 

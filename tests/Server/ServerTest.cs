@@ -69,11 +69,6 @@ namespace Server
 			}
 			Resources.RootPath = screensRoot;
 			Sys = Boot.CreateScene();
-			// The fader's frame count is set in the boot scene.
-			if (SystemScene.fpp.FadingFrames == 0) {
-				SystemScene.fpp.FadingFrames = 10;
-			}
-			new GameObject("NativeMsgReceiver").AddComponent<NativeMessageReceiver>();
 			Player.Frame();
 		}
 
@@ -222,18 +217,6 @@ namespace Server
 			FramesUntil(() => Loader.IsLoaded || Loader.IsError);
 			FramesUntil(() => Sys.gameDataLoader.IsLoaded());
 			Frames(2);
-		}
-
-		/// <summary>
-		/// LoadExternaiData, then UpdateLoading every frame until loaded or failed, as the title does.
-		/// </summary>
-		protected void LoadExtData(bool full)
-		{
-			Loader.LoadExternaiData(Sys, full);
-			FramesUntil(() => {
-				Loader.UpdateLoading(Sys);
-				return Loader.IsLoaded || Loader.IsError;
-			});
 		}
 
 		/// <summary>
