@@ -214,8 +214,8 @@ public class HeyaRoot : LocalMono {
 	}
 	
 	/// <summary>
-	/// Needs the picker loaded; each plate captures its own index p, so a tap applies the p-th item
-	/// of the current list to the furniture kind in KaguTypeState.
+	/// Needs the picker loaded; each plate captures its own index p, so a tap applies the item the
+	/// plate shows (StartId + p) of the current list to the furniture kind in KaguTypeState.
 	/// </summary>
 	public void SetPlateCallback() {
 		for(int i = 0; i < selectBoxPlateParent.PlatesNum; i++) {

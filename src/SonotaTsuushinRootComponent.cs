@@ -660,8 +660,8 @@ public class SonotaTsuushinRootComponent : LocalMono2
 									// バックアップの読み取りに成功
 									// リストアリクエストを吐く
 									UserData ud = AppHelper.GetUserData();
-									// The restore flag is set before the size check, so it is
-									// already set even when the size check rejects the data.
+									// The restore flag is set before the size check, which clears
+									// it again when it rejects the data.
 									ud.HukugenFlag = true;
 									
 									int byt = 1 * dss.CheckDownloadUrlResultTelvotro.CheckDownloadData.Length;
