@@ -7,12 +7,16 @@ public class StartTests : GameTest
 	string run()
 	{
 		TextWriter console = Console.Out;
+		string cwd = Directory.GetCurrentDirectory();
 		StringWriter output = new StringWriter();
 		Console.SetOut(output);
+		// Started from the repository, as the README does.
+		Directory.SetCurrentDirectory(RepositoryRoot());
 		try {
 			Assert.Equal(0, Program.Main(new string[] { "--frames", "5", "--save", SaveDir }));
 		} finally {
 			Console.SetOut(console);
+			Directory.SetCurrentDirectory(cwd);
 		}
 		return output.ToString();
 	}

@@ -25,7 +25,12 @@ public abstract class GameTest : IDisposable
 		Resources.RootPath = Path.Combine(RepositoryRoot(), "Resources");
 	}
 
-	public static string RepositoryRoot([CallerFilePath] string here = "")
+	public static string RepositoryRoot()
+	{
+		return twoUp();
+	}
+
+	static string twoUp([CallerFilePath] string here = "")
 	{
 		return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(here), "..", ".."));
 	}
