@@ -144,10 +144,8 @@ namespace Rules
 		[Fact]
 		public void AMissingTableLeavesOnlyItsOwnPropertyUnset()
 		{
-			string root = System.IO.Path.Combine(SaveDir, "Resources");
-			copyTree(Resources.RootPath, root);
+			string root = CopyResources();
 			System.IO.File.Delete(System.IO.Path.Combine(root, AppHelper.GetLocaleDirName(), "ObachanData.asset"));
-			Resources.RootPath = root;
 
 			StartWithTables();
 
@@ -155,17 +153,6 @@ namespace Rules
 			Assert.Null(Sys.ObachanDataListProp);
 			Assert.NotNull(Sys.HakenBgDataListProp);
 			Assert.NotNull(Sys.RecipeDataListProp);
-		}
-
-		static void copyTree(string from, string to)
-		{
-			foreach (string dir in System.IO.Directory.GetDirectories(from, "*", System.IO.SearchOption.AllDirectories)) {
-				System.IO.Directory.CreateDirectory(dir.Replace(from, to));
-			}
-			System.IO.Directory.CreateDirectory(to);
-			foreach (string file in System.IO.Directory.GetFiles(from, "*", System.IO.SearchOption.AllDirectories)) {
-				System.IO.File.Copy(file, file.Replace(from, to));
-			}
 		}
 	}
 }

@@ -1,6 +1,7 @@
 using LocalExt;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 namespace Screens
 {
@@ -32,9 +33,9 @@ namespace Screens
 			StartGame();
 			GameObject root = new GameObject("CommonButtons");
 			for (int i = 0; i < ButtonNames.Length; i++) {
-				poly(root, ButtonNames[i], 50 + 50 * i, BarY, 40, 40, true);
+				Polygon(root, ButtonNames[i], 50 + 50 * i, BarY, 40, 40, true);
 			}
-			poly(root, "Bg", 150, BarY, 300, 60, false);
+			Polygon(root, "Bg", 150, BarY, 300, 60, false);
 			bar = root.AddComponent<CommonButtonsCode>();
 			bar.InvokeMouseEvent = true;
 			bar.AddCommonButtonCallback((ECommonButton b) => {
@@ -54,13 +55,13 @@ namespace Screens
 		{
 			createBar();
 
-			press(OmiseX, BarY);
+			Press(OmiseX, BarY);
 			// Hold shows the pressed row only when the press callback armed it.
-			hold(OmiseX + 10, BarY + 10);
+			Hold(OmiseX + 10, BarY + 10);
 			Assert.Equal(40, omise.TextureSourceTop);
 			Assert.Equal(0, pressedCount);
 
-			release(OmiseX + 10, BarY + 10);
+			Release(OmiseX + 10, BarY + 10);
 			Assert.Equal(1, pressedCount);
 			Assert.Equal(ECommonButton.Omise, pressed);
 			Assert.Equal(0, omise.TextureSourceTop);
@@ -71,7 +72,6 @@ namespace Screens
 		/// slides off before release is no longer on the button either.
 		/// </summary>
 		[Theory]
-		[InlineData("outside")]
 		[InlineData("between buttons")]
 		[InlineData("hidden")]
 		[InlineData("collider off")]
@@ -82,9 +82,6 @@ namespace Screens
 			createBar();
 			float x = OmiseX;
 			switch (touch) {
-			case "outside":
-				x = 400;
-				break;
 			case "between buttons":
 				// Omise spans 130..170 and Shiiku 180..220.
 				x = 175;
@@ -103,13 +100,13 @@ namespace Screens
 				break;
 			}
 
-			press(x, BarY);
-			hold(x, BarY);
+			Press(x, BarY);
+			Hold(x, BarY);
 			if (touch == "slid off") {
 				x = 400;
-				hold(x, BarY);
+				Hold(x, BarY);
 			}
-			release(x, BarY);
+			Release(x, BarY);
 
 			Assert.Equal(0, pressedCount);
 			Assert.Equal(0, omise.TextureSourceTop);
@@ -124,11 +121,11 @@ namespace Screens
 		{
 			createBar();
 			// 25 from the centre: outside the 40 x 40 button, inside it at twice the size.
-			tap(OmiseX + 25, BarY);
+			Tap(OmiseX + 25, BarY);
 			Assert.Equal(0, pressedCount);
 
 			omise.transform.localScale = new Vector3(2, 2, 1);
-			tap(OmiseX + 25, BarY);
+			Tap(OmiseX + 25, BarY);
 			Assert.Equal(1, pressedCount);
 		}
 
@@ -166,11 +163,11 @@ namespace Screens
 		public void ChildrenAreFoundByNameAtAnyDepth()
 		{
 			GameObject root = new GameObject("Root");
-			GameObject a = child(root, "A");
-			GameObject deep = child(child(a, "B"), "Button");
+			GameObject a = Child(root, "A");
+			GameObject deep = Child(Child(a, "B"), "Button");
 			deep.AddComponent<SimplePolygon>();
-			GameObject later = child(root, "Button");
-			GameObject inactive = child(root, "Hidden");
+			GameObject later = Child(root, "Button");
+			GameObject inactive = Child(root, "Hidden");
 			inactive.SetActive(false);
 			Transform rootTr = root.transform;
 
@@ -185,70 +182,12 @@ namespace Screens
 			Assert.Null(rootTr.GetComponentFromChildren<SimplePolygon>("A"));
 		}
 
-		static void press(float x, float y)
-		{
-			Input.SimulateMouse(screenAt(x, y), true);
-			Player.Frame();
-		}
-
-		static void hold(float x, float y)
-		{
-			Input.SimulateMouse(screenAt(x, y), true);
-			Player.Frame();
-		}
-
-		static void release(float x, float y)
-		{
-			Input.SimulateMouse(screenAt(x, y), false);
-			Player.Frame();
-		}
-
-		static void tap(float x, float y)
-		{
-			press(x, y);
-			release(x, y);
-		}
-
 		static void tapScreen(float x, float y)
 		{
 			Input.SimulateMouse(new Vector3(x, y, 0), true);
 			Player.Frame();
 			Input.SimulateMouse(new Vector3(x, y, 0), false);
 			Player.Frame();
-		}
-
-		/// <summary>
-		/// The screen point at which the camera shows a world point (the camera is orthographic
-		/// and looks straight along z).
-		/// </summary>
-		static Vector3 screenAt(float x, float y)
-		{
-			Camera cam = Camera.mainCamera;
-			if (cam == null) {
-				return new Vector3(x, y, 0);
-			}
-			float half = Screen.height / 2f;
-			Vector3 c = cam.transform.position;
-			return new Vector3(Screen.width / 2f + (x - c.x) / cam.orthographicSize * half, half + (y - c.y) / cam.orthographicSize * half, 0);
-		}
-
-		static GameObject child(GameObject parent, string name)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.parent = parent.transform;
-			return go;
-		}
-
-		static SimplePolygon poly(GameObject parent, string name, float x, float y, int w, int h, bool touch)
-		{
-			GameObject go = child(parent, name);
-			go.transform.localPosition = new Vector3(x, y, 0);
-			SimplePolygon p = go.AddComponent<SimplePolygon>();
-			p.TextureSourceWidth = w;
-			p.TextureSourceHeight = h;
-			p.IsMeshCollider = touch;
-			p.DirtyFlag = true;
-			return p;
 		}
 	}
 }

@@ -3,6 +3,7 @@ using System.IO;
 using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 namespace Screens
 {
@@ -27,18 +28,16 @@ namespace Screens
 		OmiseDownPartsCode panel;
 		GameObject root;
 
-		UserData data { get { return Data; } }
-
 		/// <summary>
 		/// Opens the shop with these dishes on the counter (by No; -1 for an empty slot).
 		/// </summary>
 		void openShop(params int[] counter)
 		{
-			string res = copyResources();
+			string res = CopyResources();
 			// The shopkeeper's lines about a dish, and one spring dish.
 			foreach (string lang in new[] { "ja", "en" }) {
 				// The shop's screen material; the counter shows once it is loaded.
-				writeAsset(res, lang + "/Images/gamen/Materials/gamen_03_02" + lang + ".mat", "{\"class\":\"Material\"}");
+				WriteAsset(res, lang + "/Images/gamen/Materials/gamen_03_02" + lang + ".mat", "{\"class\":\"Material\"}");
 				addRows(res, lang + "/ObachanData.asset",
 					"{\"Id\":\"oba_00_0011\",\"Msg\":\"{num}\"}",
 					"{\"Id\":\"oba_00_0012\",\"Msg\":\"-\"}",
@@ -51,39 +50,39 @@ namespace Screens
 			LoadTables(sys);
 
 			// Dishes chosen earlier today are kept on the counter.
-			data.PrevOmiseTime = DateTime.Now;
+			Data.PrevOmiseTime = DateTime.Now;
 			for (int i = 0; i < 5; i++) {
-				data.OmiseRyouriNo[i] = counter[i];
+				Data.OmiseRyouriNo[i] = counter[i];
 			}
 
 			root = new GameObject("OmiseSceneRoot(Clone)");
 			for (int i = 0; i < 5; i++) {
-				poly(root, "Ryouri" + (i + 1), dishAt[i].x, dishAt[i].y, 80, 80, true);
-				poly(root, "Urikire" + (i + 1), dishAt[i].x, dishAt[i].y, 80, 80, false);
+				Polygon(root, "Ryouri" + (i + 1), dishAt[i].x, dishAt[i].y, 80, 80, true);
+				Polygon(root, "Urikire" + (i + 1), dishAt[i].x, dishAt[i].y, 80, 80, false);
 			}
 			foreach (string name in new[] { "OmiseBg", "ObachanCol", "RegiCol", "NabeCol", "Hato", "Nabe", "NabeHuta", "KoushinMarkSonota", "KoushinMarkZukan" }) {
-				poly(root, name, 0, 0, 0, 0, false);
+				Polygon(root, name, 0, 0, 0, 0, false);
 			}
-			child(root, "Serihu", 0, 0).AddComponent<TextMesh>();
+			Child(root, "Serihu").AddComponent<TextMesh>();
 			foreach (string name in new[] { "Obachan", "UruMark", "RecipeMark", "FirstRecipeMark", "FirstUruMark" }) {
-				child(root, name, 0, 0).AddComponent<SsSprite>();
+				Child(root, name).AddComponent<SsSprite>();
 			}
-			GameObject teku = child(root, "TekuParent", 0, 0);
-			poly(teku, "StatusTeku", 0, 0, 0, 0, false);
-			digits(child(teku, "TekuDigits", 0, 0)).AddComponent<TekuDigit8Code>();
+			GameObject teku = Child(root, "TekuParent");
+			Polygon(teku, "StatusTeku", 0, 0, 0, 0, false);
+			digits(Child(teku, "TekuDigits")).AddComponent<TekuDigit8Code>();
 			teku.AddComponent<TekuCode>();
-			GameObject buttons = child(root, "CommonButtons", 0, -400);
+			GameObject buttons = Child(root, "CommonButtons", 0, -400);
 			foreach (string name in new[] { "Asobikata", "Map", "Omise", "Shiiku", "Zukan", "Bg" }) {
-				poly(buttons, name, 0, 0, 0, 0, false);
+				Polygon(buttons, name, 0, 0, 0, 0, false);
 			}
 			buttons.AddComponent<CommonButtonsCode>();
 
-			GameObject down = child(root, "DownParts", 0, -300);
-			poly(down, "DownPartsBg", 0, 0, 0, 0, false);
-			poly(down, "RyouriIcon", -150, 0, 0, 0, false);
-			child(down, "RyouriName", 0, 0).AddComponent<TextMesh>();
-			digits(child(down, "Nedan", 0, 0)).AddComponent<NedanDigitCode>();
-			poly(down, "KacchauButton", buttonAt.x, 0, 100, 40, true);
+			GameObject down = Child(root, "DownParts", 0, -300);
+			Polygon(down, "DownPartsBg", 0, 0, 0, 0, false);
+			Polygon(down, "RyouriIcon", -150, 0, 0, 0, false);
+			Child(down, "RyouriName").AddComponent<TextMesh>();
+			digits(Child(down, "Nedan")).AddComponent<NedanDigitCode>();
+			Polygon(down, "KacchauButton", buttonAt.x, 0, 100, 40, true);
 			panel = down.AddComponent<OmiseDownPartsCode>();
 
 			shop = root.AddComponent<OmiseScene>();
@@ -95,14 +94,14 @@ namespace Screens
 
 		void tapDish(int n)
 		{
-			tap(dishAt[n].x, dishAt[n].y);
+			Tap(dishAt[n].x, dishAt[n].y);
 		}
 
 		void tapBuy()
 		{
-			press(buttonAt.x, buttonAt.y);
-			hold(buttonAt.x, buttonAt.y);
-			release(buttonAt.x, buttonAt.y);
+			Press(buttonAt.x, buttonAt.y);
+			Hold(buttonAt.x, buttonAt.y);
+			Release(buttonAt.x, buttonAt.y);
 		}
 
 		RyouriData dish(int no)
@@ -113,7 +112,7 @@ namespace Screens
 
 		bool soldOut(int n)
 		{
-			return data.OmiseRyouriNo[n] == -1
+			return Data.OmiseRyouriNo[n] == -1
 				&& GameObject.Find("Urikire" + (n + 1)).GetComponent<SimplePolygon>().visible
 				&& !root.transform.Find("Ryouri" + (n + 1)).gameObject.activeSelf;
 		}
@@ -122,20 +121,20 @@ namespace Screens
 		public void BuyingADishPaysItsTekuPutsItInTheFridgeAndSellsOutItsSlot()
 		{
 			openShop(3, 4, 0, 1, 2);
-			int teku = data.Teku;
+			int teku = Data.Teku;
 			RyouriData salad = dish(3);
 
 			tapDish(0);
 			Assert.Same(salad, panel.CurrentRyouri);
 			tapBuy();
 
-			Assert.Equal(teku - salad.Teku, data.Teku);
-			Assert.Equal(1, data.Ryouri[3]);
-			Assert.Equal(1, data.KounyuuCount);
+			Assert.Equal(teku - salad.Teku, Data.Teku);
+			Assert.Equal(1, Data.Ryouri[3]);
+			Assert.Equal(1, Data.KounyuuCount);
 			Assert.True(soldOut(0));
 			Assert.Null(panel.CurrentRyouri);
 			// The other dishes stay on the counter.
-			Assert.Equal(4, data.OmiseRyouriNo[1]);
+			Assert.Equal(4, Data.OmiseRyouriNo[1]);
 		}
 
 		[Fact]
@@ -143,40 +142,40 @@ namespace Screens
 		{
 			openShop(3, 4, 0, 1, 2);
 			RyouriData noodles = dish(4);
-			data.UseTeku(data.Teku - (noodles.Teku - 1));
+			Data.UseTeku(Data.Teku - (noodles.Teku - 1));
 
 			tapDish(1);
 			Assert.Same(noodles, panel.CurrentRyouri);
 			tapBuy();
 
-			Assert.Equal(noodles.Teku - 1, data.Teku);
-			Assert.Equal(0, data.Ryouri[4]);
-			Assert.Equal(0, data.KounyuuCount);
-			Assert.Equal(4, data.OmiseRyouriNo[1]);
+			Assert.Equal(noodles.Teku - 1, Data.Teku);
+			Assert.Equal(0, Data.Ryouri[4]);
+			Assert.Equal(0, Data.KounyuuCount);
+			Assert.Equal(4, Data.OmiseRyouriNo[1]);
 			Assert.False(soldOut(1));
 
 			// A dish the Teku covers, picked next, can be bought.
 			tapDish(2);
 			tapBuy();
-			Assert.Equal(noodles.Teku - 1 - dish(0).Teku, data.Teku);
-			Assert.Equal(1, data.Ryouri[0]);
+			Assert.Equal(noodles.Teku - 1 - dish(0).Teku, Data.Teku);
+			Assert.Equal(1, Data.Ryouri[0]);
 		}
 
-		[Theory]
-		[InlineData(0, true)]
-		[InlineData(1, true)]
-		[InlineData(-1, false)]
-		public void ADishCanBeBoughtWithExactlyItsPrice(int spare, bool bought)
+		/// <summary>
+		/// The other side of the boundary, one Teku short, is TheButtonDoesNothingWhenTheTekuIsShort.
+		/// </summary>
+		[Fact]
+		public void ADishCanBeBoughtWithExactlyItsPrice()
 		{
 			openShop(3, 4, 0, 1, 2);
 			RyouriData salad = dish(3);
-			data.UseTeku(data.Teku - (salad.Teku + spare));
+			Data.UseTeku(Data.Teku - salad.Teku);
 
 			tapDish(0);
 			tapBuy();
 
-			Assert.Equal(bought, data.Ryouri[3] == 1);
-			Assert.Equal(bought ? spare : salad.Teku + spare, data.Teku);
+			Assert.Equal(1, Data.Ryouri[3]);
+			Assert.Equal(0, Data.Teku);
 		}
 
 		[Fact]
@@ -184,20 +183,20 @@ namespace Screens
 		{
 			openShop(3, 4, 0, 1, 2);
 			RyouriData noodles = dish(4);
-			data.UseTeku(data.Teku - 10);
+			Data.UseTeku(Data.Teku - 10);
 			tapDish(1);
 			tapBuy();
-			Assert.Equal(0, data.Ryouri[4]);
+			Assert.Equal(0, Data.Ryouri[4]);
 
 			// Selling at the register brings Teku; back in the shop the panel checks again.
-			data.AddTeku(noodles.Teku);
+			Data.AddTeku(noodles.Teku);
 			shop.Restart();
 			Frames(1);
 			Assert.Same(noodles, panel.CurrentRyouri);
 			tapBuy();
 
-			Assert.Equal(10, data.Teku);
-			Assert.Equal(1, data.Ryouri[4]);
+			Assert.Equal(10, Data.Teku);
+			Assert.Equal(1, Data.Ryouri[4]);
 			Assert.True(soldOut(1));
 		}
 
@@ -205,7 +204,7 @@ namespace Screens
 		public void ABoughtSlotCannotBeBoughtAgain()
 		{
 			openShop(3, 4, 0, 1, 2);
-			int teku = data.Teku;
+			int teku = Data.Teku;
 
 			tapDish(0);
 			tapBuy();
@@ -213,29 +212,29 @@ namespace Screens
 			tapDish(0);
 			tapBuy();
 
-			Assert.Equal(teku - dish(3).Teku, data.Teku);
-			Assert.Equal(1, data.Ryouri[3]);
-			Assert.Equal(1, data.KounyuuCount);
+			Assert.Equal(teku - dish(3).Teku, Data.Teku);
+			Assert.Equal(1, Data.Ryouri[3]);
+			Assert.Equal(1, Data.KounyuuCount);
 		}
 
 		[Fact]
 		public void APressThatSlidesOffTheButtonBuysNothing()
 		{
 			openShop(3, 4, 0, 1, 2);
-			int teku = data.Teku;
+			int teku = Data.Teku;
 			tapDish(0);
 
-			press(buttonAt.x, buttonAt.y);
-			hold(buttonAt.x, buttonAt.y + 200);
-			hold(buttonAt.x, buttonAt.y);
-			release(buttonAt.x, buttonAt.y);
+			Press(buttonAt.x, buttonAt.y);
+			Hold(buttonAt.x, buttonAt.y + 200);
+			Hold(buttonAt.x, buttonAt.y);
+			Release(buttonAt.x, buttonAt.y);
 			// A press that starts elsewhere and ends on the button does not buy either.
-			press(0, 0);
-			hold(buttonAt.x, buttonAt.y);
-			release(buttonAt.x, buttonAt.y);
+			Press(0, 0);
+			Hold(buttonAt.x, buttonAt.y);
+			Release(buttonAt.x, buttonAt.y);
 
-			Assert.Equal(teku, data.Teku);
-			Assert.Equal(0, data.Ryouri[3]);
+			Assert.Equal(teku, Data.Teku);
+			Assert.Equal(0, Data.Ryouri[3]);
 			Assert.Same(dish(3), panel.CurrentRyouri);
 		}
 
@@ -249,116 +248,36 @@ namespace Screens
 			tapDish(1);
 			tapBuy();
 
-			Assert.Equal(1, data.RyouriS1[7]);
-			Assert.Equal(0, data.Ryouri[7]);
-			Assert.Equal(RyouriZukanData.RyouriZukanState.New, data.RyouriZukanDataListSeason1[7].State);
-			Assert.Equal(1, data.Ryouri[4]);
-			Assert.Equal(RyouriZukanData.RyouriZukanState.New, data.RyouriZukanDataListNormal[4].State);
-			Assert.Equal(2, data.KounyuuCount);
+			Assert.Equal(1, Data.RyouriS1[7]);
+			Assert.Equal(0, Data.Ryouri[7]);
+			Assert.Equal(RyouriZukanData.RyouriZukanState.New, Data.RyouriZukanDataListSeason1[7].State);
+			Assert.Equal(1, Data.Ryouri[4]);
+			Assert.Equal(RyouriZukanData.RyouriZukanState.New, Data.RyouriZukanDataListNormal[4].State);
+			Assert.Equal(2, Data.KounyuuCount);
 		}
 
 		[Fact]
 		public void ASeenDishStaysSeenInTheCollection()
 		{
 			openShop(3, 4, 0, 1, 2);
-			data.RyouriZukanDataListNormal[3].State = RyouriZukanData.RyouriZukanState.Open;
+			Data.RyouriZukanDataListNormal[3].State = RyouriZukanData.RyouriZukanState.Open;
 
 			tapDish(0);
 			tapBuy();
 
-			Assert.Equal(RyouriZukanData.RyouriZukanState.Open, data.RyouriZukanDataListNormal[3].State);
-			Assert.Equal(1, data.Ryouri[3]);
+			Assert.Equal(RyouriZukanData.RyouriZukanState.Open, Data.RyouriZukanDataListNormal[3].State);
+			Assert.Equal(1, Data.Ryouri[3]);
 		}
 
-		//----- input and scene helpers
-
-		static void press(float x, float y)
-		{
-			Input.SimulateMouse(screenAt(x, y), true);
-			Player.Frame();
-		}
-
-		static void hold(float x, float y)
-		{
-			Input.SimulateMouse(screenAt(x, y), true);
-			Player.Frame();
-		}
-
-		static void release(float x, float y)
-		{
-			Input.SimulateMouse(screenAt(x, y), false);
-			Player.Frame();
-		}
-
-		/// <summary>
-		/// The screen point the game's camera shows at world point x, y (the touch positions of the
-		/// game are in world units).
-		/// </summary>
-		static Vector3 screenAt(float x, float y)
-		{
-			Camera cam = Camera.mainCamera;
-			if (cam == null) {
-				return new Vector3(x, y, 0);
-			}
-			float half = Screen.height / 2f;
-			Vector3 c = cam.transform.position;
-			return new Vector3(Screen.width / 2f + (x - c.x) / cam.orthographicSize * half, half + (y - c.y) / cam.orthographicSize * half, 0);
-		}
-
-		static void tap(float x, float y)
-		{
-			press(x, y);
-			release(x, y);
-		}
-
-		static GameObject child(GameObject parent, string name, float x, float y)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.parent = parent.transform;
-			go.transform.localPosition = new Vector3(x, y, 0);
-			return go;
-		}
-
-		static SimplePolygon poly(GameObject parent, string name, float x, float y, int w, int h, bool touch)
-		{
-			SimplePolygon p = child(parent, name, x, y).AddComponent<SimplePolygon>();
-			p.TextureSourceWidth = w;
-			p.TextureSourceHeight = h;
-			p.IsMeshCollider = touch;
-			p.DirtyFlag = true;
-			return p;
-		}
+		//----- scene helpers
 
 		// The eight digit polygons of a number (Num1..Num8).
 		static GameObject digits(GameObject go)
 		{
 			for (int i = 1; i <= 8; i++) {
-				poly(go, "Num" + i, 0, 0, 0, 0, false);
+				Polygon(go, "Num" + i, 0, 0, 0, 0, false);
 			}
 			return go;
-		}
-
-		/// <summary>
-		/// The game's Resources folder copied beside the save, so the test can add table rows.
-		/// </summary>
-		string copyResources()
-		{
-			string from = Resources.RootPath;
-			string to = Path.Combine(SaveDir, "Resources");
-			foreach (string f in Directory.GetFiles(from, "*", SearchOption.AllDirectories)) {
-				string dest = Path.Combine(to, Path.GetRelativePath(from, f));
-				Directory.CreateDirectory(Path.GetDirectoryName(dest));
-				File.Copy(f, dest);
-			}
-			Resources.RootPath = to;
-			return to;
-		}
-
-		static void writeAsset(string root, string path, string json)
-		{
-			string file = Path.Combine(root, path);
-			Directory.CreateDirectory(Path.GetDirectoryName(file));
-			File.WriteAllText(file, json);
 		}
 
 		static void addRows(string root, string path, params string[] rows)

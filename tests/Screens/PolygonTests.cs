@@ -3,6 +3,7 @@ using Local;
 using LocalExt;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 namespace Screens
 {
@@ -20,9 +21,9 @@ namespace Screens
 		void createMarker()
 		{
 			GameObject root = new GameObject("Mokutekichi");
-			ribbon = poly(root, "Ribbon");
-			text = poly(root, "Text");
-			poly(root, "Collision");
+			ribbon = Child(root, "Ribbon").AddComponent<SimplePolygon>();
+			text = Child(root, "Text").AddComponent<SimplePolygon>();
+			Child(root, "Collision").AddComponent<SimplePolygon>();
 			marker = root.AddComponent<MokutekichiComponent>();
 		}
 
@@ -258,12 +259,10 @@ namespace Screens
 		{
 			GameObject root = new GameObject("MesWin05");
 			SimplePolygon top = root.AddComponent<SimplePolygon>();
-			GameObject page = new GameObject("Page");
-			page.transform.parent = root.transform;
-			SimplePolygon3 deep = poly3(page, "Image");
+			GameObject page = Child(root, "Page");
+			SimplePolygon3 deep = Child(page, "Image").AddComponent<SimplePolygon3>();
 			page.SetActive(false);
-			GameObject label = new GameObject("Text");
-			label.transform.parent = root.transform;
+			GameObject label = Child(root, "Text");
 			Material font = new Material(Shader.Find("GUI/Text Shader"));
 			label.AddComponent<MeshRenderer>().sharedMaterial = font;
 			label.AddComponent<TextMesh>();
@@ -286,20 +285,6 @@ namespace Screens
 		static Mesh meshOf(Component c)
 		{
 			return c.GetComponent<MeshFilter>().sharedMesh;
-		}
-
-		static SimplePolygon poly(GameObject parent, string name)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.parent = parent.transform;
-			return go.AddComponent<SimplePolygon>();
-		}
-
-		static SimplePolygon3 poly3(GameObject parent, string name)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.parent = parent.transform;
-			return go.AddComponent<SimplePolygon3>();
 		}
 	}
 }

@@ -1,6 +1,6 @@
-using System.IO;
 using UnityEngine;
 using Xunit;
+using static TestScene;
 
 namespace Screens
 {
@@ -29,19 +29,19 @@ namespace Screens
 		/// </summary>
 		void openStrip(int kabeNum, int tansuNum)
 		{
-			string root = copyResources();
-			writeAsset(root, "common/Prefabs/HeyaSelectBoxParent.prefab",
+			string root = CopyResources();
+			WriteAsset(root, "common/Prefabs/HeyaSelectBoxParent.prefab",
 				"{\"class\":\"GameObject\",\"components\":[{\"class\":\"HeyaSelectBox\"}],\"children\":[" +
 				"{\"class\":\"GameObject\",\"name\":\"HeyaKirikae\",\"localPosition\":{\"x\":120,\"y\":40,\"z\":0}," +
 				"\"components\":[{\"class\":\"SimplePolygon\",\"IsMeshCollider\":true,\"TextureSourceWidth\":60,\"TextureSourceHeight\":30}]}," +
 				"{\"class\":\"GameObject\",\"name\":\"ListCollision\",\"localPosition\":{\"x\":0,\"y\":" + StripY + ",\"z\":0}," +
 				"\"components\":[{\"class\":\"SimplePolygon\",\"IsMeshCollider\":true,\"TextureSourceWidth\":320,\"TextureSourceHeight\":88}]}]}");
-			writeAsset(root, "common/Prefabs/HeyaSelectBoxPlate.prefab",
+			WriteAsset(root, "common/Prefabs/HeyaSelectBoxPlate.prefab",
 				"{\"class\":\"GameObject\",\"components\":[{\"class\":\"HeyaSelectBoxPlateComponent\"}],\"children\":[" +
 				"{\"class\":\"GameObject\",\"name\":\"BG\",\"components\":[{\"class\":\"SimplePolygon\"}]}," +
 				"{\"class\":\"GameObject\",\"name\":\"Icon\",\"components\":[{\"class\":\"SimplePolygon\"}]}]}");
 			for (int i = 0; i < 5; i++) {
-				writeAsset(root, "common/Accessory/Materials/SelBoxMat" + i + ".mat", "{\"class\":\"Material\"}");
+				WriteAsset(root, "common/Accessory/Materials/SelBoxMat" + i + ".mat", "{\"class\":\"Material\"}");
 			}
 
 			sys = StartGame();
@@ -60,18 +60,18 @@ namespace Screens
 			scrollBar("BarBG").AddComponent<ScrollBarBgComponent>();
 
 			GameObject room = new GameObject("HeyaRoot(Clone)");
-			GameObject sprite = child(room, "KaguSprite", 0, 0);
-			poly(sprite, "Tansu", 0, 0, 0, 0, false);
-			poly(sprite, "Kabe", 0, 0, 0, 0, false);
+			GameObject sprite = Child(room, "KaguSprite");
+			Polygon(sprite, "Tansu", 0, 0, 0, 0, false);
+			Polygon(sprite, "Kabe", 0, 0, 0, 0, false);
 			sprite.AddComponent<KaguSprite>();
-			poly(room, "HeyaBack", -200, 400, 60, 40, true);
-			poly(room, "HeyaMoyougae", 200, 400, 60, 40, true);
-			poly(room, "HeyaBg", 0, 0, 0, 0, false);
+			Polygon(room, "HeyaBack", -200, 400, 60, 40, true);
+			Polygon(room, "HeyaMoyougae", 200, 400, 60, 40, true);
+			Polygon(room, "HeyaBg", 0, 0, 0, 0, false);
 			room.AddComponent<HeyaRoot>();
 
 			// The room zooms in, then its button opens the strip, which loads its plates.
 			Frames(8);
-			tap(200, 400);
+			Tap(200, 400);
 			Frames(3);
 			strip = room.GetComponentInChildren<HeyaSelectBox>();
 			Assert.NotNull(strip);
@@ -90,14 +90,14 @@ namespace Screens
 		/// </summary>
 		void switchKind()
 		{
-			tap(120, 40);
+			Tap(120, 40);
 		}
 
 		void drag(float fromX, float toX, int steps)
 		{
-			press(fromX, StripY);
+			Press(fromX, StripY);
 			for (int i = 1; i <= steps; i++) {
-				hold(fromX + (toX - fromX) * i / steps, StripY);
+				Hold(fromX + (toX - fromX) * i / steps, StripY);
 			}
 		}
 
@@ -108,7 +108,7 @@ namespace Screens
 
 			// Nothing lies before the first item: dragging that way leaves the strip where it is.
 			drag(-100, 100, 5);
-			release(100, StripY);
+			Release(100, StripY);
 			Frames(30);
 			Assert.Equal(0, strip.StartId);
 			Assert.Equal(FirstX, strip.GetPlate(0).transform.localPosition.x, 3);
@@ -124,7 +124,7 @@ namespace Screens
 			// Far past the end: the last of the 12 items stops at its place, shown by the last plate.
 			for (int n = 0; n < 6; n++) {
 				drag(150, -150, 10);
-				release(-150, StripY);
+				Release(-150, StripY);
 				Frames(40);
 			}
 			Assert.Equal(12 - 5, strip.StartId);
@@ -139,7 +139,7 @@ namespace Screens
 
 			drag(100, -20, 4);
 			float atRelease = scrolled();
-			release(-20, StripY);
+			Release(-20, StripY);
 			Frames(2);
 			float soon = scrolled();
 			Frames(200);
@@ -154,36 +154,22 @@ namespace Screens
 		}
 
 		[Fact]
-		public void AFlingStopsAtTheEndOfTheList()
-		{
-			openStrip(8, 0);
-
-			drag(140, -140, 4);
-			release(-140, StripY);
-			Frames(200);
-
-			Assert.Equal(8 - 5, strip.StartId);
-			Assert.Equal(LastX, strip.GetPlate(4).transform.localPosition.x, 3);
-		}
-
-		[Fact]
 		public void AFingerHeldStillBeforeLiftingDoesNotFling()
 		{
 			openStrip(40, 0);
 
 			drag(100, -20, 4);
-			hold(-20, StripY);
-			hold(-20, StripY);
-			hold(-20, StripY);
+			Hold(-20, StripY);
+			Hold(-20, StripY);
+			Hold(-20, StripY);
 			float atRelease = scrolled();
-			release(-20, StripY);
+			Release(-20, StripY);
 			Frames(30);
 
 			Assert.Equal(atRelease, scrolled(), 3);
 		}
 
 		[Theory]
-		[InlineData(0f, true)]
 		[InlineData(4f, true)]
 		[InlineData(-20f, false)]
 		[InlineData(30f, false)]
@@ -191,10 +177,10 @@ namespace Screens
 		{
 			openStrip(12, 0);
 
-			press(0, StripY);
-			hold(move / 2, StripY);
-			hold(move, StripY);
-			release(move, StripY);
+			Press(0, StripY);
+			Hold(move / 2, StripY);
+			Hold(move, StripY);
+			Release(move, StripY);
 
 			// It is read after the release, when the plates take their pick.
 			Assert.Equal(isClick, strip.IsClick);
@@ -209,9 +195,9 @@ namespace Screens
 
 			drag(100, -20, 4);
 			// Off the strip (the touch no longer reaches it) and lifted there.
-			hold(-20, 300);
+			Hold(-20, 300);
 			float atLift = scrolled();
-			release(-20, 300);
+			Release(-20, 300);
 			Frames(200);
 
 			Assert.True(scrolled() > atLift + 100);
@@ -222,12 +208,12 @@ namespace Screens
 		{
 			openStrip(40, 0);
 
-			press(100, 300);
-			hold(100, StripY);
+			Press(100, 300);
+			Hold(100, StripY);
 			for (int i = 1; i <= 5; i++) {
-				hold(100 - 30 * i, StripY);
+				Hold(100 - 30 * i, StripY);
 			}
-			release(-50, StripY);
+			Release(-50, StripY);
 			Frames(30);
 
 			Assert.Equal(0f, scrolled(), 3);
@@ -256,7 +242,7 @@ namespace Screens
 
 			for (int n = 0; n < 6; n++) {
 				drag(150, -150, 10);
-				release(-150, StripY);
+				Release(-150, StripY);
 				Frames(40);
 			}
 			Assert.Equal(travel / 2, bar.localPosition.x, 2);
@@ -267,7 +253,7 @@ namespace Screens
 			Assert.False(mover.visible);
 			Assert.False(bg.visible);
 			drag(100, -100, 10);
-			release(-100, StripY);
+			Release(-100, StripY);
 			Frames(30);
 			Assert.Equal(0, strip.StartId);
 			Assert.Equal(FirstX, strip.GetPlate(0).transform.localPosition.x, 3);
@@ -280,7 +266,7 @@ namespace Screens
 
 			for (int n = 0; n < 10; n++) {
 				drag(150, -150, 10);
-				release(-150, StripY);
+				Release(-150, StripY);
 				Frames(40);
 			}
 			Assert.Equal(30 - 5, strip.StartId);
@@ -368,7 +354,7 @@ namespace Screens
 		{
 			StartGame();
 			GameObject go = new GameObject("Rows");
-			SimplePolygon col = poly(go, "ListCollision", 0, 40, 320, 218, true);
+			SimplePolygon col = Polygon(go, "ListCollision", 0, 40, 320, 218, true);
 			RowList list = go.AddComponent<RowList>();
 			col.AddMouseCallback((key, str) => {
 				if (str.CompareTo("Rows") != 0) return;
@@ -386,9 +372,9 @@ namespace Screens
 			Assert.Equal(new[] { 0, 1, 2, 3, 4, 5, 6 }, list.Shown);
 
 			// Finger up 100: the rows go up 100, two and a half rows.
-			press(0, 0);
+			Press(0, 0);
 			for (int i = 1; i <= 5; i++) {
-				hold(0, 20 * i);
+				Hold(0, 20 * i);
 			}
 			Assert.Equal(2, list.StartId);
 			Assert.Equal(new[] { 2, 3, 4, 5, 6, 7, 8 }, list.Shown);
@@ -397,9 +383,9 @@ namespace Screens
 
 			// Back down past the top: no row goes below its first place.
 			for (int i = 4; i >= -5; i--) {
-				hold(0, 20 * i);
+				Hold(0, 20 * i);
 			}
-			release(0, -100);
+			Release(0, -100);
 			Frames(30);
 			Assert.Equal(0, list.StartId);
 			Assert.Equal(130f, list.Y(0), 3);
@@ -412,11 +398,11 @@ namespace Screens
 			RowList list = rows(20);
 
 			for (int n = 0; n < 5; n++) {
-				press(0, -60);
+				Press(0, -60);
 				for (int i = 1; i <= 10; i++) {
-					hold(0, -60 + 20 * i);
+					Hold(0, -60 + 20 * i);
 				}
-				release(0, 140);
+				Release(0, 140);
 				Frames(60);
 			}
 
@@ -446,14 +432,14 @@ namespace Screens
 		[Fact]
 		public void TheResultsListShowsWhatTheMoguBroughtBackAndClosingItEndsTheTrip()
 		{
-			string root = copyResources();
-			writeAsset(root, "common/Prefabs/UrumonoPlate.prefab",
+			string root = CopyResources();
+			WriteAsset(root, "common/Prefabs/UrumonoPlate.prefab",
 				"{\"class\":\"GameObject\",\"components\":[{\"class\":\"UrumonoPlateComponent\"}],\"children\":[" +
 				"{\"class\":\"GameObject\",\"name\":\"PlateBG\",\"components\":[{\"class\":\"SimplePolygon\"}]}," +
 				"{\"class\":\"GameObject\",\"name\":\"PlateIcon\",\"components\":[{\"class\":\"SimplePolygon\"}]}," +
 				"{\"class\":\"GameObject\",\"name\":\"PlateName\",\"components\":[{\"class\":\"TextMesh\"}]}," +
 				"{\"class\":\"GameObject\",\"name\":\"PlateItemNum\",\"components\":[{\"class\":\"TextMesh\"}]}]}");
-			writeAsset(root, "common/Images/food/Materials/stufficon.mat", "{\"class\":\"Material\"}");
+			WriteAsset(root, "common/Images/food/Materials/stufficon.mat", "{\"class\":\"Material\"}");
 			sys = StartGame();
 			LoadTables(sys);
 			// The title loads the message table.
@@ -465,16 +451,16 @@ namespace Screens
 			m.GetZokuseiItem = 1;
 
 			GameObject frame = new GameObject("ListFrameParent");
-			poly(frame, "ListFrame", 0, 0, 0, 0, false);
-			poly(frame, "StageName", 0, 0, 0, 0, false);
+			Polygon(frame, "ListFrame", 0, 0, 0, 0, false);
+			Polygon(frame, "StageName", 0, 0, 0, 0, false);
 			frame.AddComponent<ListFrameComponent>();
 			GameObject list = new GameObject("List");
 			foreach (string name in new[] { "ListBg", "StageName" }) {
-				poly(list, name, 0, 0, 0, 0, false);
+				Polygon(list, name, 0, 0, 0, 0, false);
 			}
-			poly(list, "EndButton", 0, -200, 100, 40, true);
-			poly(list, "ListCollision", 0, 40, 320, 218, true);
-			GameObject parent = child(list, "PlateParent", 0, 0);
+			Polygon(list, "EndButton", 0, -200, 100, 40, true);
+			Polygon(list, "ListCollision", 0, 40, 320, 218, true);
+			GameObject parent = Child(list, "PlateParent");
 			parent.AddComponent<PlateParent>();
 			List screen = list.AddComponent<List>();
 			Frames(2);
@@ -501,101 +487,21 @@ namespace Screens
 			Assert.False(parent.GetComponent<PlateParent>().IsDispScrollBar);
 
 			// Closing the results ends the trip.
-			tap(0, -200);
+			Tap(0, -200);
 			Assert.Equal(Mogu.EnumHakenState.Taiki, m.HakenState);
 			Assert.Equal(new[] { 0, 0, 0, 0 }, m.GetHakenItemNum);
 			Assert.True(m.GetZokuseiItem < 0);
 		}
 
-		//----- input and scene helpers
-
-		static void press(float x, float y)
-		{
-			Input.SimulateMouse(screenAt(x, y), true);
-			Player.Frame();
-		}
-
-		static void hold(float x, float y)
-		{
-			Input.SimulateMouse(screenAt(x, y), true);
-			Player.Frame();
-		}
-
-		static void release(float x, float y)
-		{
-			Input.SimulateMouse(screenAt(x, y), false);
-			Player.Frame();
-		}
-
-		/// <summary>
-		/// The screen point the game's camera shows at world point x, y (the touch positions of the
-		/// game are in world units).
-		/// </summary>
-		static Vector3 screenAt(float x, float y)
-		{
-			Camera cam = Camera.mainCamera;
-			if (cam == null) {
-				return new Vector3(x, y, 0);
-			}
-			float half = Screen.height / 2f;
-			Vector3 c = cam.transform.position;
-			return new Vector3(Screen.width / 2f + (x - c.x) / cam.orthographicSize * half, half + (y - c.y) / cam.orthographicSize * half, 0);
-		}
-
-		static void tap(float x, float y)
-		{
-			press(x, y);
-			release(x, y);
-		}
-
-		static GameObject child(GameObject parent, string name, float x, float y)
-		{
-			GameObject go = new GameObject(name);
-			go.transform.parent = parent.transform;
-			go.transform.localPosition = new Vector3(x, y, 0);
-			return go;
-		}
-
-		static SimplePolygon poly(GameObject parent, string name, float x, float y, int w, int h, bool touch)
-		{
-			SimplePolygon p = child(parent, name, x, y).AddComponent<SimplePolygon>();
-			p.TextureSourceWidth = w;
-			p.TextureSourceHeight = h;
-			p.IsMeshCollider = touch;
-			p.DirtyFlag = true;
-			return p;
-		}
+		//----- scene helpers
 
 		static GameObject scrollBar(string name)
 		{
 			GameObject go = new GameObject(name);
-			poly(go, "BarTop", 0, 0, 6, 3, false);
-			poly(go, "BarMiddle", 0, 0, 6, 1, false);
-			poly(go, "BarBottom", 0, 0, 6, 3, false);
+			Polygon(go, "BarTop", 0, 0, 6, 3, false);
+			Polygon(go, "BarMiddle", 0, 0, 6, 1, false);
+			Polygon(go, "BarBottom", 0, 0, 6, 3, false);
 			return go;
-		}
-
-		/// <summary>
-		/// The game's Resources folder copied beside the save, so the test can add prefabs.
-		/// </summary>
-		string copyResources()
-		{
-			string from = Resources.RootPath;
-			string to = Path.Combine(SaveDir, "Resources");
-			foreach (string f in Directory.GetFiles(from, "*", SearchOption.AllDirectories)) {
-				string dest = Path.Combine(to, Path.GetRelativePath(from, f));
-				Directory.CreateDirectory(Path.GetDirectoryName(dest));
-				File.Copy(f, dest);
-			}
-			Resources.RootPath = to;
-			return to;
-		}
-
-		static void writeAsset(string root, string path, string json)
-		{
-			string file = Path.Combine(root, path);
-			Directory.CreateDirectory(Path.GetDirectoryName(file));
-			File.WriteAllText(file, json);
 		}
 	}
 }

@@ -63,9 +63,8 @@ namespace Server
 		protected void StartOnScreens()
 		{
 			if (screensRoot == null) {
-				screensRoot = Path.Combine(SaveDir, "Resources");
-				copyTree(Path.Combine(RepositoryRoot(), "Resources"), screensRoot);
-				copyTree(Path.Combine(RepositoryRoot(), "tests", "Server", "Data", "Resources"), screensRoot);
+				screensRoot = CopyResources();
+				CopyTree(Path.Combine(RepositoryRoot(), "tests", "Server", "Data", "Resources"), screensRoot);
 			}
 			Resources.RootPath = screensRoot;
 			Sys = Boot.CreateScene();
@@ -98,15 +97,6 @@ namespace Server
 		protected string TitleVersionLabel
 		{
 			get { return GameObject.Find("ExtDataVersion").GetComponent<TextMesh>().text; }
-		}
-
-		static void copyTree(string from, string to)
-		{
-			foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories)) {
-				string dest = Path.Combine(to, Path.GetRelativePath(from, file));
-				Directory.CreateDirectory(Path.GetDirectoryName(dest));
-				File.Copy(file, dest, true);
-			}
 		}
 		#endregion
 

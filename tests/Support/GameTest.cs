@@ -72,6 +72,40 @@ public abstract class GameTest : IDisposable
 		}
 	}
 
+	/// <summary>
+	/// A writable copy of the game's Resources folder in the save folder, which the game then loads
+	/// from, so the test can add assets (the screens' prefabs are not in the project) or change them.
+	/// </summary>
+	protected string CopyResources()
+	{
+		string copy = Path.Combine(SaveDir, "Resources");
+		CopyTree(Path.Combine(RepositoryRoot(), "Resources"), copy);
+		Resources.RootPath = copy;
+		return copy;
+	}
+
+	/// <summary>
+	/// Copies every file below from to the same place below to, over any file already there.
+	/// </summary>
+	protected static void CopyTree(string from, string to)
+	{
+		foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories)) {
+			string dest = Path.Combine(to, Path.GetRelativePath(from, file));
+			Directory.CreateDirectory(Path.GetDirectoryName(dest));
+			File.Copy(file, dest, true);
+		}
+	}
+
+	/// <summary>
+	/// Writes an asset in its plain form at path below the Resources folder root.
+	/// </summary>
+	protected static void WriteAsset(string root, string path, string text)
+	{
+		string file = Path.Combine(root, path);
+		Directory.CreateDirectory(Path.GetDirectoryName(file));
+		File.WriteAllText(file, text);
+	}
+
 	public virtual void Dispose()
 	{
 		Player.Reset();
