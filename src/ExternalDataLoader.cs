@@ -531,10 +531,6 @@ public class ExternalDataLoader
 		UserData userData = AppHelper.GetUserData();
 		userData.IsExtDataLostError = false;
 		IsLocalExtDataExist = localList.Count > 0;
-		if (IsLocalExtDataExist)
-		{
-			userData.IsUseDLC = true;
-		}
 		userData.ExtDataVersion = getHeldVersion(localList);
 		Debug.Log("ExternalDataLoader : loaded " + downloadList.Count + " version " + userData.ExtDataVersion);
 

@@ -80,7 +80,6 @@ namespace Server
                 Port = FreePort();
             }
             listener.Prefixes.Add("http://localhost:" + Port + "/");
-            listener.Prefixes.Add("http://127.0.0.1:" + Port + "/");
             listener.Start();
             loop = Task.Run(Serve);
         }

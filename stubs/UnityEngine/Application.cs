@@ -25,17 +25,6 @@ namespace UnityEngine
 			set { persistent = value == null ? null : Path.GetFullPath(value); }
 		}
 
-		public static string temporaryCachePath {
-			get {
-				string path = Path.Combine(persistentDataPath, "Cache");
-				Directory.CreateDirectory(path);
-				return path;
-			}
-		}
-
-		// The folder that holds Resources/, as Unity's Assets folder does.
-		public static string dataPath { get { return Path.GetDirectoryName(Path.GetFullPath(Resources.RootPath)); } }
-
 		public static SystemLanguage systemLanguage {
 			get {
 				if (language == null)

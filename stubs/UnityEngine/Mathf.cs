@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.Mathf (Unity 4.x API): float maths in Unity's conventions
-// (Sign(0) = 1, RoundToInt rounds half to even, Lerp clamps t).
+// (RoundToInt rounds half to even, Lerp clamps t).
 using System;
 
 namespace UnityEngine
@@ -14,10 +14,7 @@ namespace UnityEngine
 		public static int Min(int a, int b) { return a < b ? a : b; }
 		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
 		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
-		public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
 		public static float Floor(float f) { return (float)Math.Floor(f); }
-		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
-		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
 		public static int RoundToInt(float f) { return (int)Math.Round(f); }
 		public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
 		public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }

@@ -10,7 +10,6 @@ namespace UnityEngine
 		Color[] cols = new Color[0];
 		Vector2[] uvs = new Vector2[0];
 		int[] tris = new int[0];
-		internal Vector3 boundsMin, boundsMax;
 
 		public Mesh() { }
 
@@ -40,15 +39,6 @@ namespace UnityEngine
 			return (T[])value.Clone();
 		}
 
-		public void RecalculateBounds()
-		{
-			if (verts.Length == 0) { boundsMin = boundsMax = Vector3.zero; return; }
-			boundsMin = boundsMax = verts[0];
-			foreach (Vector3 v in verts) {
-				boundsMin = new Vector3(Math.Min(boundsMin.x, v.x), Math.Min(boundsMin.y, v.y), Math.Min(boundsMin.z, v.z));
-				boundsMax = new Vector3(Math.Max(boundsMax.x, v.x), Math.Max(boundsMax.y, v.y), Math.Max(boundsMax.z, v.z));
-			}
-		}
 
 		internal override Object CloneObject()
 		{

@@ -26,8 +26,6 @@ namespace UnityEngine
 			return co;
 		}
 
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
-
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine co in routines.ToArray()) co.Stop();

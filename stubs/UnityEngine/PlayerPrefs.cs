@@ -67,29 +67,14 @@ namespace UnityEngine
 		static void Set(string key, object value) { Load()[key] = value; dirty = true; }
 
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
 
 		// A key stored with another type gives the default, as in Unity.
-		public static int GetInt(string key, int defaultValue = 0)
-		{
-			object v;
-			return Load().TryGetValue(key, out v) && v is int ? (int)v : defaultValue;
-		}
-		public static float GetFloat(string key, float defaultValue = 0f)
-		{
-			object v;
-			return Load().TryGetValue(key, out v) && v is float ? (float)v : defaultValue;
-		}
 		public static string GetString(string key, string defaultValue = "")
 		{
 			object v;
 			return Load().TryGetValue(key, out v) && v is string ? (string)v : defaultValue;
 		}
-
-		public static bool HasKey(string key) { return Load().ContainsKey(key); }
-		public static void DeleteKey(string key) { if (Load().Remove(key)) dirty = true; }
-		public static void DeleteAll() { Load().Clear(); dirty = true; }
 
 		public static void Save() { Load(); Write(loadedFrom); }
 

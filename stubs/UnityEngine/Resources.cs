@@ -10,6 +10,7 @@ namespace UnityEngine
 	{
 		static string root;
 		static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>(StringComparer.Ordinal);
+		static readonly HashSet<string> missing = new HashSet<string>(StringComparer.Ordinal);
 
 		// The Resources folder: settable; default the nearest "Resources" folder walking up from the
 		// current directory, else from the program's folder.
@@ -46,7 +47,11 @@ namespace UnityEngine
 			Object cached;
 			if (cache.TryGetValue(key, out cached) && cached) return cached;
 			string file = FindFile(key);
-			if (file == null) return null;
+			if (file == null) {
+				// Unity says nothing here; the player's log names each asset that is not shipped, once.
+				if (missing.Add(key)) Debug.Log("Resources.Load: no asset at '" + key + "'");
+				return null;
+			}
 			Object asset = AssetReader.ReadFile(file);
 			if (asset != null) cache[key] = asset;
 			return asset;

@@ -7,13 +7,11 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		static readonly Stopwatch sinceStartup = Stopwatch.StartNew();
 		static float scale = 1f;
 
 		public static float deltaTime { get; private set; }
 		public static float time { get; private set; }
 		public static int frameCount { get; private set; }
-		public static float realtimeSinceStartup { get { return (float)sinceStartup.Elapsed.TotalSeconds; } }
 		public static float timeScale {
 			get { return scale; }
 			set { if (value < 0) Debug.LogError("Time.timeScale can't be negative"); else scale = value; }
@@ -94,16 +92,21 @@ namespace UnityEngine
 		public static void Log(object message) { Write("", message); }
 		public static void LogWarning(object message) { Write("Warning: ", message); }
 		public static void LogError(object message) { Write("Error: ", message); }
-		// Like the console's Collapse: the stack trace is shown the first time an exception is seen.
-		static readonly System.Collections.Generic.HashSet<string> seen = new System.Collections.Generic.HashSet<string>();
+		// Like the console's Collapse: the stack trace is shown the first time an exception is seen,
+		// then the count at each power of two.
+		static readonly System.Collections.Generic.Dictionary<string, int> seen = new System.Collections.Generic.Dictionary<string, int>();
 
 		public static void LogException(Exception exception)
 		{
 			string key = exception.GetType().Name + ": " + exception.Message;
-			if (seen.Add(key + exception.StackTrace)) {
+			string site = key + (exception.StackTrace ?? "").Split('\n')[0];
+			int n;
+			seen.TryGetValue(site, out n);
+			seen[site] = ++n;
+			if (n == 1) {
 				Write("Exception: ", exception);
-			} else {
-				Write("Exception (again): ", key);
+			} else if ((n & (n - 1)) == 0) {
+				Write("Exception (x" + n + "): ", key);
 			}
 		}
 

@@ -82,7 +82,6 @@ namespace Server
 
 			Assert.True(ExternalDataLoader.GetIsUseExtData(itemPath));
 			Assert.False(Data.IsKoushin);
-			Assert.True(Data.IsUseDLC);
 			Assert.Equal("carrot 1", carrot);
 
 			// Pressed again with nothing newer on the server.
