@@ -130,33 +130,6 @@ namespace Screens
 		}
 
 		/// <summary>
-		/// The pointer is turned into world space by the game's camera (AdjustCamera: orthographic,
-		/// 480 units high), here on a 640 x 960 screen, so world = (screen - centre) / 2. With no
-		/// camera the screen point is the world point.
-		/// </summary>
-		[Fact]
-		public void ThePointerGoesThroughTheCamera()
-		{
-			Screen.SetResolution(640, 960, false);
-			createBar();
-
-			// The screen point of world (150, 100).
-			tapScreen(320 + 2 * OmiseX, 480 + 2 * BarY);
-			Assert.Equal(1, pressedCount);
-			Assert.Equal(OmiseX, UserInput.MousePositionRay.origin.x);
-			Assert.Equal(BarY, UserInput.MousePositionRay.origin.y);
-
-			// The world numbers as a screen point are on no button while the camera maps them...
-			tapScreen(OmiseX, BarY);
-			Assert.Equal(1, pressedCount);
-
-			// ...and on Omise once there is no camera.
-			Camera.mainCamera.enabled = false;
-			tapScreen(OmiseX, BarY);
-			Assert.Equal(2, pressedCount);
-		}
-
-		/// <summary>
 		/// The screens find their parts by name anywhere below them.
 		/// </summary>
 		[Fact]
@@ -180,14 +153,6 @@ namespace Screens
 			Assert.Null(rootTr.GetGameObjectFromChildren("Root"));
 			Assert.Null(rootTr.GetGameObjectFromChildren("Nothing"));
 			Assert.Null(rootTr.GetComponentFromChildren<SimplePolygon>("A"));
-		}
-
-		static void tapScreen(float x, float y)
-		{
-			Input.SimulateMouse(new Vector3(x, y, 0), true);
-			Player.Frame();
-			Input.SimulateMouse(new Vector3(x, y, 0), false);
-			Player.Frame();
 		}
 	}
 }

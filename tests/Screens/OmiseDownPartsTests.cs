@@ -1,6 +1,3 @@
-using System;
-using System.IO;
-using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 using static TestScene;
@@ -9,112 +6,56 @@ namespace Screens
 {
 	/// <summary>
 	/// Buying a dish in the shop: a tap on a dish of the counter puts it in the bottom panel, and
-	/// the panel's button buys it. The shop scene is built from the objects its code looks up (its
-	/// prefab is not in the project) and left at its input state once it has started.
+	/// the panel's button buys it.
 	/// </summary>
-	public class OmiseDownPartsTests : GameTest
+	public class OmiseDownPartsTests : ShopTest
 	{
-		// Where the test puts the counter's five dishes and the buy button.
-		static readonly Vector2[] dishAt = {
-			new Vector2(-200, 200), new Vector2(-100, 200), new Vector2(0, 200), new Vector2(100, 200), new Vector2(200, 200)
-		};
-		static readonly Vector2 buttonAt = new Vector2(150, -300);
-
 		// A spring dish added to the tables for the test (the shipped season table is empty).
 		const int springDishNo = 10007;
 
-		SystemScene sys;
-		OmiseScene shop;
 		OmiseDownPartsCode panel;
-		GameObject root;
 
 		/// <summary>
 		/// Opens the shop with these dishes on the counter (by No; -1 for an empty slot).
 		/// </summary>
 		void openShop(params int[] counter)
 		{
-			string res = CopyResources();
+			PrepareShop();
 			// The shopkeeper's lines about a dish, and one spring dish.
-			foreach (string lang in new[] { "ja", "en" }) {
-				// The shop's screen material; the counter shows once it is loaded.
-				WriteAsset(res, lang + "/Images/gamen/Materials/gamen_03_02" + lang + ".mat", "{\"class\":\"Material\"}");
-				addRows(res, lang + "/ObachanData.asset",
-					"{\"Id\":\"oba_00_0011\",\"Msg\":\"{num}\"}",
-					"{\"Id\":\"oba_00_0012\",\"Msg\":\"-\"}",
-					"{\"Id\":\"oba_00_0030\",\"Msg\":\"{num}\"}");
-				addRows(res, lang + "/SeasonRyouriData.asset",
-					"{\"No\":" + springDishNo + ",\"Id\":\"fo_dish_s1_008\",\"NameJa\":\"haru\",\"Teku\":400,\"Rare\":1,\"Month\":4}");
-			}
-
-			sys = StartGame();
-			LoadTables(sys);
-
-			// Dishes chosen earlier today are kept on the counter.
-			Data.PrevOmiseTime = DateTime.Now;
-			for (int i = 0; i < 5; i++) {
-				Data.OmiseRyouriNo[i] = counter[i];
-			}
-
-			root = new GameObject("OmiseSceneRoot(Clone)");
-			for (int i = 0; i < 5; i++) {
-				Polygon(root, "Ryouri" + (i + 1), dishAt[i].x, dishAt[i].y, 80, 80, true);
-				Polygon(root, "Urikire" + (i + 1), dishAt[i].x, dishAt[i].y, 80, 80, false);
-			}
-			foreach (string name in new[] { "OmiseBg", "ObachanCol", "RegiCol", "NabeCol", "Hato", "Nabe", "NabeHuta", "KoushinMarkSonota", "KoushinMarkZukan" }) {
-				Polygon(root, name, 0, 0, 0, 0, false);
-			}
-			Child(root, "Serihu").AddComponent<TextMesh>();
-			foreach (string name in new[] { "Obachan", "UruMark", "RecipeMark", "FirstRecipeMark", "FirstUruMark" }) {
-				Child(root, name).AddComponent<SsSprite>();
-			}
-			GameObject teku = Child(root, "TekuParent");
-			Polygon(teku, "StatusTeku", 0, 0, 0, 0, false);
-			digits(Child(teku, "TekuDigits")).AddComponent<TekuDigit8Code>();
-			teku.AddComponent<TekuCode>();
-			GameObject buttons = Child(root, "CommonButtons", 0, -400);
-			foreach (string name in new[] { "Asobikata", "Map", "Omise", "Shiiku", "Zukan", "Bg" }) {
-				Polygon(buttons, name, 0, 0, 0, 0, false);
-			}
-			buttons.AddComponent<CommonButtonsCode>();
-
-			GameObject down = Child(root, "DownParts", 0, -300);
-			Polygon(down, "DownPartsBg", 0, 0, 0, 0, false);
-			Polygon(down, "RyouriIcon", -150, 0, 0, 0, false);
-			Child(down, "RyouriName").AddComponent<TextMesh>();
-			digits(Child(down, "Nedan")).AddComponent<NedanDigitCode>();
-			Polygon(down, "KacchauButton", buttonAt.x, 0, 100, 40, true);
-			panel = down.AddComponent<OmiseDownPartsCode>();
-
-			shop = root.AddComponent<OmiseScene>();
-			Player.Frame();
-			// The entry chain (stories, greetings) is not what these tests are about.
-			shop.StateProp = OmiseScene.State.Update;
-			Player.Frame();
+			AddRows("ObachanData.asset",
+				"{\"Id\":\"oba_00_0011\",\"Msg\":\"{num}\"}",
+				"{\"Id\":\"oba_00_0012\",\"Msg\":\"-\"}",
+				"{\"Id\":\"oba_00_0030\",\"Msg\":\"{num}\"}");
+			AddRows("SeasonRyouriData.asset",
+				"{\"No\":" + springDishNo + ",\"Id\":\"fo_dish_s1_008\",\"NameJa\":\"haru\",\"Teku\":400,\"Rare\":1,\"Month\":4}");
+			Boot();
+			OpenShop(counter);
+			panel = Shop.GetComponentInChildren<OmiseDownPartsCode>();
 		}
 
 		void tapDish(int n)
 		{
-			Tap(dishAt[n].x, dishAt[n].y);
+			Tap(DishAt[n].x, DishAt[n].y);
 		}
 
 		void tapBuy()
 		{
-			Press(buttonAt.x, buttonAt.y);
-			Hold(buttonAt.x, buttonAt.y);
-			Release(buttonAt.x, buttonAt.y);
+			Press(BuyButtonAt.x, BuyButtonAt.y);
+			Hold(BuyButtonAt.x, BuyButtonAt.y);
+			Release(BuyButtonAt.x, BuyButtonAt.y);
 		}
 
 		RyouriData dish(int no)
 		{
-			RyouriData rd = sys.RyouriDataListProp.getData(no);
-			return rd ?? sys.SeasonRyouriDataListProp.getData(no);
+			RyouriData rd = Sys.RyouriDataListProp.getData(no);
+			return rd ?? Sys.SeasonRyouriDataListProp.getData(no);
 		}
 
 		bool soldOut(int n)
 		{
 			return Data.OmiseRyouriNo[n] == -1
 				&& GameObject.Find("Urikire" + (n + 1)).GetComponent<SimplePolygon>().visible
-				&& !root.transform.Find("Ryouri" + (n + 1)).gameObject.activeSelf;
+				&& !Shop.transform.Find("Ryouri" + (n + 1)).gameObject.activeSelf;
 		}
 
 		[Fact]
@@ -123,13 +64,15 @@ namespace Screens
 			openShop(3, 4, 0, 1, 2);
 			int teku = Data.Teku;
 			RyouriData salad = dish(3);
+			// One salad is in the fridge already: the bought one is added to it.
+			Data.Ryouri[3] = 1;
 
 			tapDish(0);
 			Assert.Same(salad, panel.CurrentRyouri);
 			tapBuy();
 
 			Assert.Equal(teku - salad.Teku, Data.Teku);
-			Assert.Equal(1, Data.Ryouri[3]);
+			Assert.Equal(2, Data.Ryouri[3]);
 			Assert.Equal(1, Data.KounyuuCount);
 			Assert.True(soldOut(0));
 			Assert.Null(panel.CurrentRyouri);
@@ -190,7 +133,7 @@ namespace Screens
 
 			// Selling at the register brings Teku; back in the shop the panel checks again.
 			Data.AddTeku(noodles.Teku);
-			shop.Restart();
+			Shop.Restart();
 			Frames(1);
 			Assert.Same(noodles, panel.CurrentRyouri);
 			tapBuy();
@@ -224,14 +167,14 @@ namespace Screens
 			int teku = Data.Teku;
 			tapDish(0);
 
-			Press(buttonAt.x, buttonAt.y);
-			Hold(buttonAt.x, buttonAt.y + 200);
-			Hold(buttonAt.x, buttonAt.y);
-			Release(buttonAt.x, buttonAt.y);
+			Press(BuyButtonAt.x, BuyButtonAt.y);
+			Hold(BuyButtonAt.x, BuyButtonAt.y + 200);
+			Hold(BuyButtonAt.x, BuyButtonAt.y);
+			Release(BuyButtonAt.x, BuyButtonAt.y);
 			// A press that starts elsewhere and ends on the button does not buy either.
 			Press(0, 0);
-			Hold(buttonAt.x, buttonAt.y);
-			Release(buttonAt.x, buttonAt.y);
+			Hold(BuyButtonAt.x, BuyButtonAt.y);
+			Release(BuyButtonAt.x, BuyButtonAt.y);
 
 			Assert.Equal(teku, Data.Teku);
 			Assert.Equal(0, Data.Ryouri[3]);
@@ -267,27 +210,6 @@ namespace Screens
 
 			Assert.Equal(RyouriZukanData.RyouriZukanState.Open, Data.RyouriZukanDataListNormal[3].State);
 			Assert.Equal(1, Data.Ryouri[3]);
-		}
-
-		//----- scene helpers
-
-		// The eight digit polygons of a number (Num1..Num8).
-		static GameObject digits(GameObject go)
-		{
-			for (int i = 1; i <= 8; i++) {
-				Polygon(go, "Num" + i, 0, 0, 0, 0, false);
-			}
-			return go;
-		}
-
-		static void addRows(string root, string path, params string[] rows)
-		{
-			string file = Path.Combine(root, path);
-			JsonNode table = JsonNode.Parse(File.ReadAllText(file));
-			foreach (string row in rows) {
-				table["Data"].AsArray().Add(JsonNode.Parse(row));
-			}
-			File.WriteAllText(file, table.ToJsonString());
 		}
 	}
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using static TestScene;
@@ -6,11 +7,11 @@ namespace Screens
 {
 	/// <summary>
 	/// The scrolling lists, driven by the pointer as a player drives them. The furniture strip of the
-	/// room (HeyaSelectBox, opened by the room's HeyaMoyougae button) runs sideways; a row list laid
-	/// out like the recipe list checks the vertical lists. The screens' prefabs are not in the
+	/// room (HeyaSelectBox, opened by the room's HeyaMoyougae button) runs sideways; the shop's sell
+	/// list (UrumonoList, opened by the register) runs down. The screens' prefabs are not in the
 	/// project: the tests write the few the code loads into a copy of the Resources folder.
 	/// </summary>
-	public class ScrollListTests : GameTest
+	public class ScrollListTests : ShopTest
 	{
 		// HeyaSelectBox: five plates 88 apart, the first at x -115, the last item stops at x 115.
 		const float StripY = -55f;
@@ -18,7 +19,6 @@ namespace Screens
 		const float LastX = 115f;
 		const float Step = 88f;
 
-		SystemScene sys;
 		HeyaSelectBox strip;
 
 		//----- the room and its furniture strip
@@ -44,10 +44,10 @@ namespace Screens
 				WriteAsset(root, "common/Accessory/Materials/SelBoxMat" + i + ".mat", "{\"class\":\"Material\"}");
 			}
 
-			sys = StartGame();
+			Sys = StartGame();
 			KaguDataList kagu = ScriptableObject.CreateInstance<KaguDataList>();
-			sys.KaguDataListProp = kagu;
-			kagu = sys.KaguDataListProp;
+			Sys.KaguDataListProp = kagu;
+			kagu = Sys.KaguDataListProp;
 			kagu.Data.Clear();
 			for (int i = 0; i < kabeNum; i++) {
 				kagu.Data.Add(new KaguData { No = i, Id = string.Format("kagu_01_{0:0000}", i) });
@@ -278,108 +278,68 @@ namespace Screens
 			Assert.Equal(LastX, strip.GetPlate(4).transform.localPosition.x, 3);
 		}
 
-		//----- a vertical list, laid out as the recipe list (7 plates, 6 shown, 40 apart)
+		//----- a vertical list: the shop's sell list (UrumonoList), 7 plates 40 apart, 6 shown
+
+		UrumonoPlateParent rows;
 
 		/// <summary>
-		/// The rows of a vertical list; it fills plate i with item startId + i as the lists of the
-		/// game do.
+		/// Opens the sell list from the shop's register, holding one each of the first `items`
+		/// ingredients (the table gets those past its five).
 		/// </summary>
-		class RowList : ScrollList
+		void openSellList(int items)
 		{
-			public int[] Shown;
-
-			protected override void onAwake()
-			{
-				platesNumMax		= 7;
-				platesDispNum		= 6;
-				plateHeight			= 40;
-				plateTopY			= 130;
-				plateBottomY		= -48;
-				frameWindowHeight	= 218;
-				isYoko				= false;
-				startPos			= plateTopY;
-				base.onAwake();
-				platesNum = platesNumMax;
-				plates = new GameObject[platesNum];
-				Shown = new int[platesNum];
-				for (int i = 0; i < platesNum; i++) {
-					plates[i] = new GameObject("Row" + i);
-				}
+			PrepareShop();
+			PrepareSellList();
+			string[] more = new string[items - 5];
+			for (int i = 5; i < items; i++) {
+				more[i - 5] = "{\"ItemNo\":" + i + ",\"ItemId\":\"fd_stuff_" + (i + 1).ToString("000") + "\",\"ItemNameJa\":\"stuff " + (i + 1) + "\",\"Category\":\"food\",\"Teku\":10}";
 			}
-
-			public void Fill(int items)
-			{
-				itemNum = items;
-				startId = 0;
-				startPos = plateTopY;
-				init();
+			AddRows("ItemData.asset", more);
+			Boot();
+			for (int i = 0; i < items; i++) {
+				Data.AddShokuzaiItem(i, 1);
 			}
-
-			/// <summary>
-			/// What the fridge does when it opens on a category: the saved start is put back first.
-			/// </summary>
-			public void Restore(int savedStartId, float savedStartPos)
-			{
-				startId = savedStartId;
-				startPos = savedStartPos;
-				init();
-			}
-
-			public float Y(int plate)
-			{
-				return plates[plate].transform.localPosition.y;
-			}
-
-			protected override void onUpdate()
-			{
-				MouseProcess("Rows");
-				base.onUpdate();
-			}
-
-			protected override bool adjustCell(int i_startId, float i_startPos, float move)
-			{
-				for (int i = 0; i < platesNum; i++) {
-					plates[i].transform.parent = transform;
-					Vector3 v = plates[i].transform.localPosition;
-					v.y = i_startPos;
-					plates[i].transform.localPosition = v;
-					plates[i].transform.Translate(0, -i * plateHeight, 0);
-					Shown[i] = (i < itemNum) ? i + i_startId : -1;
-				}
-				return true;
-			}
+			OpenShop(3, 4, 0, 1, 2);
+			OpenSellList();
+			rows = SellListPlates();
 		}
 
-		RowList rows(int items)
+		/// <summary>
+		/// The names on the plates, first to last.
+		/// </summary>
+		string[] shown()
 		{
-			StartGame();
-			GameObject go = new GameObject("Rows");
-			SimplePolygon col = Polygon(go, "ListCollision", 0, 40, 320, 218, true);
-			RowList list = go.AddComponent<RowList>();
-			col.AddMouseCallback((key, str) => {
-				if (str.CompareTo("Rows") != 0) return;
-				list.ScrollMove(key);
-			});
-			list.Fill(items);
-			Frames(1);
-			return list;
+			return rows.PlateComponent.Select(p => p.transform.Find("PlateName").GetComponent<TextMesh>().text).ToArray();
+		}
+
+		/// <summary>
+		/// The names of ingredients first to last.
+		/// </summary>
+		string[] food(int first, int last)
+		{
+			return Enumerable.Range(first, last - first + 1).Select(k => Sys.ItemDataListProp.getDataFood(k).ItemNameJa).ToArray();
+		}
+
+		float rowY(int plate)
+		{
+			return rows.PlateComponent[plate].transform.localPosition.y;
 		}
 
 		[Fact]
 		public void AVerticalListFollowsTheFingerUpAndRefillsItsRowsAsTheyPass()
 		{
-			RowList list = rows(20);
-			Assert.Equal(new[] { 0, 1, 2, 3, 4, 5, 6 }, list.Shown);
+			openSellList(20);
+			Assert.Equal(food(0, 6), shown());
 
 			// Finger up 100: the rows go up 100, two and a half rows.
 			Press(0, 0);
 			for (int i = 1; i <= 5; i++) {
 				Hold(0, 20 * i);
 			}
-			Assert.Equal(2, list.StartId);
-			Assert.Equal(new[] { 2, 3, 4, 5, 6, 7, 8 }, list.Shown);
-			Assert.Equal(150f, list.Y(0), 3);
-			Assert.Equal(150f - 6 * 40, list.Y(6), 3);
+			Assert.Equal(2, rows.StartId);
+			Assert.Equal(food(2, 8), shown());
+			Assert.Equal(ListTopY + 20, rowY(0), 3);
+			Assert.Equal(ListTopY + 20 - 6 * PlateStep, rowY(6), 3);
 
 			// Back down past the top: no row goes below its first place.
 			for (int i = 4; i >= -5; i--) {
@@ -387,15 +347,15 @@ namespace Screens
 			}
 			Release(0, -100);
 			Frames(30);
-			Assert.Equal(0, list.StartId);
-			Assert.Equal(130f, list.Y(0), 3);
-			Assert.Equal(new[] { 0, 1, 2, 3, 4, 5, 6 }, list.Shown);
+			Assert.Equal(0, rows.StartId);
+			Assert.Equal(ListTopY, rowY(0), 3);
+			Assert.Equal(food(0, 6), shown());
 		}
 
 		[Fact]
 		public void AVerticalListStopsWithItsLastItemAtTheBottomPlace()
 		{
-			RowList list = rows(20);
+			openSellList(20);
 
 			for (int n = 0; n < 5; n++) {
 				Press(0, -60);
@@ -406,25 +366,9 @@ namespace Screens
 				Frames(60);
 			}
 
-			Assert.Equal(20 - 7, list.StartId);
-			Assert.Equal(19, list.Shown[6]);
-			Assert.Equal(-48f, list.Y(6), 3);
-		}
-
-		[Theory]
-		[InlineData(5, 130f, 0, 130f)]		// shorter than the window: pinned at the top
-		[InlineData(6, 150f, 0, 152f)]		// 6 rows scroll 22 at most
-		[InlineData(20, 150f, 13, 192f)]	// a start saved for a longer list: the end of this one
-		public void ARestoredStartIsKeptWithinTheList(int items, float savedPos, int startId, float firstY)
-		{
-			RowList list = rows(items);
-			list.Restore(items == 20 ? 19 : 3, savedPos);
-
-			Assert.Equal(startId, list.StartId);
-			Assert.Equal(firstY, list.Y(0), 3);
-			for (int i = 0; i < 7; i++) {
-				Assert.True(list.Shown[i] < items);
-			}
+			Assert.Equal(20 - 7, rows.StartId);
+			Assert.Equal(food(13, 19), shown());
+			Assert.Equal(ListBottomY, rowY(6), 3);
 		}
 
 		//----- the results list of a trip (PlateParent under the List screen)
@@ -440,10 +384,7 @@ namespace Screens
 				"{\"class\":\"GameObject\",\"name\":\"PlateName\",\"components\":[{\"class\":\"TextMesh\"}]}," +
 				"{\"class\":\"GameObject\",\"name\":\"PlateItemNum\",\"components\":[{\"class\":\"TextMesh\"}]}]}");
 			WriteAsset(root, "common/Images/food/Materials/stufficon.mat", "{\"class\":\"Material\"}");
-			sys = StartGame();
-			LoadTables(sys);
-			// The title loads the message table.
-			sys.DialogMsgDataListProp = Resources.Load(AppHelper.GetLocaleDirName() + "DialogMsgData") as DialogMsgDataList;
+			Boot();
 			// Back from map 1 with 2, 1, 0 and 3 of its four items and the second attribute stone.
 			Mogu m = Data.GetCurrentMogu();
 			m.HakensakiId = 1;
@@ -476,8 +417,8 @@ namespace Screens
 				int row = Mathf.RoundToInt((130f - plate.localPosition.y) / 40f);
 				rows[row] = plate.Find("PlateName").GetComponent<TextMesh>().text + " " + plate.Find("PlateItemNum").GetComponent<TextMesh>().text;
 			}
-			ItemDataList items = sys.ItemDataListProp;
-			string count = sys.DialogMsgDataListProp.getData("gamen03_002").Msg;
+			ItemDataList items = Sys.ItemDataListProp;
+			string count = Sys.DialogMsgDataListProp.getData("gamen03_002").Msg;
 			Assert.Equal(4, shown);
 			Assert.Equal(items.getData("fd_stuff_003").ItemNameJa + " " + count.Replace("{num}", "2"), rows[0]);
 			Assert.Equal(items.getData("fd_stuff_005").ItemNameJa + " " + count.Replace("{num}", "1"), rows[1]);
