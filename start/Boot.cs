@@ -30,11 +30,27 @@ public static class Boot
 		Resources.RootPath = Path.Combine(RepositoryRoot, "Resources");
 		Directory.CreateDirectory(saveDir);
 		Application.persistentDataPath = Path.GetFullPath(saveDir);
+		Player.LevelLoader = name => {
+			if (name == "MainGame") {
+				CreateScene();
+			} else {
+				Debug.Log("Application.LoadLevel(\"" + name + "\"): no scene of that name");
+			}
+		};
+	}
+
+	/// <summary>
+	/// The English launcher scene: its one object loads the boot scene.
+	/// </summary>
+	public static void CreateEnglishScene()
+	{
+		new GameObject("EnglishMainGameScene").AddComponent<EnglishMainGameScene>();
 	}
 
 	/// <summary>
 	/// SystemScene's component comes last: its Awake finds the others and starts the title. Its
-	/// object comes first, so it updates first, as in the scene.
+	/// object comes first, so it updates first, as in the scene. A development build's SystemScene
+	/// object also carries the debug menu.
 	/// </summary>
 	public static SystemScene CreateScene()
 	{
@@ -58,6 +74,9 @@ public static class Boot
 		addAudioSources(audio, "AudioBGM", AppAudioMasterComponent.bgmNum);
 		audio.AddComponent<AppAudioMasterComponent>();
 		new GameObject("NativeMsgReceiver").AddComponent<NativeMessageReceiver>();
+		if (Debug.isDebugBuild) {
+			system.AddComponent<DebugDisplay>();
+		}
 		system.AddComponent<SystemScene>();
 		return SystemScene.sys;
 	}

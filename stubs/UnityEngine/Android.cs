@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEngine.AndroidJavaObject and AndroidJavaClass (Unity 4.x API): the bridge
-// to the Android device. There is no device here: each call is logged and gives default(T).
+// to the Android device. There is no device here: each call is logged and gives default(T); a static
+// field asked for as a Java object (the current activity) is a stand-in object of that name.
 using System;
 
 namespace UnityEngine
@@ -46,6 +47,7 @@ namespace UnityEngine
 		public FieldType GetStatic<FieldType>(string fieldName)
 		{
 			Debug.Log("AndroidJavaClass: " + className + "." + fieldName);
+			if (typeof(FieldType) == typeof(AndroidJavaObject)) return (FieldType)(object)new AndroidJavaObject(className + "." + fieldName);
 			return default(FieldType);
 		}
 	}

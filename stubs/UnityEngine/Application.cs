@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEngine.Application (Unity 4.x API): paths, platform, language, frame
-// rate and quitting. Scenes are not loaded here; URLs are not opened (both are logged).
+// rate, quitting, the log callback and scene loading (handed to the host, Player.LevelLoader). URLs are
+// not opened (they are logged).
 using System;
 using System.Globalization;
 using System.IO;
@@ -42,6 +43,11 @@ namespace UnityEngine
 
 		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
 
-		public static void LoadLevel(string name) { Debug.Log("Application.LoadLevel(\"" + name + "\"): scenes are not loaded here"); }
+		public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+		public static void RegisterLogCallback(LogCallback handler) { Debug.callback = handler; }
+
+		// As in Unity, the scene changes at the end of the frame.
+		public static void LoadLevel(string name) { Player.levelToLoad = name; }
 	}
 }

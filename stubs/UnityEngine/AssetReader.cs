@@ -1,6 +1,8 @@
 // Stand-in for Unity's asset loading (no Unity type of this name): reads the plain asset form that
 // Resources and AssetBundle use. JSON (.asset/.prefab/.mat) names the class and fills serialized
-// fields; text kinds (.txt/.xml/.bytes/.json/.csv/.html) become TextAssets.
+// fields; text kinds (.txt/.xml/.bytes/.json/.csv/.html) become TextAssets. A reference to another
+// asset is its Resources path; inside a prefab, {"ref": "Child/Grandchild"} is an object of the same
+// prefab by its path below the root ("" is the root), or that object's component of the field's type.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -56,7 +58,16 @@ namespace UnityEngine
 		{
 			Type type = ClassOf(e, where);
 			if (type == null) return null;
-			if (type == typeof(GameObject)) return BuildGameObject(e, name, where);
+			if (type == typeof(GameObject)) {
+				var fills = new List<KeyValuePair<Component, JsonElement>>();
+				GameObject root = BuildGameObject(e, name, where, fills);
+				GameObject outer = prefabRoot;
+				prefabRoot = root;
+				try {
+					foreach (var f in fills) Fill(f.Key, f.Value, where + " " + f.Key.gameObject.name + "/" + f.Key.GetType().Name);
+				} finally { prefabRoot = outer; }
+				return root;
+			}
 			if (!typeof(Object).IsAssignableFrom(type) || typeof(Component).IsAssignableFrom(type)) {
 				Debug.LogError(where + ": class " + type.Name + " is not an asset type");
 				return null;
@@ -81,8 +92,12 @@ namespace UnityEngine
 			return t;
 		}
 
+		// The prefab whose fields are being filled, for references inside it.
+		static GameObject prefabRoot;
+
 		// A prefab: not in the scene, so its components get no Awake until Instantiate copies them.
-		static GameObject BuildGameObject(JsonElement e, string name, string where)
+		// Fields are filled once the whole tree stands, so a reference may point at any part of it.
+		static GameObject BuildGameObject(JsonElement e, string name, string where, List<KeyValuePair<Component, JsonElement>> fills)
 		{
 			var go = new GameObject(name, false) { isAsset = true };
 			JsonElement v;
@@ -97,14 +112,14 @@ namespace UnityEngine
 					// Engine components added by [RequireComponent] are filled, not added twice.
 					Component comp = typeof(MonoBehaviour).IsAssignableFrom(t) ? null : go.components.FirstOrDefault(x => x.GetType() == t);
 					if (comp == null) comp = go.AddComponent(t);
-					Fill(comp, c, where + " " + name + "/" + t.Name);
+					fills.Add(new KeyValuePair<Component, JsonElement>(comp, c));
 					comp.isAsset = true;
 				}
 			if (e.TryGetProperty("children", out v))
 				foreach (JsonElement c in v.EnumerateArray()) {
 					JsonElement n;
 					string childName = c.TryGetProperty("name", out n) ? n.GetString() : "GameObject";
-					GameObject child = BuildGameObject(c, childName, where);
+					GameObject child = BuildGameObject(c, childName, where, fills);
 					child.transform.SetParentRaw(go.transform);
 				}
 			return go;
@@ -160,6 +175,8 @@ namespace UnityEngine
 				return System.Convert.ChangeType(n, t, System.Globalization.CultureInfo.InvariantCulture);
 			}
 			if (typeof(Object).IsAssignableFrom(t)) {
+				JsonElement inside;
+				if (v.ValueKind == JsonValueKind.Object && v.TryGetProperty("ref", out inside) && prefabRoot != null) return Inside(inside.GetString(), t, where);
 				if (v.ValueKind != JsonValueKind.String) throw new FormatException("a reference to another asset is its Resources path");
 				Object o = Resources.Load(v.GetString(), t);
 				if (o == null) Debug.LogWarning(where + ": no asset " + t.Name + " at \"" + v.GetString() + "\"");
@@ -182,6 +199,14 @@ namespace UnityEngine
 			object instance = Cloner.New(t);
 			Fill(instance, v, where);
 			return instance;
+		}
+
+		static Object Inside(string path, Type t, string where)
+		{
+			Transform tr = path == "" ? prefabRoot.transform : prefabRoot.transform.Find(path);
+			Object o = tr == null ? null : t == typeof(GameObject) ? (Object)tr.gameObject : typeof(Component).IsAssignableFrom(t) ? tr.gameObject.GetComponent(t) : null;
+			if (o == null) Debug.LogWarning(where + ": no " + t.Name + " at \"" + path + "\" in the prefab");
+			return o;
 		}
 
 		// A class by simple (or full) name in every loaded assembly and the *.dll files beside the program.

@@ -43,6 +43,14 @@ namespace UnityEngine
 			return new Vector3(cam.x + (position.x - halfW) / halfH * extent, cam.y + (position.y - halfH) / halfH * extent, cam.z + position.z);
 		}
 
+		// The inverse of ScreenToWorldPoint for an orthographic camera; z is the distance from it.
+		public Vector3 WorldToScreenPoint(Vector3 position)
+		{
+			float halfH = Screen.height / 2f, halfW = Screen.width / 2f;
+			Vector3 cam = transform.position;
+			return new Vector3(halfW + (position.x - cam.x) / m_OrthographicSize * halfH, halfH + (position.y - cam.y) / m_OrthographicSize * halfH, position.z - cam.z);
+		}
+
 		public Vector3 ViewportToWorldPoint(Vector3 position)
 		{
 			return ScreenToWorldPoint(new Vector3(position.x * Screen.width, position.y * Screen.height, position.z));

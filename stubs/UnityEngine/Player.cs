@@ -1,5 +1,6 @@
 // Stand-in for Unity's player loop (the host that runs the scripts; no Unity type of this name):
-// the control surface Reset/Frame/Run/Quit/Pause used by the start program and the tests.
+// the control surface Reset/Frame/Run/Quit/Pause used by the start program and the tests, and the
+// scene load that Application.LoadLevel asks for, handed to the host (LevelLoader).
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -12,6 +13,13 @@ namespace UnityEngine
 		internal static readonly List<Object> pendingDestroy = new List<Object>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static bool quitRequested;
+		internal static string levelToLoad;
+
+		// Where the player's log goes (Unity's Player.log); null is the console.
+		public static System.IO.TextWriter Log;
+
+		// The host builds a scene by name; none set, a load is only logged.
+		public static System.Action<string> LevelLoader;
 
 		public static bool IsQuitRequested { get { return quitRequested; } }
 
@@ -32,6 +40,8 @@ namespace UnityEngine
 			Input.Reset();
 			TouchScreenKeyboard.Reset();
 			quitRequested = false;
+			levelToLoad = null;
+			GUI.Controls.Clear();
 			Application.targetFrameRate = -1;
 			GUI.skin = null;
 			Resources.ClearCache();
@@ -42,7 +52,8 @@ namespace UnityEngine
 
 		static int FrameRate() { return Application.targetFrameRate > 0 ? Application.targetFrameRate : 60; }
 
-		// One frame in Unity's order: input, Start, Update, coroutines, LateUpdate, pending Destroy.
+		// One frame in Unity's order: input, Start, Update, coroutines, LateUpdate, OnGUI, pending
+		// Destroy, a scene load.
 		internal static void Frame(float dt)
 		{
 			Time.Advance(dt);
@@ -72,7 +83,23 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in scripts)
 				if (mb.started && Ready(mb)) Lifecycle.Call(mb, "LateUpdate");
 
+			GUI.Controls.Clear();
+			foreach (MonoBehaviour mb in scripts)
+				if (mb.started && Ready(mb)) Lifecycle.Call(mb, "OnGUI");
+
 			ProcessDestroys();
+			if (levelToLoad != null) LoadLevel();
+		}
+
+		// Every object not kept by DontDestroyOnLoad goes, then the host builds the scene.
+		static void LoadLevel()
+		{
+			string name = levelToLoad;
+			levelToLoad = null;
+			foreach (GameObject go in GameObject.scene.ToArray())
+				if (go.transform.parent == null && !Object.dontDestroy.Contains(go) && !go.components.Exists(c => Object.dontDestroy.Contains(c))) go.DestroyNow();
+			if (LevelLoader != null) LevelLoader(name);
+			else Debug.Log("Application.LoadLevel(\"" + name + "\"): no scene of that name");
 		}
 
 		static bool Ready(MonoBehaviour mb)
@@ -104,7 +131,8 @@ namespace UnityEngine
 
 		// Frames until Application.Quit() or a limit. realTime paces frames at targetFrameRate and
 		// measures deltaTime; otherwise deltaTime = 1/targetFrameRate and maxSeconds is game time.
-		public static int Run(int maxFrames = 0, double maxSeconds = 0, bool realTime = true)
+		// beforeFrame (the host's input) runs before each frame.
+		public static int Run(int maxFrames = 0, double maxSeconds = 0, bool realTime = true, System.Action beforeFrame = null)
 		{
 			var clock = Stopwatch.StartNew();
 			double simulated = 0, lastAt = 0, nextAt = 0;
@@ -122,6 +150,7 @@ namespace UnityEngine
 					lastAt = now;
 					nextAt = now + frameLen;
 				}
+				if (beforeFrame != null) beforeFrame();
 				Frame(dt);
 				simulated += dt;
 				frames++;

@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEngine.Time, Screen, Input, Gyroscope and Debug (Unity 4.x API).
-// Time is driven by Player.Frame; the mouse is set with Input.SimulateMouse; log lines go to Console.Out.
+// Time is driven by Player.Frame; the mouse is set with Input.SimulateMouse; log lines go to Player.Log
+// (default Console.Out) and to the handler of Application.RegisterLogCallback.
 using System;
 using System.Diagnostics;
 
@@ -87,11 +88,13 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return false; } }
+		// Stand-in only: the host makes a development build (the start's --debug).
+		public static bool isDebugBuild { get; set; }
+		internal static Application.LogCallback callback;
 
-		public static void Log(object message) { Write("", message); }
-		public static void LogWarning(object message) { Write("Warning: ", message); }
-		public static void LogError(object message) { Write("Error: ", message); }
+		public static void Log(object message) { Write("", message, LogType.Log); }
+		public static void LogWarning(object message) { Write("Warning: ", message, LogType.Warning); }
+		public static void LogError(object message) { Write("Error: ", message, LogType.Error); }
 		// Like the console's Collapse: the stack trace is shown the first time an exception is seen,
 		// then the count at each power of two.
 		static readonly System.Collections.Generic.Dictionary<string, int> seen = new System.Collections.Generic.Dictionary<string, int>();
@@ -103,16 +106,22 @@ namespace UnityEngine
 			int n;
 			seen.TryGetValue(site, out n);
 			seen[site] = ++n;
+			if (callback != null) callback(key, exception.StackTrace ?? "", LogType.Exception);
 			if (n == 1) {
-				Write("Exception: ", exception);
+				Write("Exception: ", exception, null);
 			} else if ((n & (n - 1)) == 0) {
-				Write("Exception (x" + n + "): ", key);
+				Write("Exception (x" + n + "): ", key, null);
 			}
 		}
 
-		static void Write(string prefix, object message)
+		static void Write(string prefix, object message, LogType? type)
 		{
-			lock (Console.Out) Console.Out.WriteLine(prefix + (message == null ? "Null" : message.ToString()));
+			string text = message == null ? "Null" : message.ToString();
+			if (callback != null && type != null) callback(text, "", type.Value);
+			System.IO.TextWriter log = Player.Log ?? Console.Out;
+			lock (log) log.WriteLine(prefix + text);
 		}
 	}
+
+	public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
 }

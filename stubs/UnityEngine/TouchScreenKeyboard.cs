@@ -1,6 +1,6 @@
 // Stand-in for Unity's UnityEngine.TouchScreenKeyboard (Unity 4.x API): the on-screen keyboard. There
 // is no device here: an opened keyboard stays open with its initial text until the stand-in-only
-// SimulateInput (tests, the start program) types into it and closes it.
+// SimulateInput (the start's "type" command) types into it and closes it.
 namespace UnityEngine
 {
 	public enum TouchScreenKeyboardType { Default = 0, ASCIICapable = 1 }

@@ -4,26 +4,14 @@ using UnityEngine;
 namespace Rules
 {
 	/// <summary>
-	/// The game booted as the start program boots it, with the master tables loaded as the title
-	/// loads them.
+	/// The game booted as the start program boots it, at the title, which has loaded the master
+	/// tables.
 	/// </summary>
 	public abstract class RulesTest : GameTest
 	{
-		protected SystemScene Sys;
-
 		protected void StartWithTables()
 		{
-			Sys = StartGame();
-			LoadTables(Sys);
-		}
-
-		/// <summary>
-		/// Ends the run and starts the game again on the same save folder.
-		/// </summary>
-		protected void Restart()
-		{
-			Setup();
-			StartWithTables();
+			StartGame();
 		}
 
 		protected Mogu Current

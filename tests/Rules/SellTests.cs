@@ -46,7 +46,7 @@ namespace Rules
 		[Fact]
 		public void NothingCanBeSoldBeforeTheTablesAreLoaded()
 		{
-			StartGame();
+			StartGame(false);
 			Data.AddShokuzaiItem(2, 4);
 
 			Assert.False(Data.CheckCanSell());

@@ -31,6 +31,9 @@ namespace Screens
 		void createBar()
 		{
 			StartGame();
+			// Off the title (which leaves at the first tap) to an empty scene.
+			Sys.changeScene("common/Prefabs/Scenes/DummySceneRoot");
+			Player.Frame();
 			GameObject root = new GameObject("CommonButtons");
 			for (int i = 0; i < ButtonNames.Length; i++) {
 				Polygon(root, ButtonNames[i], 50 + 50 * i, BarY, 40, 40, true);

@@ -45,6 +45,9 @@ namespace Screens
 			}
 
 			Sys = StartGame();
+			// Off the title (which leaves at the first tap) to an empty scene.
+			Sys.changeScene("common/Prefabs/Scenes/DummySceneRoot");
+			Player.Frame();
 			KaguDataList kagu = ScriptableObject.CreateInstance<KaguDataList>();
 			Sys.KaguDataListProp = kagu;
 			kagu = Sys.KaguDataListProp;
@@ -381,8 +384,8 @@ namespace Screens
 				"{\"class\":\"GameObject\",\"components\":[{\"class\":\"UrumonoPlateComponent\"}],\"children\":[" +
 				"{\"class\":\"GameObject\",\"name\":\"PlateBG\",\"components\":[{\"class\":\"SimplePolygon\"}]}," +
 				"{\"class\":\"GameObject\",\"name\":\"PlateIcon\",\"components\":[{\"class\":\"SimplePolygon\"}]}," +
-				"{\"class\":\"GameObject\",\"name\":\"PlateName\",\"components\":[{\"class\":\"TextMesh\"}]}," +
-				"{\"class\":\"GameObject\",\"name\":\"PlateItemNum\",\"components\":[{\"class\":\"TextMesh\"}]}]}");
+				"{\"class\":\"GameObject\",\"name\":\"PlateName\",\"components\":[{\"class\":\"TextMesh\"},{\"class\":\"MeshRenderer\",\"m_Material\":\"common/Fonts/FontMaterial\"}]}," +
+				"{\"class\":\"GameObject\",\"name\":\"PlateItemNum\",\"components\":[{\"class\":\"TextMesh\"},{\"class\":\"MeshRenderer\",\"m_Material\":\"common/Fonts/FontMaterial\"}]}]}");
 			WriteAsset(root, "common/Images/food/Materials/stufficon.mat", "{\"class\":\"Material\"}");
 			Boot();
 			// Back from map 1 with 2, 1, 0 and 3 of its four items and the second attribute stone.

@@ -30,7 +30,6 @@ namespace Screens
 		protected const float PlateStep = 40f;
 
 		protected string Res;
-		protected SystemScene Sys;
 		protected OmiseScene Shop;
 
 		/// <summary>
@@ -50,9 +49,10 @@ namespace Screens
 		/// </summary>
 		protected void Boot()
 		{
-			Sys = StartGame();
-			LoadTables(Sys);
-			Sys.DialogMsgDataListProp = Resources.Load(AppHelper.GetLocaleDirName() + "DialogMsgData") as DialogMsgDataList;
+			StartGame();
+			// Off the title (which leaves at the first tap) to an empty scene.
+			Sys.changeScene("common/Prefabs/Scenes/DummySceneRoot");
+			Player.Frame();
 		}
 
 		/// <summary>

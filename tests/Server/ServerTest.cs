@@ -17,19 +17,7 @@ namespace Server
 	/// </summary>
 	public abstract class ServerTest : GameTest
 	{
-		protected readonly string ServerDir = Path.Combine(Path.GetTempPath(), "gameserver-" + Guid.NewGuid().ToString("N"));
-		protected readonly GameServer Server;
-		protected SystemScene Sys;
-		readonly string[] settingBefore = ExternalDataLoader.ServerPath;
 		string screensRoot;
-
-		protected ServerTest()
-		{
-			Directory.CreateDirectory(ServerDir);
-			Server = new GameServer(ServerDir, 0);
-			Server.Start();
-			ExternalDataLoader.ServerPath = new string[] { Server.Url };
-		}
 
 		/// <summary>
 		/// The address of a stand-in server that has stopped: nothing answers there.
@@ -49,7 +37,8 @@ namespace Server
 
 		#region start
 		/// <summary>
-		/// Boots the game on the test screens and runs the title until it waits for a tap.
+		/// Boots the game (the settings screens from tests/Server/Data/Resources laid over the
+		/// game's) and runs the title until it waits for a tap.
 		/// </summary>
 		protected void StartToTitle()
 		{
@@ -57,9 +46,6 @@ namespace Server
 			WaitForTitle();
 		}
 
-		/// <summary>
-		/// Boots the game on the test screens; the title starts.
-		/// </summary>
 		protected void StartOnScreens()
 		{
 			if (screensRoot == null) {
@@ -67,28 +53,19 @@ namespace Server
 				CopyTree(Path.Combine(RepositoryRoot(), "tests", "Server", "Data", "Resources"), screensRoot);
 			}
 			Resources.RootPath = screensRoot;
-			Sys = Boot.CreateScene();
-			Player.Frame();
+			StartGame(false);
 		}
 
 		/// <summary>
 		/// Ends the run and starts the game again, on the same save folder or on another device's.
 		/// </summary>
-		protected void Restart(string saveDir = null, bool toTitle = true)
+		protected new void Restart(string saveDir = null, bool toTitle = true)
 		{
-			Boot.Setup(saveDir ?? SaveDir);
+			Setup(saveDir);
 			StartOnScreens();
 			if (toTitle) {
 				WaitForTitle();
 			}
-		}
-
-		protected void WaitForTitle()
-		{
-			FramesUntil(() => {
-				GameObject touch = GameObject.Find("TouchToStart");
-				return touch != null && touch.GetComponent<SimplePolygon>().visible;
-			});
 		}
 
 		/// <summary>
@@ -135,25 +112,25 @@ namespace Server
 		}
 
 		/// <summary>
-		/// Waits for the dialog, presses one of its buttons and waits until it has closed; gives
-		/// the message it showed.
+		/// Waits for the dialog, taps one of its buttons and waits until it has closed; gives the
+		/// message it showed.
 		/// </summary>
-		protected static string Answer<T>(string messageChild, string button) where T : Component
+		protected string Answer<T>(string messageChild, string button) where T : Component
 		{
 			T dialog = null;
 			FramesUntil(() => (dialog = UnityEngine.Object.FindObjectOfType<T>()) != null);
 			string message = dialog.GetComponentFromChildren<TextMesh>(messageChild).text;
-			dialog.GetComponentFromChildren<ZukanMogumonSwitchButtonComponent>(button).ButtonSubmitCallback();
+			Touch(button);
 			FramesUntil(() => dialog == null);
 			return message;
 		}
 
-		protected static string Ok()
+		protected string Ok()
 		{
 			return Answer<MesWin05Component>("MesWin05Message", "MesWin05OKButton");
 		}
 
-		protected static string Yes()
+		protected string Yes()
 		{
 			return Answer<MesWin05Component>("MesWin05Message", "MesWin05YesButton");
 		}
@@ -182,18 +159,13 @@ namespace Server
 
 			TanmatuIkouWindowComponent window = null;
 			FramesUntil(() => (window = UnityEngine.Object.FindObjectOfType<TanmatuIkouWindowComponent>()) != null);
-			type(window, "TanmatuIkouIdField", userId);
-			type(window, "TanmatuIkouPassField", password);
-			window.GetComponentFromChildren<ZukanMogumonSwitchButtonComponent>("TanmatuIkouYesButton").ButtonSubmitCallback();
+			Touch("TanmatuIkouIdField");
+			Run("type " + userId);
+			Touch("TanmatuIkouPassField");
+			Run("type " + password);
+			Touch("TanmatuIkouYesButton");
 			FramesUntil(() => window == null);
 			return Ok();
-		}
-
-		static void type(TanmatuIkouWindowComponent window, string field, string text)
-		{
-			window.GetComponentFromChildren<ZukanMogumonSwitchButtonComponent>(field).ButtonSubmitCallback();
-			TouchScreenKeyboard.SimulateInput(text);
-			Frames(2);
 		}
 		#endregion
 
@@ -225,26 +197,5 @@ namespace Server
 			return Path.Combine(ExternalDataLoader.GetExtDataRootPath(), path);
 		}
 		#endregion
-
-		/// <summary>
-		/// Frames until the condition holds (the server answers on other threads).
-		/// </summary>
-		protected static void FramesUntil(Func<bool> done, double seconds = 15)
-		{
-			Stopwatch clock = Stopwatch.StartNew();
-			while (!done()) {
-				Assert.True(clock.Elapsed.TotalSeconds < seconds, "timed out");
-				Player.Frame();
-				Thread.Sleep(1);
-			}
-		}
-
-		public override void Dispose()
-		{
-			base.Dispose();
-			ExternalDataLoader.ServerPath = settingBefore;
-			Server.Dispose();
-			try { Directory.Delete(ServerDir, true); } catch (IOException) { }
-		}
 	}
 }

@@ -1,27 +1,52 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Runtime.CompilerServices;
+using System.Threading;
+using Server;
 using UnityEngine;
+using Xunit;
 
 /// <summary>
-/// Base of the tests: a fresh save folder and an empty scene; StartGame runs the start's boot.
+/// Base of the tests: a fresh save folder, an empty scene and the stand-in server running on a free
+/// loopback port with an empty data folder, as the README starts it; the game's server setting
+/// (ExternalDataLoader.ServerPath) points at it. StartGame runs the start's boot into the title,
+/// and Run types the start's commands. A test fails when the game's code logs an exception.
 /// </summary>
 public abstract class GameTest : IDisposable
 {
 	protected readonly string SaveDir = Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
+	protected readonly string ServerDir = Path.Combine(Path.GetTempPath(), "gameserver-" + Guid.NewGuid().ToString("N"));
+	protected readonly GameServer Server;
+	protected SystemScene Sys;
+	readonly string[] settingBefore = ExternalDataLoader.ServerPath;
+	readonly List<string> exceptions = new List<string>();
+	readonly StringWriter output = new StringWriter();
+	readonly Commands commands;
 
 	protected GameTest()
 	{
+		Directory.CreateDirectory(ServerDir);
+		Server = new GameServer(ServerDir, 0);
+		Server.Start();
+		ExternalDataLoader.ServerPath = new string[] { Server.Url };
+		commands = new Commands(output);
 		Setup();
+		Application.RegisterLogCallback((condition, stackTrace, type) => {
+			if (type == LogType.Exception) {
+				exceptions.Add(condition + "\n" + stackTrace);
+			}
+		});
 	}
 
 	/// <summary>
 	/// The start's setup; the assets are found from this file, as the build may be placed outside
 	/// the repository.
 	/// </summary>
-	protected void Setup()
+	protected void Setup(string saveDir = null)
 	{
-		Boot.Setup(SaveDir);
+		Boot.Setup(saveDir ?? SaveDir);
 		Resources.RootPath = Path.Combine(RepositoryRoot(), "Resources");
 	}
 
@@ -36,15 +61,34 @@ public abstract class GameTest : IDisposable
 	}
 
 	/// <summary>
-	/// The start's boot. The screens' scene prefabs are not shipped, so an empty prefab stands in
-	/// for the title screen and the scene switch completes.
+	/// The start's boot; the title loads the tables, checks the data on the server and creates the
+	/// account, then waits for a tap (unless toTitle is false: then only the boot frame runs).
 	/// </summary>
-	protected SystemScene StartGame()
+	protected SystemScene StartGame(bool toTitle = true)
 	{
-		SystemScene sys = Boot.CreateScene();
-		sys.changeScene("common/Prefabs/InstantiateObjects");
+		Sys = Boot.CreateScene();
 		Player.Frame();
-		return sys;
+		if (toTitle) {
+			WaitForTitle();
+		}
+		return Sys;
+	}
+
+	/// <summary>
+	/// Ends the run and starts the game again, on the same save folder or on another device's.
+	/// </summary>
+	protected void Restart(string saveDir = null, bool toTitle = true)
+	{
+		Setup(saveDir);
+		StartGame(toTitle);
+	}
+
+	protected void WaitForTitle()
+	{
+		FramesUntil(() => {
+			GameObject touch = GameObject.Find("TouchToStart");
+			return touch != null && touch.GetComponent<SimplePolygon>().visible;
+		});
 	}
 
 	protected UserData Data
@@ -53,16 +97,28 @@ public abstract class GameTest : IDisposable
 	}
 
 	/// <summary>
-	/// Loads the master tables as TitleScene does.
+	/// Types the lines as the start's commands and runs frames until they have run; gives what they
+	/// printed.
 	/// </summary>
-	protected void LoadTables(SystemScene sys)
+	protected string Run(params string[] lines)
 	{
-		sys.EventDataParentListProp = new EventDataParentList();
-		sys.gameDataLoader.StartLoading(sys);
-		for (int i = 0; i < 300 && !sys.gameDataLoader.IsLoaded(); i++) {
+		output.GetStringBuilder().Clear();
+		foreach (string line in lines) {
+			commands.Add(line);
+		}
+		while (!commands.Done) {
+			commands.BeforeFrame();
 			Player.Frame();
 		}
-		sys.gameDataLoader.SetupData();
+		return output.ToString();
+	}
+
+	/// <summary>
+	/// Taps the touchable polygon of that name once it is shown.
+	/// </summary>
+	protected void Touch(string name)
+	{
+		FramesUntil(() => Run("tap " + name) == "");
 	}
 
 	protected static void Frames(int n)
@@ -73,8 +129,21 @@ public abstract class GameTest : IDisposable
 	}
 
 	/// <summary>
+	/// Frames until the condition holds (the server answers on other threads).
+	/// </summary>
+	protected static void FramesUntil(Func<bool> done, double seconds = 15)
+	{
+		Stopwatch clock = Stopwatch.StartNew();
+		while (!done()) {
+			Assert.True(clock.Elapsed.TotalSeconds < seconds, "timed out");
+			Player.Frame();
+			Thread.Sleep(1);
+		}
+	}
+
+	/// <summary>
 	/// A writable copy of the game's Resources folder in the save folder, which the game then loads
-	/// from, so the test can add assets (the screens' prefabs are not in the project) or change them.
+	/// from, so the test can take an asset away.
 	/// </summary>
 	protected string CopyResources()
 	{
@@ -108,7 +177,12 @@ public abstract class GameTest : IDisposable
 
 	public virtual void Dispose()
 	{
+		Application.RegisterLogCallback(null);
 		Player.Reset();
+		ExternalDataLoader.ServerPath = settingBefore;
+		Server.Dispose();
 		try { Directory.Delete(SaveDir, true); } catch (IOException) { }
+		try { Directory.Delete(ServerDir, true); } catch (IOException) { }
+		Assert.True(exceptions.Count == 0, "the game logged: " + string.Join("\n", exceptions));
 	}
 }

@@ -1,0 +1,149 @@
+using System;
+using System.Collections.Concurrent;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// The device's part in the start: what the player does, typed a line at a time while the game
+/// runs. Each line takes a frame; a tap holds the pointer down for one frame and lifts it the next.
+///   tap NAME     the centre of the active, shown, touchable polygon of that name (in a development
+///                build, else the debug menu's button of that label)
+///   tap X Y      a screen point (pixels from the bottom left)
+///   type TEXT    what the on-screen keyboard gives back, when the game has it open
+///   wait N       N frames before the next line
+///   show         the screen as text: each shown polygon or text by name, then the debug menu
+///   quit         quits as the app does
+/// </summary>
+public class Commands
+{
+	readonly TextWriter output;
+	readonly ConcurrentQueue<string> lines = new ConcurrentQueue<string>();
+	int waiting;
+	bool lift;
+
+	public Commands(TextWriter output)
+	{
+		this.output = output;
+	}
+
+	public void Add(string line)
+	{
+		lines.Enqueue(line);
+	}
+
+	/// <summary>
+	/// True when every line given has run.
+	/// </summary>
+	public bool Done
+	{
+		get { return lines.IsEmpty && waiting == 0 && !lift; }
+	}
+
+	/// <summary>
+	/// The player calls this before each frame.
+	/// </summary>
+	public void BeforeFrame()
+	{
+		if (lift) {
+			lift = false;
+			Input.SimulateMouse(Input.mousePosition, false);
+			return;
+		}
+		if (waiting > 0) {
+			waiting--;
+			return;
+		}
+		string line;
+		if (lines.TryDequeue(out line)) {
+			run(line.Trim());
+		}
+	}
+
+	void run(string line)
+	{
+		string[] words = line.Split(new char[] { ' ' }, 2);
+		string rest = words.Length > 1 ? words[1].Trim() : "";
+		float x, y;
+		int n;
+		string[] xy = rest.Split(' ');
+		if (words[0] == "tap" && xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x) && float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y)) {
+			tap(new Vector3(x, y, 0));
+		} else if (words[0] == "tap" && rest != "") {
+			Vector3? at = find(rest);
+			if (at == null) {
+				output.WriteLine("tap: nothing touchable named " + rest);
+			} else {
+				tap(at.Value);
+			}
+		} else if (words[0] == "type") {
+			TouchScreenKeyboard.SimulateInput(rest);
+		} else if (words[0] == "wait" && int.TryParse(rest, out n)) {
+			waiting = Math.Max(0, n - 1);
+		} else if (line == "show") {
+			show();
+		} else if (line == "quit") {
+			Application.Quit();
+		} else if (line != "") {
+			output.WriteLine("commands: tap NAME | tap X Y | type TEXT | wait N | show | quit");
+		}
+	}
+
+	void tap(Vector3 screenPoint)
+	{
+		Input.SimulateMouse(screenPoint, true);
+		lift = true;
+	}
+
+	/// <summary>
+	/// The screen point of what a tap on name touches: a polygon the game's hit test takes, else a
+	/// button of the debug menu.
+	/// </summary>
+	static Vector3? find(string name)
+	{
+		foreach (SimplePolygonBase p in UnityEngine.Object.FindObjectsOfType<SimplePolygonBase>()) {
+			if (p.gameObject.name == name && p.IsMeshCollider && p.renderer.enabled) {
+				Camera cam = Camera.main;
+				return cam == null ? p.transform.position : cam.WorldToScreenPoint(p.transform.position);
+			}
+		}
+		foreach (GUI.Control c in GUI.Controls) {
+			if (c.IsButton && c.Text == name) {
+				return new Vector3(c.Position.center.x, Screen.height - c.Position.center.y, 0);
+			}
+		}
+		return null;
+	}
+
+	void show()
+	{
+		foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>()) {
+			SimplePolygonBase polygon = go.GetComponent<SimplePolygonBase>();
+			TextMesh text = go.GetComponent<TextMesh>();
+			if (text != null && shown(go.renderer) && text.text != "") {
+				output.WriteLine(go.name + " \"" + text.text.Replace("\n", "\\n") + "\"");
+			} else if (polygon != null && shown(go.renderer)) {
+				output.WriteLine(go.name + (polygon.IsMeshCollider ? " [tap]" : ""));
+			}
+		}
+		foreach (GUI.Control c in GUI.Controls) {
+			output.WriteLine((c.IsButton ? "[button] " : "[label] ") + c.Text.Split('\n')[0]);
+		}
+	}
+
+	/// <summary>
+	/// Drawn, and not faded out.
+	/// </summary>
+	static bool shown(Renderer r)
+	{
+		if (r == null || !r.enabled) {
+			return false;
+		}
+		if (r.sharedMaterial != null && r.sharedMaterial.color.a <= 0) {
+			return false;
+		}
+		MeshFilter filter = r.GetComponent<MeshFilter>();
+		Color[] colors = filter != null && filter.sharedMesh != null ? filter.sharedMesh.colors : new Color[0];
+		return colors.Length == 0 || colors[0].a > 0;
+	}
+}
