@@ -504,7 +504,7 @@ public class SonotaTsuushinRootComponent : LocalMono2
 
 		var createUserService = new CreateUserService();
 		// An empty stored user id means no account yet, so one is created first. The upload below
-		// is not chained to that creation and starts right away.
+		// starts at once but, having no token yet, waits (up to 30 s) for that creation to end.
 		if(	CreateUserService.ReadUserId().CompareTo(string.Empty) == 0)	// 登録済みかどうか
 		{
 			

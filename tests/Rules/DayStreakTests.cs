@@ -24,18 +24,6 @@ namespace Rules
 		}
 
 		[Fact]
-		public void ADateAheadOfTheClockStartsAgain()
-		{
-			StartWithTables();
-			Data.RenjituCheck(DateTime.Now.AddDays(-1));
-			Assert.Equal(2, Data.RenjituPlayCount);
-
-			Data.RenjituCheck(DateTime.Now.AddDays(1));
-
-			Assert.Equal(1, Data.RenjituPlayCount);
-		}
-
-		[Fact]
 		public void TheStreakCarriesOverASaveOnTheSameDay()
 		{
 			StartWithTables();

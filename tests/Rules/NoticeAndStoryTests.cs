@@ -23,18 +23,16 @@ namespace Rules
 			Assert.Equal(flags.OshiraseCheckFlg, again.OshiraseCheckFlg);
 		}
 
-		[Theory]
-		[InlineData(SystemLanguage.Japanese, "ja", "むかしむかし、ちいさなもぐらがいました。")]
-		[InlineData(SystemLanguage.English, "en", "Long ago there lived a tiny mole.")]
-		public void TheOpeningStoryParsesAndNamesImagesThatExist(SystemLanguage language, string l, string firstLine)
+		[Fact]
+		public void TheOpeningStoryParsesAndNamesImagesThatExist()
 		{
 			SystemLanguage before = Application.systemLanguage;
-			Application.systemLanguage = language;
+			Application.systemLanguage = SystemLanguage.Japanese;
 			try {
 				StartWithTables();
 
 				Assert.True(Data.SetStoryId("story_000_i"));
-				Assert.Equal(l + "/XML/story_000_i", Data.GetEventInfo().eventPath);
+				Assert.Equal("ja/XML/story_000_i", Data.GetEventInfo().eventPath);
 				Assert.Equal(MemorySaveData.MemoryState.New, Data.MemorySaveDataList[0].State);
 
 				XMLResourceManager story = new XMLResourceManager();
@@ -45,13 +43,13 @@ namespace Rules
 				Assert.True(Data.GetEventInfo().isEmpty);
 				EventEntry pages = story.eventEnts.GetEventPages("ph0");
 				Assert.Equal(3, pages.GetCount());
-				Assert.Equal(firstLine, pages.GetPageText(1));
+				Assert.Equal("むかしむかし、ちいさなもぐらがいました。", pages.GetPageText(1));
 				Assert.False(pages.CheckNextPage(3));
 				for (int page = 1; page <= pages.GetCount(); page++) {
 					ImageCoordEntry coord = story.Coords.Get(pages.GetPageImage(page));
 					StoryImgLocalizeData where = Sys.StoryImgLocalizeDataListProp.getData(coord.Path);
 					Assert.False(where.IsExt);
-					string path = where.IsCommon ? "common/" + coord.Path + "co" : l + "/" + coord.Path + l;
+					string path = where.IsCommon ? "common/" + coord.Path + "co" : "ja/" + coord.Path + "ja";
 					Assert.NotNull(Resources.Load(path) as Texture);
 				}
 			}

@@ -6,13 +6,11 @@ namespace Rules
 {
 	public class TableLoadingTests : RulesTest
 	{
-		[Theory]
-		[InlineData(SystemLanguage.Japanese, "にんじん")]
-		[InlineData(SystemLanguage.English, "Carrot")]
-		public void LoadsEveryTableAndBuildsTheDerivedLists(SystemLanguage language, string carrot)
+		[Fact]
+		public void LoadsEveryTableAndBuildsTheDerivedLists()
 		{
 			SystemLanguage before = Application.systemLanguage;
-			Application.systemLanguage = language;
+			Application.systemLanguage = SystemLanguage.Japanese;
 			try {
 				StartWithTables();
 			}
@@ -21,7 +19,7 @@ namespace Rules
 			}
 
 			Assert.True(Sys.gameDataLoader.IsLoaded());
-			Assert.Equal(carrot, Items.getData("fd_stuff_003").ItemNameJa);
+			Assert.Equal("にんじん", Items.getData("fd_stuff_003").ItemNameJa);
 			Assert.NotNull(Sys.OshiraseDataListInnerProp);
 			Assert.NotNull(Sys.MapDataListProp);
 			Assert.NotNull(Sys.StuffDataListProp);

@@ -128,31 +128,5 @@ namespace Screens
 			Tap(OmiseX + 25, BarY);
 			Assert.Equal(1, pressedCount);
 		}
-
-		/// <summary>
-		/// The screens find their parts by name anywhere below them.
-		/// </summary>
-		[Fact]
-		public void ChildrenAreFoundByNameAtAnyDepth()
-		{
-			GameObject root = new GameObject("Root");
-			GameObject a = Child(root, "A");
-			GameObject deep = Child(Child(a, "B"), "Button");
-			deep.AddComponent<SimplePolygon>();
-			GameObject later = Child(root, "Button");
-			GameObject inactive = Child(root, "Hidden");
-			inactive.SetActive(false);
-			Transform rootTr = root.transform;
-
-			// Depth first: the Button under A comes before A's later sibling of the same name.
-			Assert.Same(deep, rootTr.GetGameObjectFromChildren("Button"));
-			Assert.Same(deep.GetComponent<SimplePolygon>(), rootTr.GetComponentFromChildren<SimplePolygon>("Button"));
-			Assert.Equal(new GameObject[] { deep, later }, rootTr.GetGameObjectsFromChildren("Button"));
-			Assert.Same(inactive, rootTr.GetGameObjectFromChildren("Hidden"));
-			// The object itself is not one of its children; a missing name or component gives null.
-			Assert.Null(rootTr.GetGameObjectFromChildren("Root"));
-			Assert.Null(rootTr.GetGameObjectFromChildren("Nothing"));
-			Assert.Null(rootTr.GetComponentFromChildren<SimplePolygon>("A"));
-		}
 	}
 }

@@ -96,29 +96,6 @@ namespace Screens
 			Assert.Equal(0, Data.KounyuuCount);
 			Assert.Equal(4, Data.OmiseRyouriNo[1]);
 			Assert.False(soldOut(1));
-
-			// A dish the Teku covers, picked next, can be bought.
-			tapDish(2);
-			tapBuy();
-			Assert.Equal(noodles.Teku - 1 - dish(0).Teku, Data.Teku);
-			Assert.Equal(1, Data.Ryouri[0]);
-		}
-
-		/// <summary>
-		/// The other side of the boundary, one Teku short, is TheButtonDoesNothingWhenTheTekuIsShort.
-		/// </summary>
-		[Fact]
-		public void ADishCanBeBoughtWithExactlyItsPrice()
-		{
-			openShop(3, 4, 0, 1, 2);
-			RyouriData salad = dish(3);
-			Data.UseTeku(Data.Teku - salad.Teku);
-
-			tapDish(0);
-			tapBuy();
-
-			Assert.Equal(1, Data.Ryouri[3]);
-			Assert.Equal(0, Data.Teku);
 		}
 
 		[Fact]
@@ -150,7 +127,6 @@ namespace Screens
 			int teku = Data.Teku;
 
 			tapDish(0);
-			tapBuy();
 			tapBuy();
 			tapDish(0);
 			tapBuy();

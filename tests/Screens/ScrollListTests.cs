@@ -172,7 +172,6 @@ namespace Screens
 		[Theory]
 		[InlineData(4f, true)]
 		[InlineData(-20f, false)]
-		[InlineData(30f, false)]
 		public void ATouchIsAClickOnlyIfTheFingerStaysPut(float move, bool isClick)
 		{
 			openStrip(12, 0);

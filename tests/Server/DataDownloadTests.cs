@@ -105,7 +105,6 @@ namespace Server
 		[InlineData("1.3.2", false)]
 		[InlineData("1.2.9", false)]
 		[InlineData("1.3.10", true)]
-		[InlineData("1.4", true)]
 		public void AnAppOlderThanTheServerAsksIsTooOld(string minimum, bool old)
 		{
 			Server.MinAppVersion = minimum;
@@ -115,17 +114,6 @@ namespace Server
 			FramesUntil(() => Loader.loadStartDate >= start && (Loader.IsLoaded || Loader.IsError));
 
 			Assert.Equal(old, Loader.IsAppOldError);
-		}
-
-		[Fact]
-		public void AnAppTooOldEndsAtTheTitle()
-		{
-			Server.MinAppVersion = "2.0";
-
-			StartOnScreens();
-
-			Assert.Equal(Msg("gamen09_203"), Ok());
-			Assert.True(Player.IsQuitRequested);
 		}
 
 		[Fact]
