@@ -1,18 +1,22 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 
 /// <summary>
 /// The device's part in the start: what the player does, typed a line at a time while the game
 /// runs. Each line takes a frame; a tap holds the pointer down for one frame and lifts it the next.
-///   tap NAME     the centre of the active, shown, touchable polygon of that name (in a development
-///                build, else the debug menu's button of that label)
+///   tap NAME     the centre of the active, shown, touchable polygon of that name (else of a shown one
+///                of that name, as a finger put on it; in a development build, else the debug menu's
+///                button of that label)
 ///   tap X Y      a screen point (pixels from the bottom left)
 ///   type TEXT    what the on-screen keyboard gives back, when the game has it open
 ///   wait N       N frames before the next line
-///   show         the screen as text: each shown polygon or text by name, then the debug menu
+///   show         the screen as text: each shown polygon or text by name, a row of digits as its
+///                number, then the debug menu
 ///   quit         quits as the app does
 /// </summary>
 public class Commands
@@ -97,15 +101,21 @@ public class Commands
 
 	/// <summary>
 	/// The screen point of what a tap on name touches: a polygon the game's hit test takes, else a
-	/// button of the debug menu.
+	/// shown polygon, else a button of the debug menu.
 	/// </summary>
 	static Vector3? find(string name)
 	{
+		SimplePolygonBase shownOne = null;
 		foreach (SimplePolygonBase p in UnityEngine.Object.FindObjectsOfType<SimplePolygonBase>()) {
-			if (p.gameObject.name == name && p.IsMeshCollider && p.renderer.enabled) {
-				Camera cam = Camera.main;
-				return cam == null ? p.transform.position : cam.WorldToScreenPoint(p.transform.position);
+			if (p.gameObject.name == name && p.renderer.enabled) {
+				if (p.IsMeshCollider) {
+					return screenPoint(p.transform.position);
+				}
+				shownOne = shownOne ?? p;
 			}
+		}
+		if (shownOne != null) {
+			return screenPoint(shownOne.transform.position);
 		}
 		foreach (GUI.Control c in GUI.Controls) {
 			if (c.IsButton && c.Text == name) {
@@ -115,12 +125,27 @@ public class Commands
 		return null;
 	}
 
+	static Vector3 screenPoint(Vector3 world)
+	{
+		Camera cam = Camera.main;
+		return cam == null ? world : cam.WorldToScreenPoint(world);
+	}
+
 	void show()
 	{
+		HashSet<GameObject> digits = new HashSet<GameObject>();
 		foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>()) {
+			if (digits.Contains(go.transform.parent == null ? null : go.transform.parent.gameObject)) {
+				digits.Add(go);
+				continue;
+			}
 			SimplePolygonBase polygon = go.GetComponent<SimplePolygonBase>();
 			TextMesh text = go.GetComponent<TextMesh>();
-			if (text != null && shown(go.renderer) && text.text != "") {
+			object number = shownNumber(go);
+			if (number != null) {
+				output.WriteLine(go.name + " = " + number);
+				digits.Add(go);
+			} else if (text != null && shown(go.renderer) && text.text != "") {
 				output.WriteLine(go.name + " \"" + text.text.Replace("\n", "\\n") + "\"");
 			} else if (polygon != null && shown(go.renderer)) {
 				output.WriteLine(go.name + (polygon.IsMeshCollider ? " [tap]" : ""));
@@ -129,6 +154,26 @@ public class Commands
 		foreach (GUI.Control c in GUI.Controls) {
 			output.WriteLine((c.IsButton ? "[button] " : "[label] ") + c.Text.Split('\n')[0]);
 		}
+	}
+
+	/// <summary>
+	/// The number a row of digit polygons below go shows (the game's digit displays keep it in
+	/// ThisValue), when one of its digits is shown.
+	/// </summary>
+	static object shownNumber(GameObject go)
+	{
+		foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>()) {
+			MemberInfo[] value = mb.GetType().GetMember("ThisValue");
+			if (value.Length == 0) {
+				continue;
+			}
+			foreach (SimplePolygonBase digit in go.GetComponentsInChildren<SimplePolygonBase>()) {
+				if (digit.gameObject != go && shown(digit.renderer)) {
+					return value[0] is FieldInfo ? ((FieldInfo)value[0]).GetValue(mb) : ((PropertyInfo)value[0]).GetValue(mb);
+				}
+			}
+		}
+		return null;
 	}
 
 	/// <summary>

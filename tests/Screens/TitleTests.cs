@@ -1,4 +1,5 @@
 using System.IO;
+using UnityEngine;
 using Xunit;
 
 namespace Screens
@@ -24,6 +25,19 @@ namespace Screens
 			Assert.Contains("ExtDataVersion \"b\"", screen);
 			Assert.NotEqual(string.Empty, CreateUserService.ReadUserId());
 			Assert.True(Data.IsKoushin);
+		}
+
+		[Fact]
+		public void AGameWithTheOpeningDoneLeavesTheTitleForTheRaisingScreen()
+		{
+			NewGame();
+			Run("quit");
+			Restart();
+			Touch("TouchToStart");
+			FramesUntil(() => Object.FindObjectOfType<IkuseiScene>() != null);
+
+			Assert.Null(Object.FindObjectOfType<EventScene>());
+			FramesUntil(() => Run("show").Contains("MoguCollision [tap]"));
 		}
 	}
 }

@@ -61,6 +61,7 @@ namespace Server
 		/// </summary>
 		protected new void Restart(string saveDir = null, bool toTitle = true)
 		{
+			EndRun();
 			Setup(saveDir);
 			StartOnScreens();
 			if (toTitle) {

@@ -79,8 +79,20 @@ public abstract class GameTest : IDisposable
 	/// </summary>
 	protected void Restart(string saveDir = null, bool toTitle = true)
 	{
+		EndRun();
 		Setup(saveDir);
 		StartGame(toTitle);
+	}
+
+	/// <summary>
+	/// The end of a run: as the start ends it when "quit" was typed (the app quits and saves),
+	/// else as if the app were killed.
+	/// </summary>
+	protected static void EndRun()
+	{
+		if (Player.IsQuitRequested) {
+			Player.Quit();
+		}
 	}
 
 	protected void WaitForTitle()
@@ -114,11 +126,32 @@ public abstract class GameTest : IDisposable
 	}
 
 	/// <summary>
-	/// Taps the touchable polygon of that name once it is shown.
+	/// Taps the polygon of that name once it is shown and has stopped moving (screens slide in).
 	/// </summary>
 	protected void Touch(string name)
 	{
-		FramesUntil(() => Run("tap " + name) == "");
+		Vector3? last = null;
+		FramesUntil(() => {
+			GameObject go = GameObject.Find(name);
+			Vector3? now = go == null ? (Vector3?)null : go.transform.position;
+			bool still = now != null && now == last;
+			last = now;
+			return still && Run("tap " + name) == "";
+		});
+	}
+
+	/// <summary>
+	/// A new game from the title: the opening story a tap a page, the creature's page and its
+	/// evolution chart, whose list button closes both; then the raising screen takes input.
+	/// </summary>
+	protected void NewGame()
+	{
+		StartGame();
+		Touch("TouchToStart");
+		FramesUntil(() => Run("tap 320 900") == "" && UnityEngine.Object.FindObjectOfType<IkuseiScene>() != null);
+		Touch("ZukanMogumonDetailShinka");
+		Touch("ZukanMogumonGraphList");
+		FramesUntil(() => UnityEngine.Object.FindObjectOfType<ZukanMogumonDetailRootComponent>() == null);
 	}
 
 	protected static void Frames(int n)
