@@ -50,11 +50,13 @@ public static class Boot
 	/// <summary>
 	/// SystemScene's component comes last: its Awake finds the others and starts the title. Its
 	/// object comes first, so it updates first, as in the scene. A development build's SystemScene
-	/// object also carries the debug menu.
+	/// object also carries the debug menu, whose Awake already finds the SystemScene component on
+	/// it, as in a loaded scene: the object wakes once both are on it.
 	/// </summary>
 	public static SystemScene CreateScene()
 	{
 		GameObject system = new GameObject("SystemScene");
+		system.SetActive(false);
 		GameObject cam = new GameObject("Main Camera");
 		cam.AddComponent<Camera>();
 		cam.AddComponent<AdjustCamera>();
@@ -78,6 +80,7 @@ public static class Boot
 			system.AddComponent<DebugDisplay>();
 		}
 		system.AddComponent<SystemScene>();
+		system.SetActive(true);
 		return SystemScene.sys;
 	}
 

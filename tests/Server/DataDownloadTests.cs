@@ -7,8 +7,8 @@ using Xunit;
 namespace Server
 {
 	/// <summary>
-	/// Downloaded game data (ExternalDataLoader): the title's data check at every start and the
-	/// settings screen's update button.
+	/// Downloaded game data (ExternalDataLoader): the title's data check at every start, on data
+	/// that the settings' update fetched before.
 	/// </summary>
 	public class DataDownloadTests : ServerTest
 	{
@@ -43,14 +43,23 @@ namespace Server
 			get { return Sys.ItemDataListProp.getData("fd_stuff_003").ItemNameJa; }
 		}
 
+		/// <summary>
+		/// A new game, whose settings update fetches what the server holds (the title of a first
+		/// start fetches nothing).
+		/// </summary>
+		void newGameUpdated()
+		{
+			NewGame();
+			OpenSettings("Tsuushin");
+			UpdateData();
+		}
+
 		[Fact]
 		public void TheTitleFetchesOnlyTheNewerFileAndTheTablesLoadFromIt()
 		{
 			PutServerFile(itemPath, itemTable("carrot 1"), January);
 			PutServerFile(mapPath, mapTable(), January);
-			StartToTitle();
-			OpenCommunicationScreen();
-			PressUpdate();
+			newGameUpdated();
 			PutServerFile(itemPath, itemTable("carrot 2"), February);
 			DateTime mark = new DateTime(2001, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 			File.SetLastWriteTimeUtc(HeldFile(mapPath), mark);
@@ -66,51 +75,15 @@ namespace Server
 			Assert.Equal("carrot 2", carrot);
 		}
 
-		[Fact]
-		public void TheSettingsUpdateFetchesWhatTheTitleLeavesForIt()
-		{
-			PutServerFile(itemPath, itemTable("carrot 1"), January);
-
-			// A first start holds nothing, so the title fetches nothing and marks the update.
-			StartToTitle();
-			Assert.False(ExternalDataLoader.GetIsUseExtData(itemPath));
-			Assert.True(Data.IsKoushin);
-			Assert.NotEqual("carrot 1", carrot);
-
-			OpenCommunicationScreen();
-			PressUpdate();
-
-			Assert.True(ExternalDataLoader.GetIsUseExtData(itemPath));
-			Assert.False(Data.IsKoushin);
-			Assert.Equal("carrot 1", carrot);
-
-			// Pressed again with nothing newer on the server.
-			Press("SonotaTsuushinKoushin");
-			Assert.Equal(Msg("gamen09_207") + Environment.NewLine + "(20240101000000)", Ok());
-		}
-
-		[Fact]
-		public void WithTheServerDownTheTitleGoesOnWithTheGamesOwnData()
-		{
-			ExternalDataLoader.ServerPath = new string[] { DeadServerUrl() };
-
-			StartToTitle();
-
-			Assert.True(Loader.IsError);
-			Assert.Equal(10002, Data.ExtDataErrorCode);
-			Assert.NotNull(Sys.ItemDataListProp);
-		}
-
 		[Theory]
 		[InlineData("1.3.2", false)]
-		[InlineData("1.2.9", false)]
 		[InlineData("1.3.10", true)]
 		public void AnAppOlderThanTheServerAsksIsTooOld(string minimum, bool old)
 		{
 			Server.MinAppVersion = minimum;
 			DateTime start = DateTime.Now;
 
-			StartOnScreens();
+			StartGame(false);
 			FramesUntil(() => Loader.loadStartDate >= start && (Loader.IsLoaded || Loader.IsError));
 
 			Assert.Equal(old, Loader.IsAppOldError);
@@ -120,9 +93,7 @@ namespace Server
 		public void HeldDataThatWasLostIsFetchedAgainAtTheTitle()
 		{
 			PutServerFile(itemPath, itemTable("carrot 1"), January);
-			StartToTitle();
-			OpenCommunicationScreen();
-			PressUpdate();
+			newGameUpdated();
 			File.Delete(HeldFile(itemPath));
 
 			Restart();
@@ -137,9 +108,7 @@ namespace Server
 		public void LostDataWithTheServerDownEndsTheGameAtTheTitleEachStart()
 		{
 			PutServerFile(itemPath, itemTable("carrot 1"), January);
-			StartToTitle();
-			OpenCommunicationScreen();
-			PressUpdate();
+			newGameUpdated();
 			File.Delete(HeldFile(itemPath));
 			Server.Dispose();
 

@@ -1,7 +1,5 @@
 using System;
-using System.Diagnostics;
 using System.IO;
-using System.Threading;
 using LocalExt;
 using UnityEngine;
 using Xunit;
@@ -9,16 +7,12 @@ using Xunit;
 namespace Server
 {
 	/// <summary>
-	/// The game against the stand-in server, started in-process on a free loopback port with an
-	/// empty data folder; the game's server setting (ExternalDataLoader.ServerPath) points at it.
-	/// The jobs run through the title scene and the settings screens, whose prefabs (screen art,
-	/// not in the project) come from tests/Server/Data/Resources laid over the game's Resources.
-	/// Buttons are pressed by calling what a tap on them calls (ButtonSubmitCallback).
+	/// The game against the stand-in server (GameTest runs it on a free loopback port with an empty
+	/// data folder). The settings screens are opened by taps from the raising screen's menu bar
+	/// and their buttons are tapped, as the player does.
 	/// </summary>
 	public abstract class ServerTest : GameTest
 	{
-		string screensRoot;
-
 		/// <summary>
 		/// The address of a stand-in server that has stopped: nothing answers there.
 		/// </summary>
@@ -35,40 +29,6 @@ namespace Server
 			get { return SystemScene.ExtDataLoader; }
 		}
 
-		#region start
-		/// <summary>
-		/// Boots the game (the settings screens from tests/Server/Data/Resources laid over the
-		/// game's) and runs the title until it waits for a tap.
-		/// </summary>
-		protected void StartToTitle()
-		{
-			StartOnScreens();
-			WaitForTitle();
-		}
-
-		protected void StartOnScreens()
-		{
-			if (screensRoot == null) {
-				screensRoot = CopyResources();
-				CopyTree(Path.Combine(RepositoryRoot(), "tests", "Server", "Data", "Resources"), screensRoot);
-			}
-			Resources.RootPath = screensRoot;
-			StartGame(false);
-		}
-
-		/// <summary>
-		/// Ends the run and starts the game again, on the same save folder or on another device's.
-		/// </summary>
-		protected new void Restart(string saveDir = null, bool toTitle = true)
-		{
-			EndRun();
-			Setup(saveDir);
-			StartOnScreens();
-			if (toTitle) {
-				WaitForTitle();
-			}
-		}
-
 		/// <summary>
 		/// What the title shows as the data version.
 		/// </summary>
@@ -76,35 +36,24 @@ namespace Server
 		{
 			get { return GameObject.Find("ExtDataVersion").GetComponent<TextMesh>().text; }
 		}
-		#endregion
 
 		#region settings screens
 		/// <summary>
-		/// Opens the settings menu and from it the communication screen, and waits for its slide.
+		/// From the raising screen: the menu bar's settings button, then the menu's button of the
+		/// screen ("Tsuushin" or "Sound", if given), which slides in. (The raising screen may take a
+		/// few frames more to take input.)
 		/// </summary>
-		protected void OpenCommunicationScreen()
+		protected void OpenSettings(string screen = null)
 		{
-			GameObject menu = UnityEngine.Object.Instantiate(Resources.Load("common/Prefabs/Sonota/SonotaMenuRoot")) as GameObject;
-			menu.transform.parent = SystemScene.InstantiateObjects.transform;
-			Press("SonotaMenuTsuushin");
+			FramesUntil(() => Run("tap Asobikata") == "" && UnityEngine.Object.FindObjectOfType<SonotaMenuRootComponent>() != null);
+			if (screen == null) {
+				return;
+			}
+			Touch("SonotaMenu" + screen);
 			FramesUntil(() => {
-				SonotaTsuushinRootComponent screen = UnityEngine.Object.FindObjectOfType<SonotaTsuushinRootComponent>();
-				return screen != null && screen.transform.localPosition.x <= 0f;
+				GameObject root = GameObject.Find("Sonota" + screen + "Root(Clone)");
+				return root != null && root.transform.localPosition.x <= 0;
 			});
-		}
-
-		protected static void Press(string button)
-		{
-			ZukanMogumonSwitchButtonComponent found = null;
-			FramesUntil(() => {
-				foreach (ZukanMogumonSwitchButtonComponent b in UnityEngine.Object.FindObjectsOfType<ZukanMogumonSwitchButtonComponent>()) {
-					if (b.gameObject.name == button) {
-						found = b;
-					}
-				}
-				return found != null;
-			});
-			found.ButtonSubmitCallback();
 		}
 
 		protected string Msg(string id)
@@ -142,7 +91,7 @@ namespace Server
 		/// </summary>
 		protected string BackUp()
 		{
-			Press("SonotaTsuushinSaveUserData");
+			Touch("SonotaTsuushinSaveUserData");
 			Assert.Equal(Msg("gamen09_003"), Ok());
 			Assert.Equal(Msg("gamen09_007"), Yes());
 			Assert.Equal(Msg("gamen09_302"), Yes());
@@ -155,17 +104,14 @@ namespace Server
 		/// </summary>
 		protected string Restore(string userId, string password)
 		{
-			Press("SonotaTsuushinLoadUserData");
+			Touch("SonotaTsuushinLoadUserData");
 			Assert.Equal(Msg("gamen09_018"), Yes());
-
-			TanmatuIkouWindowComponent window = null;
-			FramesUntil(() => (window = UnityEngine.Object.FindObjectOfType<TanmatuIkouWindowComponent>()) != null);
 			Touch("TanmatuIkouIdField");
 			Run("type " + userId);
 			Touch("TanmatuIkouPassField");
 			Run("type " + password);
 			Touch("TanmatuIkouYesButton");
-			FramesUntil(() => window == null);
+			FramesUntil(() => UnityEngine.Object.FindObjectOfType<TanmatuIkouWindowComponent>() == null);
 			return Ok();
 		}
 		#endregion
@@ -174,9 +120,14 @@ namespace Server
 		/// <summary>
 		/// The communication screen's update button, until the tables are loaded again.
 		/// </summary>
-		protected void PressUpdate()
+		protected void UpdateData()
 		{
-			Press("SonotaTsuushinKoushin");
+			Touch("SonotaTsuushinKoushin");
+			TablesReloaded();
+		}
+
+		protected void TablesReloaded()
+		{
 			FramesUntil(() => Loader.IsLoaded || Loader.IsError);
 			FramesUntil(() => Sys.gameDataLoader.IsLoaded());
 			Frames(2);
