@@ -306,7 +306,7 @@ public class HakenBG : LocalMono{
 
 	public void destroySafetyBg(){
 
-		for(int i = 0; i < m_raneNum[raneTypeId]; i++) {
+		for(int i = 0; i < materialLoader.Length; i++) {
 			if(materialLoader[i] == null) {
 				continue;
 			}
