@@ -13,6 +13,8 @@ using UnityEngine;
 ///                of that name, as a finger put on it; in a development build, else the debug menu's
 ///                button of that label)
 ///   tap X Y      a screen point (pixels from the bottom left)
+///   drag NAME DX DY, drag X Y DX DY
+///                the finger put down there, moved DX, DY pixels over five frames, and lifted
 ///   type TEXT    what the on-screen keyboard gives back, when the game has it open
 ///   wait N       N frames before the next line
 ///   show         the screen as text: each shown polygon or text by name, a row of digits as its
@@ -25,6 +27,9 @@ public class Commands
 	readonly ConcurrentQueue<string> lines = new ConcurrentQueue<string>();
 	int waiting;
 	bool lift;
+	// What is left of a drag: its steps, each moving the held pointer by step.
+	int moves;
+	Vector3 step;
 
 	public Commands(TextWriter output)
 	{
@@ -41,7 +46,7 @@ public class Commands
 	/// </summary>
 	public bool Done
 	{
-		get { return lines.IsEmpty && waiting == 0 && !lift; }
+		get { return lines.IsEmpty && waiting == 0 && !lift && moves == 0; }
 	}
 
 	/// <summary>
@@ -49,6 +54,12 @@ public class Commands
 	/// </summary>
 	public void BeforeFrame()
 	{
+		if (moves > 0) {
+			moves--;
+			Input.SimulateMouse(Input.mousePosition + step, true);
+			lift = moves == 0;
+			return;
+		}
 		if (lift) {
 			lift = false;
 			Input.SimulateMouse(Input.mousePosition, false);
@@ -68,17 +79,21 @@ public class Commands
 	{
 		string[] words = line.Split(new char[] { ' ' }, 2);
 		string rest = words.Length > 1 ? words[1].Trim() : "";
-		float x, y;
+		string[] args = rest.Split(' ');
 		int n;
-		string[] xy = rest.Split(' ');
-		if (words[0] == "tap" && xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x) && float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y)) {
-			tap(new Vector3(x, y, 0));
-		} else if (words[0] == "tap" && rest != "") {
-			Vector3? at = find(rest);
-			if (at == null) {
-				output.WriteLine("tap: nothing touchable named " + rest);
-			} else {
+		if (words[0] == "tap" && rest != "") {
+			Vector3? at = point(args, 0);
+			if (at != null) {
 				tap(at.Value);
+			}
+		} else if (words[0] == "drag" && args.Length >= 3) {
+			Vector3? at = point(args, 2);
+			float dx, dy;
+			if (at != null && number(args[args.Length - 2], out dx) && number(args[args.Length - 1], out dy)) {
+				tap(at.Value);
+				lift = false;
+				moves = 5;
+				step = new Vector3(dx / moves, dy / moves, 0);
 			}
 		} else if (words[0] == "type") {
 			TouchScreenKeyboard.SimulateInput(rest);
@@ -89,8 +104,30 @@ public class Commands
 		} else if (line == "quit") {
 			Application.Quit();
 		} else if (line != "") {
-			output.WriteLine("commands: tap NAME | tap X Y | type TEXT | wait N | show | quit");
+			output.WriteLine("commands: tap NAME | tap X Y | drag NAME DX DY | drag X Y DX DY | type TEXT | wait N | show | quit");
 		}
+	}
+
+	/// <summary>
+	/// The screen point that the words before the last skip ones name: X Y, or a part's name.
+	/// </summary>
+	Vector3? point(string[] args, int skip)
+	{
+		float x, y;
+		if (args.Length - skip == 2 && number(args[0], out x) && number(args[1], out y)) {
+			return new Vector3(x, y, 0);
+		}
+		string name = string.Join(" ", args, 0, args.Length - skip);
+		Vector3? at = find(name);
+		if (at == null) {
+			output.WriteLine("tap: nothing touchable named " + name);
+		}
+		return at;
+	}
+
+	static bool number(string s, out float value)
+	{
+		return float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
 	}
 
 	void tap(Vector3 screenPoint)

@@ -17,8 +17,8 @@ namespace Screens
 
 		string toMap()
 		{
-			// The raising screen takes the menu bar once the creature's pages have gone.
-			FramesUntil(() => Run("tap Map", "wait 10", "show").Contains("MapField [tap]"));
+			Run("tap Map");
+			FramesUntil(() => Run("show").Contains("MapField [tap]"));
 			return Run("show");
 		}
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Xunit;
-using static TestScene;
 
 namespace Screens
 {
@@ -28,7 +27,7 @@ namespace Screens
 
 		/// <summary>
 		/// The menu bar's button opens the book's menu (the raising screen takes it a few frames after
-		/// the new creature's chart has closed).
+		/// a screen over it has closed).
 		/// </summary>
 		void openMenu()
 		{
@@ -61,15 +60,9 @@ namespace Screens
 			Touch("ZukanMogumonGraphModoru");
 			Touch("ZukanMogumonModoru");
 
-			// Dishes: a drag up the list (the start's commands only tap) brings the last dish to the
-			// bottom row.
+			// Dishes: a drag up the list brings the last dish to the bottom row.
 			Touch("ZukanTabemonoButton");
-			Run("wait 10");
-			Press(0, -160);
-			for (int y = -140; y <= 0; y += 20) {
-				Hold(0, y);
-			}
-			Release(0, 0);
+			Run("wait 10", "drag 320 160 0 320");
 			string dish = Run("wait 30", "tap 320 160", "wait 10", "show");
 			leaveDish();
 

@@ -40,8 +40,8 @@ namespace Server
 		#region settings screens
 		/// <summary>
 		/// From the raising screen: the menu bar's settings button, then the menu's button of the
-		/// screen ("Tsuushin" or "Sound", if given), which slides in. (The raising screen may take a
-		/// few frames more to take input.)
+		/// screen ("Tsuushin" or "Sound", if given), which slides in. (The raising screen takes input a
+		/// few frames after a screen over it has closed.)
 		/// </summary>
 		protected void OpenSettings(string screen = null)
 		{

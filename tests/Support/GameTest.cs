@@ -142,7 +142,8 @@ public abstract class GameTest : IDisposable
 
 	/// <summary>
 	/// A new game from the title: the opening story a tap a page, the creature's page and its
-	/// evolution chart, whose list button closes both; then the raising screen takes input.
+	/// evolution chart, whose list button closes both; the raising screen takes input a few frames
+	/// later.
 	/// </summary>
 	protected void NewGame()
 	{
@@ -152,6 +153,7 @@ public abstract class GameTest : IDisposable
 		Touch("ZukanMogumonDetailShinka");
 		Touch("ZukanMogumonGraphList");
 		FramesUntil(() => UnityEngine.Object.FindObjectOfType<ZukanMogumonDetailRootComponent>() == null);
+		Run("wait 10");
 	}
 
 	protected static void Frames(int n)
