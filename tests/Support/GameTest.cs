@@ -149,9 +149,18 @@ public abstract class GameTest : IDisposable
 		StartGame();
 		Touch("TouchToStart");
 		FramesUntil(() => Run("tap 320 900") == "" && UnityEngine.Object.FindObjectOfType<IkuseiScene>() != null);
+		CloseCreaturePage();
+	}
+
+	/// <summary>
+	/// Closes the creature's page the raising screen shows after a hatch or an evolution: its
+	/// evolution chart's list button closes both.
+	/// </summary>
+	protected void CloseCreaturePage()
+	{
 		Touch("ZukanMogumonDetailShinka");
 		Touch("ZukanMogumonGraphList");
-		FramesUntil(() => UnityEngine.Object.FindObjectOfType<ZukanMogumonDetailRootComponent>() == null);
+		FramesUntil(() => UnityEngine.Object.FindObjectOfType<ZukanMogumonGraphRootComponent>() == null);
 	}
 
 	protected static void Frames(int n)
