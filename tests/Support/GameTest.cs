@@ -142,18 +142,25 @@ public abstract class GameTest : IDisposable
 
 	/// <summary>
 	/// A new game from the title: the opening story a tap a page, the creature's page and its
-	/// evolution chart, whose list button closes both; the raising screen takes input a few frames
-	/// later.
+	/// evolution chart, whose list button closes both; then the raising screen takes input.
 	/// </summary>
 	protected void NewGame()
 	{
 		StartGame();
 		Touch("TouchToStart");
 		FramesUntil(() => Run("tap 320 900") == "" && UnityEngine.Object.FindObjectOfType<IkuseiScene>() != null);
+		CloseCreaturePage();
+	}
+
+	/// <summary>
+	/// Closes the creature's page the raising screen shows after a hatch or an evolution: its
+	/// evolution chart's list button closes both.
+	/// </summary>
+	protected void CloseCreaturePage()
+	{
 		Touch("ZukanMogumonDetailShinka");
 		Touch("ZukanMogumonGraphList");
-		FramesUntil(() => UnityEngine.Object.FindObjectOfType<ZukanMogumonDetailRootComponent>() == null);
-		Run("wait 10");
+		FramesUntil(() => UnityEngine.Object.FindObjectOfType<ZukanMogumonGraphRootComponent>() == null);
 	}
 
 	protected static void Frames(int n)
