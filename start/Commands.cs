@@ -13,6 +13,8 @@ using UnityEngine;
 ///                of that name, as a finger put on it; in a development build, else the debug menu's
 ///                button of that label)
 ///   tap X Y      a screen point (pixels from the bottom left)
+///   drag X1 Y1 X2 Y2  the finger down at the first screen point, moved to the second over ten
+///                frames and lifted there
 ///   type TEXT    what the on-screen keyboard gives back, when the game has it open
 ///   wait N       N frames before the next line
 ///   show         the screen as text: each shown polygon or text by name, a row of digits as its
@@ -23,6 +25,7 @@ public class Commands
 {
 	readonly TextWriter output;
 	readonly ConcurrentQueue<string> lines = new ConcurrentQueue<string>();
+	readonly Queue<Vector3> moves = new Queue<Vector3>();
 	int waiting;
 	bool lift;
 
@@ -41,7 +44,7 @@ public class Commands
 	/// </summary>
 	public bool Done
 	{
-		get { return lines.IsEmpty && waiting == 0 && !lift; }
+		get { return lines.IsEmpty && waiting == 0 && !lift && moves.Count == 0; }
 	}
 
 	/// <summary>
@@ -52,6 +55,11 @@ public class Commands
 		if (lift) {
 			lift = false;
 			Input.SimulateMouse(Input.mousePosition, false);
+			return;
+		}
+		if (moves.Count > 0) {
+			Input.SimulateMouse(moves.Dequeue(), true);
+			lift = moves.Count == 0;
 			return;
 		}
 		if (waiting > 0) {
@@ -68,11 +76,12 @@ public class Commands
 	{
 		string[] words = line.Split(new char[] { ' ' }, 2);
 		string rest = words.Length > 1 ? words[1].Trim() : "";
-		float x, y;
 		int n;
-		string[] xy = rest.Split(' ');
-		if (words[0] == "tap" && xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x) && float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y)) {
-			tap(new Vector3(x, y, 0));
+		float[] xy = numbers(rest.Split(' '));
+		if (words[0] == "tap" && xy != null && xy.Length == 2) {
+			tap(new Vector3(xy[0], xy[1], 0));
+		} else if (words[0] == "drag" && xy != null && xy.Length == 4) {
+			drag(new Vector3(xy[0], xy[1], 0), new Vector3(xy[2], xy[3], 0));
 		} else if (words[0] == "tap" && rest != "") {
 			Vector3? at = find(rest);
 			if (at == null) {
@@ -89,14 +98,34 @@ public class Commands
 		} else if (line == "quit") {
 			Application.Quit();
 		} else if (line != "") {
-			output.WriteLine("commands: tap NAME | tap X Y | type TEXT | wait N | show | quit");
+			output.WriteLine("commands: tap NAME | tap X Y | drag X1 Y1 X2 Y2 | type TEXT | wait N | show | quit");
 		}
+	}
+
+	// The words as numbers, or null if one is not a number.
+	static float[] numbers(string[] words)
+	{
+		float[] n = new float[words.Length];
+		for (int i = 0; i < words.Length; i++) {
+			if (!float.TryParse(words[i], NumberStyles.Float, CultureInfo.InvariantCulture, out n[i])) {
+				return null;
+			}
+		}
+		return n;
 	}
 
 	void tap(Vector3 screenPoint)
 	{
 		Input.SimulateMouse(screenPoint, true);
 		lift = true;
+	}
+
+	void drag(Vector3 from, Vector3 to)
+	{
+		Input.SimulateMouse(from, true);
+		for (int i = 1; i <= 10; i++) {
+			moves.Enqueue(Vector3.Lerp(from, to, i / 10f));
+		}
 	}
 
 	/// <summary>

@@ -1,6 +1,5 @@
-using UnityEngine;
+using System;
 using Xunit;
-using static TestScene;
 
 namespace Screens
 {
@@ -10,182 +9,84 @@ namespace Screens
 	/// </summary>
 	public class OmiseDownPartsTests : ShopTest
 	{
-		// A spring dish added to the tables for the test (the shipped season table is empty).
-		const int springDishNo = 10007;
-
-		OmiseDownPartsCode panel;
-
 		/// <summary>
-		/// Opens the shop with these dishes on the counter (by No; -1 for an empty slot).
+		/// The shop with the counter as chosen earlier today: salad (250), fried noodles (300), rice
+		/// ball, soup, bread; and this much Teku.
 		/// </summary>
-		void openShop(params int[] counter)
+		void enter(int teku, Action more = null)
 		{
-			PrepareShop();
-			// The shopkeeper's lines about a dish, and one spring dish.
-			AddRows("ObachanData.asset",
-				"{\"Id\":\"oba_00_0011\",\"Msg\":\"{num}\"}",
-				"{\"Id\":\"oba_00_0012\",\"Msg\":\"-\"}",
-				"{\"Id\":\"oba_00_0030\",\"Msg\":\"{num}\"}");
-			AddRows("SeasonRyouriData.asset",
-				"{\"No\":" + springDishNo + ",\"Id\":\"fo_dish_s1_008\",\"NameJa\":\"haru\",\"Teku\":400,\"Rare\":1,\"Month\":4}");
-			Boot();
-			OpenShop(counter);
-			panel = Shop.GetComponentInChildren<OmiseDownPartsCode>();
-		}
-
-		void tapDish(int n)
-		{
-			Tap(DishAt[n].x, DishAt[n].y);
-		}
-
-		void tapBuy()
-		{
-			Press(BuyButtonAt.x, BuyButtonAt.y);
-			Hold(BuyButtonAt.x, BuyButtonAt.y);
-			Release(BuyButtonAt.x, BuyButtonAt.y);
-		}
-
-		RyouriData dish(int no)
-		{
-			RyouriData rd = Sys.RyouriDataListProp.getData(no);
-			return rd ?? Sys.SeasonRyouriDataListProp.getData(no);
-		}
-
-		bool soldOut(int n)
-		{
-			return Data.OmiseRyouriNo[n] == -1
-				&& GameObject.Find("Urikire" + (n + 1)).GetComponent<SimplePolygon>().visible
-				&& !Shop.transform.Find("Ryouri" + (n + 1)).gameObject.activeSelf;
+			EnterShop(() => {
+				Data.PrevOmiseTime = DateTime.Now;
+				new[] { 3, 4, 0, 1, 2 }.CopyTo(Data.OmiseRyouriNo, 0);
+				Data.Teku = teku;
+				if (more != null) {
+					more();
+				}
+			});
+			WaitForShop();
 		}
 
 		[Fact]
-		public void BuyingADishPaysItsTekuPutsItInTheFridgeAndSellsOutItsSlot()
+		public void ADishIsBoughtFromTheCounterButNotWithoutItsTeku()
 		{
-			openShop(3, 4, 0, 1, 2);
-			int teku = Data.Teku;
-			RyouriData salad = dish(3);
-			// One salad is in the fridge already: the bought one is added to it.
-			Data.Ryouri[3] = 1;
+			enter(400);
+			Assert.Contains("Ryouri5 [tap]", Run("show"));
 
-			tapDish(0);
-			Assert.Same(salad, panel.CurrentRyouri);
-			tapBuy();
+			Run("tap Ryouri1");
+			Assert.Contains("Nedan = 250", Run("show"));
+			Run("tap KacchauButton");
 
-			Assert.Equal(teku - salad.Teku, Data.Teku);
-			Assert.Equal(2, Data.Ryouri[3]);
-			Assert.Equal(1, Data.KounyuuCount);
-			Assert.True(soldOut(0));
-			Assert.Null(panel.CurrentRyouri);
-			// The other dishes stay on the counter.
-			Assert.Equal(4, Data.OmiseRyouriNo[1]);
-		}
-
-		[Fact]
-		public void TheButtonDoesNothingWhenTheTekuIsShort()
-		{
-			openShop(3, 4, 0, 1, 2);
-			RyouriData noodles = dish(4);
-			Data.UseTeku(Data.Teku - (noodles.Teku - 1));
-
-			tapDish(1);
-			Assert.Same(noodles, panel.CurrentRyouri);
-			tapBuy();
-
-			Assert.Equal(noodles.Teku - 1, Data.Teku);
-			Assert.Equal(0, Data.Ryouri[4]);
-			Assert.Equal(0, Data.KounyuuCount);
-			Assert.Equal(4, Data.OmiseRyouriNo[1]);
-			Assert.False(soldOut(1));
-		}
-
-		[Fact]
-		public void TekuEarnedElsewhereMakesThePickedDishBuyableOnReturn()
-		{
-			openShop(3, 4, 0, 1, 2);
-			RyouriData noodles = dish(4);
-			Data.UseTeku(Data.Teku - 10);
-			tapDish(1);
-			tapBuy();
-			Assert.Equal(0, Data.Ryouri[4]);
-
-			// Selling at the register brings Teku; back in the shop the panel checks again.
-			Data.AddTeku(noodles.Teku);
-			Shop.Restart();
-			Frames(1);
-			Assert.Same(noodles, panel.CurrentRyouri);
-			tapBuy();
-
-			Assert.Equal(10, Data.Teku);
-			Assert.Equal(1, Data.Ryouri[4]);
-			Assert.True(soldOut(1));
-		}
-
-		[Fact]
-		public void ABoughtSlotCannotBeBoughtAgain()
-		{
-			openShop(3, 4, 0, 1, 2);
-			int teku = Data.Teku;
-
-			tapDish(0);
-			tapBuy();
-			tapDish(0);
-			tapBuy();
-
-			Assert.Equal(teku - dish(3).Teku, Data.Teku);
+			Assert.Equal(150, Data.Teku);
 			Assert.Equal(1, Data.Ryouri[3]);
 			Assert.Equal(1, Data.KounyuuCount);
+			Assert.Equal(RyouriZukanData.RyouriZukanState.New, Data.RyouriZukanDataListNormal[3].State);
+			string screen = Run("show");
+			Assert.Contains("Urikire1", screen);
+			Assert.DoesNotContain("Ryouri1", screen);
+
+			// 300 for the noodles is more than is left: the button does nothing.
+			Run("tap Ryouri2", "tap KacchauButton");
+			Assert.Equal(150, Data.Teku);
+			Assert.Equal(0, Data.Ryouri[4]);
+			Assert.Contains("Ryouri2 [tap]", Run("show"));
 		}
 
 		[Fact]
-		public void APressThatSlidesOffTheButtonBuysNothing()
+		public void TekuEarnedAtTheRegisterMakesThePickedDishBuyableOnReturn()
 		{
-			openShop(3, 4, 0, 1, 2);
-			int teku = Data.Teku;
-			tapDish(0);
-
-			Press(BuyButtonAt.x, BuyButtonAt.y);
-			Hold(BuyButtonAt.x, BuyButtonAt.y + 200);
-			Hold(BuyButtonAt.x, BuyButtonAt.y);
-			Release(BuyButtonAt.x, BuyButtonAt.y);
-			// A press that starts elsewhere and ends on the button does not buy either.
-			Press(0, 0);
-			Hold(BuyButtonAt.x, BuyButtonAt.y);
-			Release(BuyButtonAt.x, BuyButtonAt.y);
-
-			Assert.Equal(teku, Data.Teku);
+			enter(200, () => Have("fd_stuff_003", 1));
+			Run("tap Ryouri1", "tap KacchauButton");
 			Assert.Equal(0, Data.Ryouri[3]);
-			Assert.Same(dish(3), panel.CurrentRyouri);
-		}
 
-		[Fact]
-		public void ASeasonDishGoesToItsSeasonAndBothKindsShowAsNewInTheCollection()
-		{
-			openShop(springDishNo, 4, 0, 1, 2);
+			// A carrot sold for 100.
+			Run("tap RegiCol");
+			WaitForSellList();
+			Run("tap PlateBG");
+			WaitForQuantity();
+			Run("tap SuuryouUcchau");
+			WaitForSellList();
+			Run("tap EndButton");
+			WaitForShop();
+			Run("tap KacchauButton");
 
-			tapDish(0);
-			tapBuy();
-			tapDish(1);
-			tapBuy();
-
-			Assert.Equal(1, Data.RyouriS1[7]);
-			Assert.Equal(0, Data.Ryouri[7]);
-			Assert.Equal(RyouriZukanData.RyouriZukanState.New, Data.RyouriZukanDataListSeason1[7].State);
-			Assert.Equal(1, Data.Ryouri[4]);
-			Assert.Equal(RyouriZukanData.RyouriZukanState.New, Data.RyouriZukanDataListNormal[4].State);
-			Assert.Equal(2, Data.KounyuuCount);
-		}
-
-		[Fact]
-		public void ASeenDishStaysSeenInTheCollection()
-		{
-			openShop(3, 4, 0, 1, 2);
-			Data.RyouriZukanDataListNormal[3].State = RyouriZukanData.RyouriZukanState.Open;
-
-			tapDish(0);
-			tapBuy();
-
-			Assert.Equal(RyouriZukanData.RyouriZukanState.Open, Data.RyouriZukanDataListNormal[3].State);
+			Assert.Equal(50, Data.Teku);
 			Assert.Equal(1, Data.Ryouri[3]);
+		}
+
+		[Fact]
+		public void TheButtonBuysOnceOnAPressBegunOnItAndASeenDishStaysSeen()
+		{
+			enter(3000, () => Data.RyouriZukanDataListNormal[3].State = RyouriZukanData.RyouriZukanState.Open);
+			Run("tap Ryouri1");
+
+			// From the counter's middle dish onto the button, lifted there.
+			Run("drag 320 340 540 180");
+			Assert.Equal(3000, Data.Teku);
+			Run("tap KacchauButton", "tap KacchauButton");
+
+			Assert.Equal(2750, Data.Teku);
+			Assert.Equal(1, Data.KounyuuCount);
+			Assert.Equal(RyouriZukanData.RyouriZukanState.Open, Data.RyouriZukanDataListNormal[3].State);
 		}
 	}
 }

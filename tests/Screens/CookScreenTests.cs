@@ -1,0 +1,101 @@
+using UnityEngine;
+using Xunit;
+
+namespace Screens
+{
+	/// <summary>
+	/// Cooking in the shop's pot: the recipe list (RecipeList), putting the ingredients in
+	/// (Tounyuu), the finished dish's window. The pot takes recipes after 15 dishes were bought and
+	/// the first recipe was shown; that play is put in the save. It has opened the stew's recipe;
+	/// this visit opens the next one, which the shop announces.
+	/// </summary>
+	public class CookScreenTests : ShopTest
+	{
+		void enterHolding(int carrots)
+		{
+			EnterShop(() => {
+				for (int i = 0; i < 15; i++) {
+					Data.AddKounyuuCount();
+				}
+				Data.IsRecipeAvailable = true;
+				Data.IsFirstRecipeDone = true;
+				Data.NewRecipeFlag = false;
+				// The carrot stew: 2 carrots and 1 bean; known and looked at.
+				Data.RecipeRyouriInfo[0].IsOpen = true;
+				Data.RecipeRyouriInfo[0].IsNew = false;
+				Have("fd_stuff_003", carrots);
+				Have("fd_stuff_005", 1);
+			});
+			Touch("DialogWindowButton");
+			WaitForShop();
+		}
+
+		/// <summary>
+		/// Frames until the pot's screen takes input and has come in over the screen it hides (it takes
+		/// input sooner).
+		/// </summary>
+		void waitForPot()
+		{
+			WaitFor<Tounyuu>(t => t.StateProp == Tounyuu.State.Update && Shop == null && Object.FindObjectOfType<RecipeList>() == null);
+		}
+
+		/// <summary>
+		/// The pot with nothing cooking: its recipe list, and the stew in it.
+		/// </summary>
+		void chooseTheStew()
+		{
+			Run("tap NabeCol");
+			WaitFor<RecipeList>(l => l.StateProp == RecipeList.State.Update);
+			Assert.Contains("PlateName \"" + Sys.RecipeDataListProp.getData("r_fo_stuff_001").Name + "\"", Run("show"));
+			Run("tap PlateBG");
+			waitForPot();
+		}
+
+		[Fact]
+		public void AChosenRecipeIsCookedFromWhatIsHeldIntoTheFridge()
+		{
+			enterHolding(3);
+			chooseTheStew();
+			Assert.Contains("ShojiBunshi = 3", Run("show"));
+
+			// The bin does nothing while the pot is empty.
+			Run("tap TounyuuGomibako");
+			Assert.DoesNotContain("TounyuuSutechau", Run("show"));
+			Run("tap TounyuuIrechau", "tap TounyuuHai");
+			FramesUntil(() => Run("show").Contains("DekiagariRyoukai [tap]"));
+			Touch("DekiagariRyoukai");
+			WaitForShop();
+
+			Assert.Equal(1, Data.RyouriRecipe[0]);
+			Assert.Equal(1, Held("fd_stuff_003"));
+			Assert.Equal(0, Held("fd_stuff_005"));
+			Assert.True(Data.IsNabeEmpty());
+			Assert.Equal(-1, Data.CurrentRecipe);
+		}
+
+		[Fact]
+		public void APotShortOfAnIngredientKeepsWhatWasPutInUntilItIsThrownAway()
+		{
+			enterHolding(1);
+			chooseTheStew();
+			Run("tap TounyuuIrechau", "tap TounyuuHai");
+			WaitForShop();
+			Assert.Equal(0, Data.RyouriRecipe[0]);
+			Assert.Contains("NabeHuta", Run("show"));
+
+			// The pot opens on the stew; nothing more to put in, so only the bin is left.
+			Run("tap NabeCol");
+			waitForPot();
+			Assert.Contains("NabeBunshi = 1", Run("show"));
+			Run("tap TounyuuIrechau");
+			Assert.DoesNotContain("TounyuuHai", Run("show"));
+			Run("tap TounyuuGomibako", "tap TounyuuSutechau");
+			Touch("DialogWindowButton");
+			WaitForShop();
+
+			Assert.True(Data.IsNabeEmpty());
+			Assert.Equal(-1, Data.CurrentRecipe);
+			Assert.Equal(0, Held("fd_stuff_003"));
+		}
+	}
+}
