@@ -13,8 +13,8 @@ using UnityEngine;
 ///                of that name, as a finger put on it; in a development build, else the debug menu's
 ///                button of that label)
 ///   tap X Y      a screen point (pixels from the bottom left)
-///   drag NAME DX DY, drag X Y DX DY
-///                the finger put down there, moved DX, DY pixels over five frames, and lifted
+///   drag X1 Y1 X2 Y2  the finger down at the first screen point, moved to the second over ten
+///                frames and lifted there
 ///   type TEXT    what the on-screen keyboard gives back, when the game has it open
 ///   wait N       N frames before the next line
 ///   show         the screen as text: each shown polygon or text by name, a row of digits as its
@@ -25,11 +25,9 @@ public class Commands
 {
 	readonly TextWriter output;
 	readonly ConcurrentQueue<string> lines = new ConcurrentQueue<string>();
+	readonly Queue<Vector3> moves = new Queue<Vector3>();
 	int waiting;
 	bool lift;
-	// What is left of a drag: its steps, each moving the held pointer by step.
-	int moves;
-	Vector3 step;
 
 	public Commands(TextWriter output)
 	{
@@ -46,7 +44,7 @@ public class Commands
 	/// </summary>
 	public bool Done
 	{
-		get { return lines.IsEmpty && waiting == 0 && !lift && moves == 0; }
+		get { return lines.IsEmpty && waiting == 0 && !lift && moves.Count == 0; }
 	}
 
 	/// <summary>
@@ -54,15 +52,14 @@ public class Commands
 	/// </summary>
 	public void BeforeFrame()
 	{
-		if (moves > 0) {
-			moves--;
-			Input.SimulateMouse(Input.mousePosition + step, true);
-			lift = moves == 0;
-			return;
-		}
 		if (lift) {
 			lift = false;
 			Input.SimulateMouse(Input.mousePosition, false);
+			return;
+		}
+		if (moves.Count > 0) {
+			Input.SimulateMouse(moves.Dequeue(), true);
+			lift = moves.Count == 0;
 			return;
 		}
 		if (waiting > 0) {
@@ -79,21 +76,18 @@ public class Commands
 	{
 		string[] words = line.Split(new char[] { ' ' }, 2);
 		string rest = words.Length > 1 ? words[1].Trim() : "";
-		string[] args = rest.Split(' ');
 		int n;
-		if (words[0] == "tap" && rest != "") {
-			Vector3? at = point(args, 0);
-			if (at != null) {
+		float[] xy = numbers(rest.Split(' '));
+		if (words[0] == "tap" && xy != null && xy.Length == 2) {
+			tap(new Vector3(xy[0], xy[1], 0));
+		} else if (words[0] == "drag" && xy != null && xy.Length == 4) {
+			drag(new Vector3(xy[0], xy[1], 0), new Vector3(xy[2], xy[3], 0));
+		} else if (words[0] == "tap" && rest != "") {
+			Vector3? at = find(rest);
+			if (at == null) {
+				output.WriteLine("tap: nothing touchable named " + rest);
+			} else {
 				tap(at.Value);
-			}
-		} else if (words[0] == "drag" && args.Length >= 3) {
-			Vector3? at = point(args, 2);
-			float dx, dy;
-			if (at != null && number(args[args.Length - 2], out dx) && number(args[args.Length - 1], out dy)) {
-				tap(at.Value);
-				lift = false;
-				moves = 5;
-				step = new Vector3(dx / moves, dy / moves, 0);
 			}
 		} else if (words[0] == "type") {
 			TouchScreenKeyboard.SimulateInput(rest);
@@ -104,36 +98,34 @@ public class Commands
 		} else if (line == "quit") {
 			Application.Quit();
 		} else if (line != "") {
-			output.WriteLine("commands: tap NAME | tap X Y | drag NAME DX DY | drag X Y DX DY | type TEXT | wait N | show | quit");
+			output.WriteLine("commands: tap NAME | tap X Y | drag X1 Y1 X2 Y2 | type TEXT | wait N | show | quit");
 		}
 	}
 
-	/// <summary>
-	/// The screen point that the words before the last skip ones name: X Y, or a part's name.
-	/// </summary>
-	Vector3? point(string[] args, int skip)
+	// The words as numbers, or null if one is not a number.
+	static float[] numbers(string[] words)
 	{
-		float x, y;
-		if (args.Length - skip == 2 && number(args[0], out x) && number(args[1], out y)) {
-			return new Vector3(x, y, 0);
+		float[] n = new float[words.Length];
+		for (int i = 0; i < words.Length; i++) {
+			if (!float.TryParse(words[i], NumberStyles.Float, CultureInfo.InvariantCulture, out n[i])) {
+				return null;
+			}
 		}
-		string name = string.Join(" ", args, 0, args.Length - skip);
-		Vector3? at = find(name);
-		if (at == null) {
-			output.WriteLine("tap: nothing touchable named " + name);
-		}
-		return at;
-	}
-
-	static bool number(string s, out float value)
-	{
-		return float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
+		return n;
 	}
 
 	void tap(Vector3 screenPoint)
 	{
 		Input.SimulateMouse(screenPoint, true);
 		lift = true;
+	}
+
+	void drag(Vector3 from, Vector3 to)
+	{
+		Input.SimulateMouse(from, true);
+		for (int i = 1; i <= 10; i++) {
+			moves.Enqueue(Vector3.Lerp(from, to, i / 10f));
+		}
 	}
 
 	/// <summary>

@@ -62,7 +62,7 @@ namespace Screens
 
 			// Dishes: a drag up the list brings the last dish to the bottom row.
 			Touch("ZukanTabemonoButton");
-			Run("wait 10", "drag 320 160 0 320");
+			Run("wait 10", "drag 320 160 320 480");
 			string dish = Run("wait 30", "tap 320 160", "wait 10", "show");
 			leaveDish();
 
