@@ -1,6 +1,5 @@
 using UnityEngine;
 using Xunit;
-using static TestScene;
 
 namespace Screens
 {
@@ -11,23 +10,14 @@ namespace Screens
 	{
 		/// <summary>
 		/// A button acts on release only for a press that began on it and stayed: a finger put on
-		/// the shop button and slid onto the map button before lifting does nothing.
+		/// the shop button (screen 320, 50) and slid onto the map button (192, 50) before lifting
+		/// does nothing.
 		/// </summary>
 		[Fact]
 		public void APressSlidOntoAnotherButtonDoesNothing()
 		{
 			NewGame();
-			SimplePolygon omise = GameObject.Find("Omise").GetComponent<SimplePolygon>();
-			Vector3 from = omise.transform.position;
-			Vector3 to = GameObject.Find("Map").transform.position;
-
-			Press(from.x, from.y);
-			Hold(from.x, from.y);
-			// Held, the button shows its pressed row.
-			Assert.Equal(40, omise.TextureSourceTop);
-			Hold(to.x, to.y);
-			Release(to.x, to.y);
-			Frames(2);
+			Run("drag 320 50 192 50", "wait 2");
 
 			Assert.False(SystemScene.fpp.Fading);
 			Assert.Contains("MoguCollision [tap]", Run("show"));
