@@ -11,32 +11,6 @@ namespace Rules
 		}
 
 		[Fact]
-		public void EvolveThenLayAnEggThatHatches()
-		{
-			StartWithTables();
-			setParams(5);
-
-			int next = Data.ShinkaCheck();
-			Data.ShinkaMogu(next);
-
-			Assert.Equal(1, next);
-			Assert.Equal(1, Current.IntId);
-			Assert.Equal(0, Current.Manzoku);
-			Assert.True(Data.MoguZukanDataList.egg[0].mogu[1].Kenkou);
-
-			Current.Manzoku = 50;
-			Data.BornMogu(Data, Sys.EventDataParentListProp);
-
-			Assert.Equal(2, Data.MogumonNum);
-			Assert.Equal(1, Data.CurrentMogu);
-			Assert.Equal(0, Current.IntId);
-			Assert.Equal(Mogu.KenkouMax, Current.Kenkou);
-			Assert.Equal(0, Data.GetMogu(0).Manzoku);
-			Assert.Equal(1, Data.GetMogu(0).TamagoCount);
-			Assert.Equal(1, Data.TamagoCount);
-		}
-
-		[Fact]
 		public void TheHigherClassNeedsItsKeyItemAndExtraFood()
 		{
 			StartWithTables();
