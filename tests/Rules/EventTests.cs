@@ -16,42 +16,6 @@ namespace Rules
 		}
 
 		[Fact]
-		public void QuestsOpenAndClearInTurn()
-		{
-			StartWithTables();
-			EventDataParentList events = Sys.EventDataParentListProp;
-			RecipeDataList recipes = Sys.RecipeDataListProp;
-
-			Data.EventOpenCheck(events, recipes);
-
-			Assert.Equal(CQuest.OpenState.Doing, quest(0, 0).State);
-			Assert.Equal(CQuest.OpenState.Close, quest(0, 1).State);
-			Assert.True(Data.RecipeRyouriInfo[0].IsOpen);
-			Assert.True(Data.NewRecipeFlag);
-			Assert.Equal(new[] { "0" }, doing());
-
-			Data.EventClearCheck(events);
-			Data.EventOpenCheck(events, recipes);
-
-			Assert.Equal(CQuest.OpenState.End, quest(0, 0).State);
-			Assert.Equal(CQuest.OpenState.Doing, quest(0, 1).State);
-			Assert.True(Data.RecipeExFoodInfo[0].IsOpen);
-			Assert.Equal(new[] { "1" }, doing());
-
-			Data.EventClearCheckRecipe(events, "r_fo_stuff_001");
-
-			Assert.Equal(CQuest.OpenState.End, quest(0, 1).State);
-			Assert.True(Data.EventSaveDataProp[0].IsClear);
-
-			Data.EventOpenCheck(events, recipes);
-			Assert.Equal(new[] { "2" }, doing());
-
-			Data.SetEventClear(events.GetData(0).getData(2));
-			Assert.Equal(CQuest.OpenState.End, quest(0, 2).State);
-			Assert.Empty(doing());
-		}
-
-		[Fact]
 		public void AQuestStaysClosedUnlessEveryConditionHolds()
 		{
 			StartWithTables();

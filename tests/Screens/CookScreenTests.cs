@@ -5,9 +5,8 @@ namespace Screens
 {
 	/// <summary>
 	/// Cooking in the shop's pot: the recipe list (RecipeList), putting the ingredients in
-	/// (Tounyuu), the finished dish's window. The pot takes recipes after 15 dishes were bought and
-	/// the first recipe was shown; that play is put in the save. It has opened the stew's recipe;
-	/// this visit opens the next one, which the shop announces.
+	/// (Tounyuu), the finished dish's window, and the events' quests that give the recipes. The pot
+	/// takes recipes after 15 dishes were bought; that play is put in the save.
 	/// </summary>
 	public class CookScreenTests : ShopTest
 	{
@@ -26,7 +25,6 @@ namespace Screens
 				Have("fd_stuff_003", carrots);
 				Have("fd_stuff_005", 1);
 			});
-			Touch("DialogWindowButton");
 			WaitForShop();
 		}
 
@@ -51,26 +49,70 @@ namespace Screens
 			waitForPot();
 		}
 
-		[Fact]
-		public void AChosenRecipeIsCookedFromWhatIsHeldIntoTheFridge()
+		/// <summary>
+		/// Turns the story's pages until it has gone; gives what it showed.
+		/// </summary>
+		string story()
 		{
-			enterHolding(3);
-			chooseTheStew();
+			string shown = "";
+			FramesUntil(() => (shown = Run("show")).Contains("DownerText"));
+			FramesUntil(() => Run("tap 320 900") == "" && Object.FindObjectOfType<EventScene>() == null);
+			return shown;
+		}
+
+		int[] openQuests()
+		{
+			return System.Array.ConvertAll(Data.GetDoingEventList().ToArray(), e => e.No);
+		}
+
+		/// <summary>
+		/// The first recipe's story, once 15 dishes were bought; the open quest's recipe in the pot's
+		/// list, its story on the first pick; the dish cooked into the fridge, which clears the quest
+		/// with its story and opens the next quest and its recipe.
+		/// </summary>
+		[Fact]
+		public void ACookedRecipeGoesToTheFridgeAndClearsTheQuestThatGaveIt()
+		{
+			EnterShop(() => {
+				for (int i = 0; i < 15; i++) {
+					Data.AddKounyuuCount();
+				}
+				Have("fd_stuff_003", 3);
+				Have("fd_stuff_005", 1);
+			});
+			Assert.Contains("I will teach you recipes!", story());
+			Touch("DialogWindowButton");
+			WaitForShop();
+			Assert.Equal(new[] { 1 }, openQuests());
+
+			Run("tap NabeCol");
+			WaitFor<RecipeList>(l => l.StateProp == RecipeList.State.Update);
+			Assert.Contains("PlateName \"" + Sys.RecipeDataListProp.getData("r_fo_stuff_001").Name + "\"", Run("show"));
+			Run("tap PlateBG");
+			Assert.Contains("Let us cook something new!", story());
+			waitForPot();
 			Assert.Contains("ShojiBunshi = 3", Run("show"));
 
 			// The bin does nothing while the pot is empty.
 			Run("tap TounyuuGomibako");
 			Assert.DoesNotContain("TounyuuSutechau", Run("show"));
 			Run("tap TounyuuIrechau", "tap TounyuuHai");
-			FramesUntil(() => Run("show").Contains("DekiagariRyoukai [tap]"));
 			Touch("DekiagariRyoukai");
+			Assert.Contains("It turned out well!", story());
+			// The next quest has opened with its recipe, which the shop announces.
+			Touch("DialogWindowButton");
 			WaitForShop();
 
 			Assert.Equal(1, Data.RyouriRecipe[0]);
 			Assert.Equal(1, Held("fd_stuff_003"));
 			Assert.Equal(0, Held("fd_stuff_005"));
 			Assert.True(Data.IsNabeEmpty());
-			Assert.Equal(-1, Data.CurrentRecipe);
+			Assert.Equal(CQuest.OpenState.End, Data.EventSaveDataProp[0].Quest[1].State);
+			Assert.Equal(new[] { 2 }, openQuests());
+			Run("tap NabeCol");
+			WaitFor<RecipeList>(l => l.StateProp == RecipeList.State.Update);
+			Run("tap KirikaeButton");
+			FramesUntil(() => Run("show").Contains("PlateName \"" + Sys.RecipeDataListProp.getData("r_ex_stuff_001").Name + "\""));
 		}
 
 		[Fact]
