@@ -207,16 +207,6 @@ public abstract class GameTest : IDisposable
 		}
 	}
 
-	/// <summary>
-	/// Writes an asset in its plain form at path below the Resources folder root.
-	/// </summary>
-	protected static void WriteAsset(string root, string path, string text)
-	{
-		string file = Path.Combine(root, path);
-		Directory.CreateDirectory(Path.GetDirectoryName(file));
-		File.WriteAllText(file, text);
-	}
-
 	public virtual void Dispose()
 	{
 		Application.RegisterLogCallback(null);
