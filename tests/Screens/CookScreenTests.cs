@@ -38,13 +38,26 @@ namespace Screens
 		}
 
 		/// <summary>
-		/// The pot with nothing cooking: its recipe list, and the stew in it.
+		/// The pot with nothing cooking opens its recipe list; gives what the screen shows.
 		/// </summary>
-		void chooseTheStew()
+		string openRecipes()
 		{
 			Run("tap NabeCol");
 			WaitFor<RecipeList>(l => l.StateProp == RecipeList.State.Update);
-			Assert.Contains("PlateName \"" + Sys.RecipeDataListProp.getData("r_fo_stuff_001").Name + "\"", Run("show"));
+			return Run("show");
+		}
+
+		string plate(string recipeId)
+		{
+			return "PlateName \"" + Sys.RecipeDataListProp.getData(recipeId).Name + "\"";
+		}
+
+		/// <summary>
+		/// The pot's recipe list, and the stew in it.
+		/// </summary>
+		void chooseTheStew()
+		{
+			Assert.Contains(plate("r_fo_stuff_001"), openRecipes());
 			Run("tap PlateBG");
 			waitForPot();
 		}
@@ -85,9 +98,7 @@ namespace Screens
 			WaitForShop();
 			Assert.Equal(new[] { 1 }, openQuests());
 
-			Run("tap NabeCol");
-			WaitFor<RecipeList>(l => l.StateProp == RecipeList.State.Update);
-			Assert.Contains("PlateName \"" + Sys.RecipeDataListProp.getData("r_fo_stuff_001").Name + "\"", Run("show"));
+			Assert.Contains(plate("r_fo_stuff_001"), openRecipes());
 			Run("tap PlateBG");
 			Assert.Contains("Let us cook something new!", story());
 			waitForPot();
@@ -109,10 +120,9 @@ namespace Screens
 			Assert.True(Data.IsNabeEmpty());
 			Assert.Equal(CQuest.OpenState.End, Data.EventSaveDataProp[0].Quest[1].State);
 			Assert.Equal(new[] { 2 }, openQuests());
-			Run("tap NabeCol");
-			WaitFor<RecipeList>(l => l.StateProp == RecipeList.State.Update);
+			openRecipes();
 			Run("tap KirikaeButton");
-			FramesUntil(() => Run("show").Contains("PlateName \"" + Sys.RecipeDataListProp.getData("r_ex_stuff_001").Name + "\""));
+			FramesUntil(() => Run("show").Contains(plate("r_ex_stuff_001")));
 		}
 
 		[Fact]
