@@ -457,6 +457,7 @@ public class MapScene : LocalMono
                 {
                     case ECommonButton.Shiiku:
                     {
+                        state = LocalState.None;
                         SystemScene.fpp.PrepareFadeOutState(() =>
                         {
                             destroySafetyStuffItem();                            

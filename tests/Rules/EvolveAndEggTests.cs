@@ -30,11 +30,12 @@ namespace Rules
 		public void AnUnwellCreatureEvolvesWithinItsClassWhateverItsParams()
 		{
 			StartWithTables();
+			Current.IntId = 2;
 			Current.SetKenkouFlag(false, Data);
 
-			Assert.Equal(1, Data.ShinkaCheck());
+			Assert.Equal(5, Data.ShinkaCheck());
 			setParams(0);
-			Assert.Equal(1, Data.ShinkaCheck());
+			Assert.Equal(5, Data.ShinkaCheck());
 		}
 
 		[Fact]

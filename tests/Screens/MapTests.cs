@@ -47,19 +47,26 @@ namespace Screens
 			Assert.Equal(Mogu.EnumHakenState.Haken, current.HakenState);
 			Assert.InRange(current.Manpuku, fullness - 11, fullness - 10);
 
+			// Back to the raising screen while the trip's view runs, then to the map again.
+			Touch("Shiiku");
+			FramesUntil(() => UnityEngine.Object.FindObjectOfType<IkuseiScene>() != null);
+			FramesUntil(() => Run("tap Map") == "" && UnityEngine.Object.FindObjectOfType<MapScene>() != null);
+			FramesUntil(() => Run("show").Contains("Minute \"29\""));
+
 			// Things drift by up to a minute apart: one comes now, as the trip's timer brings it.
 			UnityEngine.Object.FindObjectOfType<MapScene>().CreateStuffItem("fd_stuff_004", Data.CurrentMogu, 0);
 			FramesUntil(() => Run("tap Collision", "show").Contains("StuffItemName(Clone) \"Found Mushroom!\""));
 			Assert.Equal(1, Data.GetItemNum("fd_stuff_004", Sys.ItemDataListProp));
 
-			// The trip's end comes, as the game reads it against the clock.
+			// The trip's end comes, as the game reads it against the clock; the draw brings its drink.
+			MapData trip = Sys.MapDataListProp.getData(1);
+			string[] brought = { trip.get1, trip.get2, trip.get3, trip.get4 };
+			current.GetHakenItemNum[Array.FindIndex(brought, id => id.StartsWith("dr_"))]++;
 			int[] found = (int[])current.GetHakenItemNum.Clone();
 			current.HakenEnd = DateTime.UtcNow;
 			Touch("DialogWindowButton");
 			FramesUntil(() => Run("show").Contains("PlateName"));
 			screen = Run("show");
-			MapData trip = Sys.MapDataListProp.getData(1);
-			string[] brought = { trip.get1, trip.get2, trip.get3, trip.get4 };
 			for (int i = 0; i < brought.Length; i++) {
 				Assert.Equal(found[i], Data.GetItemNum(brought[i], Sys.ItemDataListProp));
 				Assert.True(found[i] == 0 || screen.Contains("PlateName \"" + Sys.ItemDataListProp.getData(brought[i]).ItemNameJa + "\""));

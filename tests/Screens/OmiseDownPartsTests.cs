@@ -44,8 +44,9 @@ namespace Screens
 			Assert.Contains("Urikire1", screen);
 			Assert.DoesNotContain("Ryouri1", screen);
 
-			// 300 for the noodles is more than is left: the button does nothing.
-			Run("tap Ryouri2", "tap KacchauButton");
+			// 300 for the noodles is more than is left: the shopkeeper says so and the button does nothing.
+			Assert.Contains("Serihu \"Oh dear, you can't afford that one.\"", Run("tap Ryouri2", "show"));
+			Run("tap KacchauButton");
 			Assert.Equal(150, Data.Teku);
 			Assert.Equal(0, Data.Ryouri[4]);
 			Assert.Contains("Ryouri2 [tap]", Run("show"));

@@ -66,7 +66,9 @@ namespace Screens
 		{
 			NewGame();
 			openKamauWindow();
-			Assert.Contains("TextMoguName \"Tiny one\"", Run("show"));
+			string shown = Run("show");
+			Assert.Contains("TextMoguName \"Tiny one\"", shown);
+			Assert.Contains("TextIkerutokoroNaiyou \"Meadow\"", shown);
 			Touch("BtnLeft");
 			FramesUntil(() => GameObject.Find("Gamen02Eff01(Clone)") != null);
 			string said = null;
@@ -174,7 +176,7 @@ namespace Screens
 			string list = null;
 			FramesUntil(() => (list = Run("show")).Contains(plate("Carrot", 2)));
 			Assert.Contains(plate("Beans", 1), list);
-			Assert.Contains(plate("Sea water", 3), list);
+			Assert.Contains(plate("Quick soda", 3), list);
 			Assert.Contains(plate("Blue stone", 1), list);
 			Touch("EndButton");
 			FramesUntil(() => GameObject.Find("List(Clone)") == null);
