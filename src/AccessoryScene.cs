@@ -253,6 +253,9 @@ public class AccessoryScene :LocalMono
 			// any unsaved changes.
 			scaleBarComponent.SetScaleFromUserData();
 			moguSetComponent.ApplyCurrentMoguData();
+			atamaId=userData.GetAtamaId();
+			karadaId=userData.GetKaradaId();
+			senakaId=userData.GetSenakaId();
 			
 		
 			
