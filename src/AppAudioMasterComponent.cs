@@ -292,12 +292,12 @@ public class AppAudioMasterComponent : MonoBehaviour
 
 	public void StopBgmHeya()
 	{
-		StopBGM(2);
+		StopBGM(5);
 	}
 
 	public void StopBgmZakka()
 	{
-		StopBGM(4);
+		StopBGM(7);
 	}
 
 	public bool IsPlayingBgmNormal()
@@ -307,21 +307,21 @@ public class AppAudioMasterComponent : MonoBehaviour
 
 	public bool IsPlayingBgmOmise()
 	{
-		return IsPlayingBGM(3);
+		return IsPlayingBGM(6);
 	}
 
 	public bool IsPlayingBgmMap()
 	{
-		return IsPlayingBGM(1);
+		return IsPlayingMapBGM();
 	}
 
 	public bool IsPlayingBgmHeya()
 	{
-		return IsPlayingBGM(2);
+		return IsPlayingBGM(5);
 	}
 	public bool IsPlayingBgmZakka()
 	{
-		return IsPlayingBGM(4);
+		return IsPlayingBGM(7);
 	}
 
 	public void PlayNigasu()
@@ -752,6 +752,9 @@ public class AppAudioMasterComponent : MonoBehaviour
 
 	#region Fade JNG
 
+	int jngMuteCount = 0;
+	float jngSavedVol = 0f;
+
 	/// <summary>
 	/// JNG再生中はBGMの音量を下げ、終わったら戻す
 	/// </summary>
@@ -760,10 +763,11 @@ public class AppAudioMasterComponent : MonoBehaviour
 		if( currentBgm < 0 ) {return;}
 		if( currentBgm >= bgmNum ) {return;}
 
-		// The volume is read before muting so it can be put back when the jingle ends.
-		float savedVol = as_bgms[ currentBgm ].volume;
+		// The volume is read before the first jingle mutes it so it can be put back when the jingle ends.
+		if( jngMuteCount == 0 ) { jngSavedVol = as_bgms[ currentBgm ].volume; }
+		jngMuteCount++;
 		as_bgms[ currentBgm ].volume = 0;
-		StartCoroutine( downBgmVolWhileJng( jngNo, savedVol ) );
+		StartCoroutine( downBgmVolWhileJng( jngNo, jngSavedVol ) );
 	}
 
 	IEnumerator downBgmVolWhileJng( int jngNo, float vol )
@@ -772,6 +776,7 @@ public class AppAudioMasterComponent : MonoBehaviour
 		while( IsJngPlaying( jngNo ) ) {
 			yield return null;
 		}
+		jngMuteCount--;
 		// If the music was stopped while the jingle played, there is no track to restore and the
 		// saved volume is dropped.
 		if( currentBgm < 0 ) {yield break;}
