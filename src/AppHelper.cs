@@ -314,7 +314,7 @@ public static class AppHelper
 		{
 			return UrumonoType.Drink;
 		}
-		else if (id.Substring(2, 2).CompareTo("ex") == 0)
+		else if (id.Length >= 4 && id.Substring(2, 2).CompareTo("ex") == 0)
 		{
 			return UrumonoType.ExFood;
 		}
