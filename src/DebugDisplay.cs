@@ -266,12 +266,14 @@ public class DebugDisplay : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
+#if UNITY_ANDROID && !UNITY_EDITOR
 		AndroidJavaClass eg1 = new AndroidJavaClass( "com.unity3d.player.UnityPlayer" );
 		AndroidJavaObject ao = eg1.GetStatic<AndroidJavaObject>( "currentActivity" );
 
 		// The Android activity's text is logged once on start. This runs only on Android, since
 		// AndroidJavaClass needs the Java player.
 		PrintMessage(ao.Call<string>("toString"));
+#endif
 		systemScene = GameObject.Find ("SystemScene").GetComponent<SystemScene> ();
 	}
 
