@@ -411,7 +411,8 @@ public class EventScene : LocalMono
 			// to the loaders.
 			texList [i] = texLoader [i].Resource;
 		}
-		upperImage.ChangeTexture (texList [0]); // とりあえず一つ
+		if (texNum > 0)
+			upperImage.ChangeTexture (texList [0]); // とりあえず一つ
 		upperImage.visible = true;
 		upperImage.DirtyFlag = true;
 	}
