@@ -76,6 +76,7 @@ public class FadingPlainPolygon : PlainPolygon
         // Clearing isFinished here also cancels callbacks that were due on the next update.
         isFinished = false;
         fading = false;
+        onFinisheds.Clear();
     }
 
     public void AddOnFinished(Action a)
