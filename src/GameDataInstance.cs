@@ -121,9 +121,8 @@ public class GameDataInstance : MonoBehaviour
 				storage.Write(memory);
 				memory.Flush();
 				memory.Close();
-				// GetBuffer returns the whole internal buffer, which can be longer than the data
-				// written.
-				return memory.GetBuffer();
+				// ToArray copies only the bytes written, not the whole internal buffer.
+				return memory.ToArray();
 			}
 		}
 	}
