@@ -313,14 +313,14 @@ public class HeyaSelectBox : ScrollList {
 	}
 	
 	/// <summary>
-	/// The type argument is not used; the current type of HeyaRoot decides the list. Needs at least
-	/// platesNum + startId items.
+	/// The type argument is not used; the current type of HeyaRoot decides the list. Capped by the
+	/// list size, but i + startId must still stay below Count.
 	/// </summary>
 	public void SetIcon(AppHelper.KaguType type)
 	{
 		List<KaguData> curKaguData = GetCurrentKaguList();
 		
-		for( int i = 0; i < platesNum; ++i )
+		for( int i = 0, max = Mathf.Min(platesNum, curKaguData.Count); i < max; ++i )
 		{
 			plateComponent[i].SetIcon(curKaguData[i+startId].Id);
 		}
