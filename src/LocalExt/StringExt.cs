@@ -118,7 +118,7 @@ namespace LocalExt
                             // check.
                             num = msg.IndexOf(' ', search_start + 1);
                             diff = num - old_search_start;
-                            if (diff > max_line_count)
+                            if (diff > max_line_count && msg[search_start] == ' ')
                             {
                                 // The previous space becomes the break, since the next word would
                                 // run past the limit.
@@ -134,7 +134,7 @@ namespace LocalExt
                         }
 
                         // 最後に表示される部分が、max値以下か
-                        if (msg.Length - old_search_start > max_line_count)
+                        if (msg.Length - old_search_start > max_line_count && msg[search_start] == ' ')
                         {
                             msg = msg.Remove(search_start, 1);
                             msg = msg.Insert(search_start, Environment.NewLine);
