@@ -1157,6 +1157,10 @@ public class MapScene : LocalMono
                             stuffItemId = systemScene.StuffDataListProp.getData(selHakensakiId).Get[4];
                         }
                     }
+                    if (m_stuffItem[userData.CurrentMogu, newStuffNumber] != null)
+                    {
+                        newStuffNumber = (newStuffNumber == 0) ? 1 : 0;
+                    }
                     CreateStuffItem(stuffItemId, userData.CurrentMogu, newStuffNumber);
 
                     // Spawns alternate between slot 0 and slot 1.
