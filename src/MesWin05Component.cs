@@ -154,6 +154,10 @@ public class MesWin05Component : LocalMono2
 			ok.GetComponent<ZukanMogumonSwitchButtonComponent>().ButtonSubmitCallback = () => {
 				// Each OK press moves to the next page; only after the last page does the window
 				// fade and close.
+				if (currentPage >= Messages.Length)
+				{
+					return;
+				}
 				++currentPage;
 				if (currentPage >= Messages.Length)
 				{
@@ -253,6 +257,14 @@ public class MesWin05Component : LocalMono2
 				go.ChangeAllMaterials(mat);
 			});
 			objects.SetActive(true);
+			if (DialogMode == MesWin05Mode.OK)
+			{
+				SetOKDialogMode();
+			}
+			else if (DialogMode == MesWin05Mode.YesNo)
+			{
+				SetYesNoDialogMode();
+			}
 			isMaterialLoaded = true;
 		});
 	}
