@@ -203,6 +203,8 @@ public class MesWin07Component : LocalMono2 {
 	/// onUpdatePlaying does not process input.
 	/// </summary>
 	private void ApplyPageData(int page) {
+		state = LocalState.Loading;
+		
 		if (page >= pageMax) {
 			return;
 		}
@@ -210,8 +212,6 @@ public class MesWin07Component : LocalMono2 {
 		if (pageList[page] == null) {
 			return;
 		}
-		
-		state = LocalState.Loading;
 		
 		for (int i = 0; i < pageList[page].TextMeshData.Length; i++) {
 			if (pageList[page].TextMeshData[i] == null) {
@@ -405,7 +405,7 @@ public class MesWin07Component : LocalMono2 {
 		Debug.Log("140314_Oshirase SetButtonCallback 1");
 		
 		// Banner slot j is shared by all pages, so each page adds one more handler to the same
-		// banner. A click can then open the link of every page that uses that slot.
+		// banner. Each handler acts only while its own page is shown.
 		for (int i = 0; i < MesWin07Component.pageMax; i++)  {
 			Debug.Log("140314_Oshirase SetButtonCallback 2");
 			
@@ -425,8 +425,12 @@ public class MesWin07Component : LocalMono2 {
 				Debug.Log("140314_Oshirase SetButtonCallback 5");
 				
 				string path = pageList[i].BannerData[j].linkPath;
+				int pageIndex = i;
 				
 				bannerList[j].AddOnMouseUpCallback("MesWin07Banner", (string arg1, UserInput.KeyState arg2) => {
+					if (pageIndex != currentPage) {
+						return false;
+					}
 					Debug.Log("140314_Oshirase SetButtonCallback 6");
 					Debug.Log("140314_Oshirase path = " + path);
 					Application.OpenURL(path);
@@ -577,6 +581,8 @@ public class MesWin07Component : LocalMono2 {
 	private void nextPage() {
 		currentPage++;
 		if (currentPage >= pageNum)  {
+			// A second OK press during the fade-out would queue a second close.
+			ok.GetComponent<ZukanMogumonSwitchButtonComponent>().ButtonSubmitCallback = delegate {};
 			if (SystemScene.fpp != null) {
 				SystemScene.fpp.PrepareFadeInState( () => {
 				});
