@@ -131,6 +131,9 @@ public class MesWin08Component : LocalMono2 {
 		switch (DialogMode) {
 		case MesWin08Mode.OK:
 			ok.GetComponent<ZukanMogumonSwitchButtonComponent>().ButtonSubmitCallback = () => {
+				if (currentPage >= Messages.Length) {
+					return;
+				}
 				currentPage++;
 				
 				// When the last page is passed, the box fades out. OnOKClicked runs from the
@@ -216,6 +219,12 @@ public class MesWin08Component : LocalMono2 {
 				go.ChangeAllMaterials(mat);
 			});
 			objects.SetActive(true);
+			if (DialogMode == MesWin08Mode.OK) {
+				SetOKDialogMode();
+			}
+			else if (DialogMode == MesWin08Mode.YesNo) {
+				SetYesNoDialogMode();
+			}
 			isMaterialLoaded = true;
 		});
 	}
