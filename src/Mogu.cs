@@ -398,7 +398,7 @@ static public readonly int GetHakenItemKindMax = 4;					// 持ち運べる探索
 				if(HakenState == EnumHakenState.Haken) {
 					if (Manpuku >= 1) {
 						int add = KenkouMax - Kenkou;
-						int addnum = Mathf.Min(add, manpukuHeri);
+						int addnum = Mathf.Min(add, Mathf.Max(0, manpukuHeri - (int)(now - HakenEnd).TotalSeconds / (int)ManpukuSubSecond()));
 						AddKenkou(addnum * KENKOU_KAIHUKU);
 						if(Kenkou == KenkouMax) {
 							SetKenkouFlag(true, userData);
@@ -763,7 +763,7 @@ static public readonly int GetHakenItemKindMax = 4;					// 持ち運べる探索
 			if(sdl.Data[i].EggId != currentData.EggId) {
 				continue;
 			}
-			if(sdl.Data[i].Lv <= currentData.Lv) {
+			if(sdl.Data[i].Lv >= currentData.Lv) {
 				continue;
 			}
 			if(sdl.Data[i].Kaikyu > currentData.Kaikyu) {

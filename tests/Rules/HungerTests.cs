@@ -41,6 +41,24 @@ namespace Rules
 		}
 
 		[Fact]
+		public void TimeAwayThroughATripsEndHealsForTheTripAndFeedsHealthOnlyAfterIt()
+		{
+			StartWithTables();
+			int tick = (int)Mogu.ManpukuSubSecond();
+			Current.Manpuku = 20;
+			Current.Kenkou = 40;
+			Current.HakenState = Mogu.EnumHakenState.Haken;
+			Current.HakenEnd = DateTime.UtcNow.AddSeconds(-(5 * tick + 2));
+			Data.PrevSaveTime = DateTime.UtcNow.AddSeconds(-(10 * tick + 5));
+
+			Player.Pause(false);
+
+			// Five ticks on the trip heal by one each; the five after it move fullness into health.
+			Assert.Equal(15, Current.Manpuku);
+			Assert.Equal(50, Current.Kenkou);
+		}
+
+		[Fact]
 		public void AnEmptyCreatureLosesHealthNotFullness()
 		{
 			StartWithTables();
