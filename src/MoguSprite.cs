@@ -42,6 +42,7 @@ public class MoguSprite : LocalMono
 
     private bool isExt = false;
     private bool isExtDone = false;
+    private int extLoadSeq = 0;
 
     private ResourceLoader<Material> matLoader;
     private ResourceLoader<SsAnimation> animLoader;
@@ -176,6 +177,7 @@ public class MoguSprite : LocalMono
 
             isExtDone = false;
             isExt = true;
+            int seq = ++extLoadSeq;
 
 
             SystemScene.ExtAssetBundleMaster.LoadAssetBundle(
@@ -187,6 +189,7 @@ public class MoguSprite : LocalMono
                 {
                     // Stored per creature number, so one loaded material is reused until
                     // RemoveMaterial clears that slot.
+                    if (seq != extLoadSeq) { return; }
                     mats[moguNo] = arg;
                     isExtDone = true;
                 },
@@ -228,9 +231,9 @@ public class MoguSprite : LocalMono
                 ApplyMoguData(m, false);
                 sprite.PlayCount=0;
                 m_sprite.Play();
-                a();
-
                 m_sprite.AnimationFinished = null;
+
+                a();
             });
         };
         m_sprite.PlayOnce();
