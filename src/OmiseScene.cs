@@ -811,6 +811,8 @@ public class OmiseScene : LocalMono {
 		// 1つ作って、条件にかなっていれば, 処理おわり
 		while ( !breakFlag ) {
 			//レアリティ(料理パターン)の決定
+			kouhoList.Clear();
+			tekuCount = 0;
 			int rareRandom = 0;
 			// Rarity odds: 0-44 gives 1, 45-77 gives 2, 78-93 gives 3, 94-97 gives 4, 98-99 gives
 			// 5.
@@ -904,7 +906,7 @@ public class OmiseScene : LocalMono {
 				breakFlag = true;
 			}
 		}
-		return kouhoList [index]; // 料理データを返す
+		return ret; // 料理データを返す
 	}
 
 	/// <summary>
