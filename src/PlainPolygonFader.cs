@@ -20,7 +20,7 @@ public class PlainPolygonFader : MonoBehaviour {
         // With BeginAlpha 0, EndAlpha 1 and frames 30, diff is about 0.033 per frame. frames must
         // be nonzero.
         diff = (EndAlpha - BeginAlpha) / frames;
-        current = 0;
+        current = BeginAlpha;
     }
 
     // Update is called once per frame
@@ -28,6 +28,10 @@ public class PlainPolygonFader : MonoBehaviour {
         pp.BaseColor.a = current;
         // Marks the polygon dirty so the changed colour is rebuilt.
         pp.DirtyFlag = true;
-        current += diff;
+        if (current == EndAlpha) {
+            enabled = false;
+            return;
+        }
+        current = Mathf.MoveTowards(current, EndAlpha, Mathf.Abs(diff));
     }
 }
