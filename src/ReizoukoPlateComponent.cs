@@ -226,7 +226,7 @@ public class ReizoukoPlateComponent : LocalMono
 		
 		// Registers the texture in the parent's shared cache. The plate must be a direct child of
 		// a ReizoukoPlateParent at this point.
-		transform.parent.GetComponent<ReizoukoPlateParent>().addTexList(texLoader.Resource, itemId);
+		transform.parent.GetComponent<ReizoukoPlateParent>().addTexList(tex, itemId);
 	}
 	
 	public void setIconVisible( bool b)
