@@ -246,7 +246,10 @@ public class ResourceLoader<T> : ResourceLoaderBase where T : class
             {
                 Debug.Log("www.text = " + www.text);
                 //破棄するのはメモリーを圧迫するため、開放しちゃう
-                www.assetBundle.Unload(true);
+                if (www.assetBundle != null)
+                {
+                    www.assetBundle.Unload(true);
+                }
                 www = null;
             }
         }
