@@ -89,8 +89,8 @@ public class StatusPartsComponent : LocalMono
     }
     
     /// <summary>
-    /// A new animation from the last finished value is started every frame; several coroutines can
-    /// run at once, and each writes the cover.
+    /// A new animation from the last finished value is started once the previous one has ended, so
+    /// only one coroutine writes each cover at a time.
     /// </summary>
     protected override void onUpdate ()
     {
@@ -174,8 +174,10 @@ public class StatusPartsComponent : LocalMono
     
     
     private float dispKenkouValue = 0.0f;
+    private int kenkouAnimFrame = -2;
     private void applyKenkou()
 	{
+		if (Time.frameCount - kenkouAnimFrame <= 1) return;
 		float startVal = dispKenkouValue;
 		float aimVal = getKenkouAim(userData.GetCurrentMogu().Kenkou);
 			
@@ -197,6 +199,7 @@ public class StatusPartsComponent : LocalMono
 		
 		while(true)
 		{
+			this.kenkouAnimFrame = Time.frameCount;
 			dispVal.Frame();
 			this.SetKenkouGauge(dispVal.Current);
 			
@@ -204,6 +207,7 @@ public class StatusPartsComponent : LocalMono
 				// Only the end value is remembered, so the next animation starts from the target
 				// and not from an in-between frame.
 				this.dispKenkouValue = dispVal.End;
+				this.kenkouAnimFrame = -2;
 				yield break;
 			}
 			else{
@@ -249,8 +253,10 @@ public class StatusPartsComponent : LocalMono
     
     
     private float dispManpukuValue = 0.0f;
+    private int manpukuAnimFrame = -2;
     private void applyManpuku()
 	{
+		if (Time.frameCount - manpukuAnimFrame <= 1) return;
 		float startVal = dispManpukuValue;
 		float aimVal = getManpukuAim(userData.GetCurrentMogu().Manpuku);
 			
@@ -272,11 +278,13 @@ public class StatusPartsComponent : LocalMono
 		
 		while(true)
 		{
+			this.manpukuAnimFrame = Time.frameCount;
 			dispVal.Frame();
 			this.SetManpukuGauge(dispVal.Current);
 			
 			if(loopFlag == false){
 				this.dispManpukuValue = dispVal.End;
+				this.manpukuAnimFrame = -2;
 				yield break;
 			}
 			else{
