@@ -177,7 +177,10 @@ public class StuffItem : MoveSprite
 					if(userData.StuffItemGetCount >= 1)
 					{			
 						Debug.Log("131225_DialogCheckStart");
-						MapSceneObj.OpenStuffItemInfoDialog();
+						if( MapSceneObj != null )
+						{
+							MapSceneObj.OpenStuffItemInfoDialog();
+						}
 						Debug.Log("131225_DialogCheckEnd");
 					}
 					else
