@@ -15,8 +15,8 @@ public class TextAssetAccesor : LocalMono {
 			// A null resolver means no external resources are fetched while parsing.
 			xdoc.XmlResolver = null;
 			xdoc.LoadXml( TargetAsset.text );
-			// Assumes the root element is the second node, after the XML declaration.
-			XmlNode node = xdoc.ChildNodes[1];
+			// Takes the root element, whether or not an XML declaration precedes it.
+			XmlNode node = xdoc.DocumentElement;
 			XmlNodeList nodes = node.ChildNodes;
 			for(int i=0;i<nodes.Count;i++){
 			}
