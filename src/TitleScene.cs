@@ -391,6 +391,7 @@ public class TitleScene : LocalMono
                                         {
                                             Debug.Log("140307_CreateUser token = " + createUserService.CheckCreateResultBgs.entities.bgs_token + ", id = " + createUserService.CheckCreateResultBgs.entities.bgs_user_id);
                                         }
+                                        loadStartDate = DateTime.Now;
                                         state = LocalState.LoadingExtData;
                                     });
             }
@@ -412,10 +413,10 @@ public class TitleScene : LocalMono
 
             // ずっと外部データの読み込み中だったらダウンロードエラーとして処理する
             // (暫定対策)
-            if (SystemScene.ExtDataLoader.IsLostDataExist == false)
+            if (SystemScene.ExtDataLoader.IsLostDataExist == false && SystemScene.ExtDataLoader.IsLoaded == false)
             {
-                // Whenever lost data is not flagged and more than 3 seconds have passed since
-                // loadStartDate, the download is reported as error 10007. The error branch below
+                // Whenever lost data is not flagged, loading has not finished and more than 3 seconds
+                // have passed since loadStartDate, the download is reported as error 10007. The error branch below
                 // runs in that same frame.
                 TimeSpan loadTime = DateTime.Now - loadStartDate;
                 if (loadTime.TotalSeconds > 3f)
