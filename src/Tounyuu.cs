@@ -710,7 +710,7 @@ public class Tounyuu
     private void onEndButtonUp()
     {
         // おみせからの場合
-        if (prevScene == EnumPrevScene.Omise)
+        if (prevScene == EnumPrevScene.Omise || prevScene == EnumPrevScene.Story)
         {
             startOutAnim();
         }

@@ -102,6 +102,12 @@ namespace Screens
 			Run("tap PlateBG");
 			Assert.Contains("Let us cook something new!", story());
 			waitForPot();
+			// Leaving the pot that the story opened brings the shop back; the second pick has no story.
+			Run("tap TounyuuYametoku");
+			WaitForShop();
+			openRecipes();
+			Run("tap PlateBG");
+			waitForPot();
 			Assert.Contains("ShojiBunshi = 3", Run("show"));
 
 			// The bin does nothing while the pot is empty.
