@@ -46,7 +46,13 @@ public class WaitManager
         
         Debug.Log("131118_*+*+*+*+*+*+*+*+*+*+*+*+*+* WaitingEnd *+*+*+*+*+*+*+*+*+*+*+*+*+* url = " + url + " instId = " + instId );
 
-        T resource = SystemScene.ExtAssetBundleMaster.dict[url].assetBundle.mainAsset as T;
+        // A failed download holds no bundle; as in LoadAssetBundle, the callback is then not run.
+        var bundle = SystemScene.ExtAssetBundleMaster.dict[url].assetBundle;
+        if( bundle == null )
+        {
+            yield break;
+        }
+        T resource = bundle.mainAsset as T;
         onFinish( resource );
 	}
 }
