@@ -16,7 +16,8 @@ public class ZukanScrollBarComponent : LocalMono2
         }
         // Places the mover's centre so offset 0 puts its top at the bar's top, moving down in
         // proportion to MoverOffset / TotalAmount.
-        MvPart.gameObject.transform.SetLocalPosY(-(MoverOffset / TotalAmount) * BGSize + BGSize / 2f - MoverAmount / TotalAmount * BGSize / 2);
+        if(TotalAmount != 0)
+            MvPart.gameObject.transform.SetLocalPosY(-(MoverOffset / TotalAmount) * BGSize + BGSize / 2f - MoverAmount / TotalAmount * BGSize / 2);
 
         BGPart.SetDirtyFlag();
         MvPart.SetDirtyFlag();
