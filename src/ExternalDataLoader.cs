@@ -256,25 +256,25 @@ public class ExternalDataLoader
 	/// </summary>
 	private static int compareVersion(string a, string b)
 	{
-		string[] pa = a.Split('.');
-		string[] pb = b.Split('.');
-		for (int i = 0; i < Math.Max(pa.Length, pb.Length); i++)
+		string[] partsA = a.Split('.');
+		string[] partsB = b.Split('.');
+		for (int i = 0; i < Math.Max(partsA.Length, partsB.Length); i++)
 		{
-			string sa = i < pa.Length ? pa[i] : "0";
-			string sb = i < pb.Length ? pb[i] : "0";
-			long na, nb;
-			int r;
-			if (long.TryParse(sa, out na) && long.TryParse(sb, out nb))
+			string partA = i < partsA.Length ? partsA[i] : "0";
+			string partB = i < partsB.Length ? partsB[i] : "0";
+			long numA, numB;
+			int cmp;
+			if (long.TryParse(partA, out numA) && long.TryParse(partB, out numB))
 			{
-				r = na.CompareTo(nb);
+				cmp = numA.CompareTo(numB);
 			}
 			else
 			{
-				r = string.CompareOrdinal(sa, sb);
+				cmp = string.CompareOrdinal(partA, partB);
 			}
-			if (r != 0)
+			if (cmp != 0)
 			{
-				return r < 0 ? -1 : 1;
+				return cmp < 0 ? -1 : 1;
 			}
 		}
 		return 0;
@@ -468,9 +468,9 @@ public class ExternalDataLoader
 		// 全部そろうまでは作業フォルダに置く
 		try
 		{
-			string tmp = getDownloadDirPath() + "/" + body.path;
-			Directory.CreateDirectory(Path.GetDirectoryName(tmp));
-			File.WriteAllBytes(tmp, www.bytes);
+			string stagedPath = getDownloadDirPath() + "/" + body.path;
+			Directory.CreateDirectory(Path.GetDirectoryName(stagedPath));
+			File.WriteAllBytes(stagedPath, www.bytes);
 		}
 		catch (Exception e)
 		{

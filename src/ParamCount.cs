@@ -17,7 +17,7 @@ public class ParamCount
 		Rich,
 	}
 
-	private int[] count = new int[6];
+	private int[] count = new int[DefineValues.ParamKindNum];
 
 	public ParamCount()
 	{

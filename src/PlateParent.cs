@@ -135,10 +135,10 @@ public class PlateParent : ScrollList
 		Mogu m = AppHelper.GetUserData().GetCurrentMogu();
 		MapData md = systemScene.MapDataListProp.getData(m.HakensakiId);
 		if(md != null) {
-			string[] get = { md.get1, md.get2, md.get3, md.get4 };
-			for(int i = 0; i < get.Length && i < m.GetHakenItemNum.Length; i++) {
+			string[] itemIds = { md.get1, md.get2, md.get3, md.get4 };
+			for(int i = 0; i < itemIds.Length && i < m.GetHakenItemNum.Length; i++) {
 				if(m.GetHakenItemNum[i] <= 0) continue;
-				addItem(get[i], m.GetHakenItemNum[i]);
+				addItem(itemIds[i], m.GetHakenItemNum[i]);
 			}
 		}
 		if(m.GetZokuseiItem >= 0) {

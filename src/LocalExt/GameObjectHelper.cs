@@ -27,7 +27,7 @@ namespace LocalExt
         public static void startMoveAnimationXY(this GameObject go, MonoBehaviour runner, float moveX, float moveY, AnimationNumber anX, AnimationNumber anY, Action onFinish = null)
         {
             int running = 2;
-            Action one = () =>
+            Action onOneFinished = () =>
             {
                 running--;
                 if (running == 0 && onFinish != null)
@@ -35,8 +35,8 @@ namespace LocalExt
                     onFinish();
                 }
             };
-            start(go, runner, anX, one, (float v) => go.transform.SetLocalPosX(v));
-            start(go, runner, anY, one, (float v) => go.transform.SetLocalPosY(v));
+            start(go, runner, anX, onOneFinished, (float v) => go.transform.SetLocalPosX(v));
+            start(go, runner, anY, onOneFinished, (float v) => go.transform.SetLocalPosY(v));
         }
 
         /// <summary>
