@@ -192,13 +192,13 @@ public class Commands
 	static object shownNumber(GameObject go)
 	{
 		foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>()) {
-			MemberInfo[] value = mb.GetType().GetMember("ThisValue");
-			if (value.Length == 0) {
+			MemberInfo[] thisValueMembers = mb.GetType().GetMember("ThisValue");
+			if (thisValueMembers.Length == 0) {
 				continue;
 			}
 			foreach (SimplePolygonBase digit in go.GetComponentsInChildren<SimplePolygonBase>()) {
 				if (digit.gameObject != go && shown(digit.renderer)) {
-					return value[0] is FieldInfo ? ((FieldInfo)value[0]).GetValue(mb) : ((PropertyInfo)value[0]).GetValue(mb);
+					return thisValueMembers[0] is FieldInfo ? ((FieldInfo)thisValueMembers[0]).GetValue(mb) : ((PropertyInfo)thisValueMembers[0]).GetValue(mb);
 				}
 			}
 		}

@@ -79,7 +79,7 @@ namespace Server
             {
                 Port = FreePort();
             }
-            listener.Prefixes.Add("http://localhost:" + Port + "/");
+            listener.Prefixes.Add(Url);
             listener.Start();
             loop = Task.Run(Serve);
         }

@@ -66,8 +66,7 @@ namespace UnityEngine
 			Component c = original as Component;
 			if (c != null) {
 				int index = c.gameObject.components.IndexOf(c);
-				GameObject copy = Cloner.CloneGameObject(c.gameObject);
-				return copy.components[index];
+				return Cloner.CloneGameObject(c.gameObject).components[index];
 			}
 			Object o = original.CloneObject();
 			o.name = original.name + "(Clone)";

@@ -74,8 +74,7 @@ namespace UnityEngine
 				pairs.Add(new KeyValuePair<Component, Component>(c, copy));
 			}
 			foreach (Transform child in src.transform.children) {
-				GameObject cc = CloneTree(child.gameObject, map, pairs);
-				cc.transform.SetParentRaw(go.transform);
+				CloneTree(child.gameObject, map, pairs).transform.SetParentRaw(go.transform);
 			}
 			return go;
 		}
