@@ -25,7 +25,7 @@ namespace Screens
 			string screen = Run("show");
 
 			Assert.Contains("TekuDigits = 3000", screen);
-			Assert.Contains("KenkouBunshi = 100", screen);
+			Assert.Contains("KenkouBunshi = " + Mogu.KenkouMax, screen);
 			Assert.Contains("ManpukuBunshi = " + Data.GetCurrentMogu().Manpuku, screen);
 			Assert.Contains("MoguCollision [tap]", screen);
 			Assert.True(Data.IsOpeningDone);

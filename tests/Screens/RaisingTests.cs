@@ -212,8 +212,9 @@ namespace Screens
 		string dialogText()
 		{
 			foreach (string line in Run("show").Split('\n')) {
-				if (line.StartsWith("DialogText \"")) {
-					return line.Substring(12, line.Length - 13);
+				string prefix = "DialogText \"";
+				if (line.StartsWith(prefix)) {
+					return line.Substring(prefix.Length, line.Length - prefix.Length - 1);
 				}
 			}
 			return null;

@@ -56,7 +56,7 @@ namespace Screens
 			Touch("ZukanMogumonShinka");
 			string chart = Run("wait 20", "show");
 			Touch("ZukanMogumonGraphPageRight");
-			string chart2 = Run("wait 40", "show");
+			string nextChartPage = Run("wait 40", "show");
 			Touch("ZukanMogumonGraphModoru");
 			Touch("ZukanMogumonModoru");
 
@@ -80,7 +80,7 @@ namespace Screens
 			Assert.DoesNotContain("ZukanMogumonDetail", list);
 			Assert.Contains("ZukanMogumonDetailMogumonName \"Tiny one\"", page);
 			Assert.Contains("ZukanMogumonGraphPageRight [tap]", chart);
-			Assert.Contains("ZukanMogumonGraphPageLeft [tap]", chart2);
+			Assert.Contains("ZukanMogumonGraphPageLeft [tap]", nextChartPage);
 			Assert.Contains("ZukanRyouriListDetailName \"Pizza\"", dish);
 			Assert.Contains("DownerText \"Long ago there lived a tiny mole.\"", story);
 			Assert.Contains("ZukanOmoideListCellText \"The start\"", memories);

@@ -133,7 +133,7 @@ public abstract class GameTest : IDisposable
 		Vector3? last = null;
 		FramesUntil(() => {
 			GameObject go = GameObject.Find(name);
-			Vector3? now = go == null ? (Vector3?)null : go.transform.position;
+			Vector3? now = go == null ? null : go.transform.position;
 			bool still = now != null && now == last;
 			last = now;
 			return still && Run("tap " + name) == "";
