@@ -538,6 +538,9 @@ public class MesWin07Component : LocalMono2 {
 				go.ChangeAllMaterials(mat);
 			});
 			objects.SetActive(true);
+			if (DialogMode == MesWin07Mode.OK) {
+				SetOKDialogMode();
+			}
 			isMaterialLoaded = true;
 		});
 	}
