@@ -254,9 +254,8 @@ public class RecipePlateComponent : LocalMono
 		
 		setLoadingActive(false);
 
-		// The texture is handed to the parent with the recipe id; texLoader's resource is passed,
-		// also when the texture came from a bundle.
-		this.transform.parent.GetComponent<RecipePlateParent>().addTexList(texLoader.Resource, itemId);
+		// The texture is handed to the parent with the recipe id, also when it came from a bundle.
+		this.transform.parent.GetComponent<RecipePlateParent>().addTexList(tex, itemId);
 	}
 
 	public void setLoadingActive(bool b)
