@@ -178,16 +178,16 @@ public class RecipePlateComponent : LocalMono
 		
 		isTexLoaded = false;
 		
+		// A pending bundle load for an earlier recipe is canceled so its texture cannot land
+		// on this plate after a reuse, also when the new icon loads from resources.
+		if(currentExtResourceLoader != null)
+		{
+            currentExtResourceLoader.IsCanceled = true;
+			currentExtResourceLoader = null;
+		}
+		
 		if ( ExternalDataLoader.GetIsUseExtData(sFilePath))
 		{
-			// A pending bundle load for an earlier recipe is canceled so its texture cannot land
-			// on this plate after a reuse.
-			if(currentExtResourceLoader != null)
-			{
-                currentExtResourceLoader.IsCanceled = true;
-				currentExtResourceLoader = null;
-			}
-			
 			//Idが入ってくるがお構いなしにロードする
 			Debug.Log("131118_StartLoading/"+ sFilePath + " PlateY/" + this.gameObject.transform.localPosition.y + " No/" + this.PlateNo);
 			
